@@ -1,0 +1,12 @@
+using System;
+
+namespace GameFrameWork
+{
+    /// <summary>
+    /// Nested dictionary type made concrete so Unity can serialize it.
+    /// </summary>
+    [Serializable]
+    public class DictionaryKStringVDictionaryKIntVString : SerializableDictionary<string, DictionaryKIntVString>
+    {
+    }
+}
