@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using CoinGamePackage;
 using DG.Tweening;
 using UnityEngine;
 using Object = UnityEngine.Object;

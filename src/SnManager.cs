@@ -46,6 +46,8 @@ public class SnManager
         {
             return;
         }
+        _snDepot.Add(sn);
+        _snDepotDic[sn] = sn;
     }
 
     private List<int> NeedMoreSn(int snApplyNum)

@@ -73,6 +73,13 @@ namespace GameFrameWork {
             return savePath + paramRelativePath;
         }
 
+        /// <summary>
+        /// A path relative to the persistent root is joined to it; a rooted path is kept.
+        /// </summary>
+        private static string GetFullFilePath(string paramFilePath) {
+            return Path.IsPathRooted(paramFilePath) ? paramFilePath : GetPersistentFilePath(paramFilePath);
+        }
+
         public static string GetPersistentWWWFilePath(string paramRelativePath) {
             if (string.IsNullOrEmpty(paramRelativePath)) {
                 return paramRelativePath;
@@ -85,15 +92,18 @@ namespace GameFrameWork {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return false;
             }
-            return File.Exists(paramFilePath);
+            return File.Exists(GetFullFilePath(paramFilePath));
         }
 
         public static void DeleteFile(string paramFilePath) {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return;
             }
+            paramFilePath = GetFullFilePath(paramFilePath);
             if (IsExistFile(paramFilePath)) {
                 File.Delete(paramFilePath);
+            } else if (Directory.Exists(paramFilePath)) {
+                Directory.Delete(paramFilePath, true);
             }
         }
 
@@ -104,7 +114,7 @@ namespace GameFrameWork {
         public static string ReadFile(string paramFilePath) {
             string data = null;
             try {
-                FileInfo t = new FileInfo(paramFilePath);
+                FileInfo t = new FileInfo(GetFullFilePath(paramFilePath));
                 StreamReader sr = t.OpenText();
                 data = sr.ReadToEnd();
                 sr.Close();
@@ -124,7 +134,7 @@ namespace GameFrameWork {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return null;
             }
-            return File.ReadAllBytes(paramFilePath);
+            return File.ReadAllBytes(GetFullFilePath(paramFilePath));
         }
 
         /// <summary>
@@ -135,6 +145,7 @@ namespace GameFrameWork {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return;
             }
+            paramFilePath = GetFullFilePath(paramFilePath);
             try {
                 if (File.Exists(paramFilePath) == false) {
                     FileStream fos = File.Create(paramFilePath);
@@ -170,6 +181,7 @@ namespace GameFrameWork {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return;
             }
+            paramFilePath = GetFullFilePath(paramFilePath);
             var memory = new MemoryStream(paramBuffer);
             byte[] bs = new byte[8 * 1024];
             int readSize = 0;

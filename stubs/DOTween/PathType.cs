@@ -1,0 +1,17 @@
+// Stand-in for DOTween (DG.Tweening): the path options that ExGameFramework names.
+namespace DG.Tweening
+{
+    public enum PathType
+    {
+        Linear,
+        CatmullRom,
+    }
+
+    public enum PathMode
+    {
+        Ignore,
+        Full3D,
+        TopDown2D,
+        Sidescroller2D,
+    }
+}

@@ -1,0 +1,415 @@
+// Stand-in for the Unity engine's player loop. The host (the example, or a test) calls RunFrame
+// once a frame, and SendApplicationPause / Quit when the application is paused or closed. A frame
+// sends Start, Update, resumes coroutines, sends LateUpdate, then carries out the pending Destroy
+// calls. Messages are found by reflection, private ones included; an exception in one message is
+// logged and the loop goes on.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
+        private static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
+        private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
+        private static readonly Stopwatch _clock = Stopwatch.StartNew();
+        private static double _lastFrameTime;
+        internal static int building;
+
+        public static bool hasQuit { get; private set; }
+
+        /// <summary>Runs one frame; a negative deltaTime takes the real time since the last frame.</summary>
+        public static void RunFrame(float deltaTime = -1f)
+        {
+            double now = _clock.Elapsed.TotalSeconds;
+            float unscaled = deltaTime >= 0f ? deltaTime : (float)(now - _lastFrameTime);
+            _lastFrameTime = now;
+            Time.Advance(unscaled);
+            foreach (MonoBehaviour behaviour in LiveBehaviours())
+            {
+                if (!behaviour.started && behaviour.isActiveAndEnabled && !behaviour.destroyed)
+                {
+                    behaviour.started = true;
+                    Send(behaviour, "Start");
+                }
+            }
+            SendToActive("Update");
+            ResumeCoroutines();
+            SendToActive("LateUpdate");
+            DestroyPending();
+        }
+
+        public static void SendApplicationPause(bool paused)
+        {
+            SendToActive("OnApplicationPause", paused);
+        }
+
+        /// <summary>Sends OnApplicationQuit once; Application.Quit comes here too.</summary>
+        public static void Quit()
+        {
+            if (!hasQuit)
+            {
+                hasQuit = true;
+                SendToActive("OnApplicationQuit");
+            }
+        }
+
+        /// <summary>Destroys every object in the scene and forgets the loaded resources, for a fresh start.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects.ToArray())
+            {
+                if (go != null && go.transform.parent == null)
+                {
+                    DestroyNow(go);
+                }
+            }
+            objects.Clear();
+            _coroutines.Clear();
+            _pendingDestroy.Clear();
+            Resources.cache.Clear();
+            hasQuit = false;
+        }
+
+        private static List<MonoBehaviour> LiveBehaviours()
+        {
+            List<MonoBehaviour> list = new List<MonoBehaviour>();
+            foreach (GameObject go in objects.ToArray())
+            {
+                foreach (Component component in go.components.ToArray())
+                {
+                    if (component is MonoBehaviour behaviour && !behaviour.destroyed)
+                    {
+                        list.Add(behaviour);
+                    }
+                }
+            }
+            return list;
+        }
+
+        private static void SendToActive(string message, params object[] args)
+        {
+            foreach (MonoBehaviour behaviour in LiveBehaviours())
+            {
+                if (behaviour.isActiveAndEnabled && !behaviour.destroyed)
+                {
+                    Send(behaviour, message, args);
+                }
+            }
+        }
+
+        /// <summary>Calls the named message on the behaviour if its class declares it; one returning IEnumerator runs as a coroutine.</summary>
+        internal static void Send(MonoBehaviour target, string message, params object[] args)
+        {
+            Type type = target.GetType();
+            string key = type.AssemblyQualifiedName + ":" + message;
+            if (!_messages.TryGetValue(key, out MethodInfo method))
+            {
+                for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (candidate.Name == message && candidate.GetParameters().Length == args.Length)
+                        {
+                            method = candidate;
+                            break;
+                        }
+                    }
+                }
+                _messages[key] = method;
+            }
+            if (method == null)
+            {
+                return;
+            }
+            try
+            {
+                object result = method.Invoke(target, args);
+                if (result is IEnumerator routine)
+                {
+                    StartCoroutine(target, routine);
+                }
+            }
+            catch (TargetInvocationException e)
+            {
+                Debug.LogException(e.InnerException ?? e);
+            }
+        }
+
+        /// <summary>Brings one component up to date with its object's state: Awake once the object is active, then OnEnable or OnDisable.</summary>
+        internal static void Refresh(Component component)
+        {
+            MonoBehaviour behaviour = component as MonoBehaviour;
+            if (behaviour == null || building > 0 || behaviour.destroyed || behaviour.gameObject.isTemplate)
+            {
+                return;
+            }
+            bool active = behaviour.gameObject.activeInHierarchy;
+            if (active && !behaviour.awoken)
+            {
+                behaviour.awoken = true;
+                Send(behaviour, "Awake");
+            }
+            if (behaviour.destroyed)
+            {
+                return;
+            }
+            bool shouldEnable = active && behaviour.enabledValue;
+            if (shouldEnable && !behaviour.enableSent)
+            {
+                behaviour.enableSent = true;
+                Send(behaviour, "OnEnable");
+            }
+            else if (!shouldEnable && behaviour.enableSent)
+            {
+                behaviour.enableSent = false;
+                Send(behaviour, "OnDisable");
+            }
+            if (!active)
+            {
+                StopCoroutines(behaviour, null);
+            }
+        }
+
+        internal static void RefreshTree(GameObject go)
+        {
+            if (building > 0 || go.isTemplate)
+            {
+                return;
+            }
+            foreach (Component component in go.components.ToArray())
+            {
+                Refresh(component);
+            }
+            for (int i = 0; i < go.transform.childCount; i++)
+            {
+                RefreshTree(go.transform.GetChild(i).gameObject);
+            }
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null)
+            {
+                throw new ArgumentNullException(nameof(routine));
+            }
+            Coroutine coroutine = new Coroutine(owner, routine);
+            Step(coroutine);
+            if (!coroutine.done)
+            {
+                _coroutines.Add(coroutine);
+            }
+            return coroutine;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        {
+            foreach (Coroutine coroutine in _coroutines.ToArray())
+            {
+                if (coroutine.owner == owner && (which == null || which == coroutine || which == coroutine.routine))
+                {
+                    coroutine.done = true;
+                    _coroutines.Remove(coroutine);
+                }
+            }
+        }
+
+        private static void ResumeCoroutines()
+        {
+            foreach (Coroutine coroutine in _coroutines.ToArray())
+            {
+                if (coroutine.done || coroutine.owner == null || !coroutine.owner.gameObject.activeInHierarchy)
+                {
+                    coroutine.done = true;
+                    _coroutines.Remove(coroutine);
+                }
+                else if (IsReady(coroutine))
+                {
+                    Step(coroutine);
+                    if (coroutine.done)
+                    {
+                        _coroutines.Remove(coroutine);
+                    }
+                }
+            }
+        }
+
+        private static bool IsReady(Coroutine coroutine)
+        {
+            object wait = coroutine.waitFor;
+            if (coroutine.waitFrame == Time.frameCount)
+            {
+                return false;
+            }
+            if (wait is WaitForSeconds seconds)
+            {
+                return Time.time >= coroutine.waitStart + seconds.seconds;
+            }
+            if (wait is Coroutine other)
+            {
+                return other.done;
+            }
+            PropertyInfo isDone = wait?.GetType().GetProperty("isDone");
+            if (isDone != null && isDone.PropertyType == typeof(bool))
+            {
+                return (bool)isDone.GetValue(wait);
+            }
+            return true;
+        }
+
+        /// <summary>Runs the coroutine to its next yield; a yielded IEnumerator runs nested at once.</summary>
+        private static void Step(Coroutine coroutine)
+        {
+            while (!coroutine.done)
+            {
+                IEnumerator top = coroutine.stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    coroutine.done = true;
+                    return;
+                }
+                if (!moved)
+                {
+                    coroutine.stack.Pop();
+                    coroutine.done = coroutine.stack.Count == 0;
+                    continue;
+                }
+                if (top.Current is IEnumerator nested)
+                {
+                    coroutine.stack.Push(nested);
+                    continue;
+                }
+                coroutine.waitFor = top.Current;
+                coroutine.waitFrame = Time.frameCount;
+                coroutine.waitStart = Time.time;
+                return;
+            }
+        }
+
+        internal static void ScheduleDestroy(Object obj, float delay)
+        {
+            _pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+        }
+
+        private static void DestroyPending()
+        {
+            foreach (KeyValuePair<Object, float> pending in _pendingDestroy.ToArray())
+            {
+                if (pending.Value <= Time.time)
+                {
+                    _pendingDestroy.Remove(pending);
+                    DestroyNow(pending.Key);
+                }
+            }
+        }
+
+        internal static void DestroyNow(Object obj)
+        {
+            if (obj.destroyed)
+            {
+                return;
+            }
+            if (obj is GameObject go)
+            {
+                for (int i = go.transform.childCount - 1; i >= 0; i--)
+                {
+                    DestroyNow(go.transform.GetChild(i).gameObject);
+                }
+                foreach (Component component in go.components.ToArray())
+                {
+                    DestroyComponent(component);
+                }
+                go.transform.SetParentQuietly(null);
+                go.destroyed = true;
+                objects.Remove(go);
+            }
+            else if (obj is Component component && !(component is Transform))
+            {
+                DestroyComponent(component);
+                component.gameObject.components.Remove(component);
+            }
+            else if (!(obj is Component))
+            {
+                obj.destroyed = true;
+            }
+        }
+
+        private static void DestroyComponent(Component component)
+        {
+            if (component is MonoBehaviour behaviour)
+            {
+                if (behaviour.enableSent)
+                {
+                    behaviour.enableSent = false;
+                    Send(behaviour, "OnDisable");
+                }
+                StopCoroutines(behaviour, null);
+                if (behaviour.awoken)
+                {
+                    Send(behaviour, "OnDestroy");
+                }
+            }
+            component.destroyed = true;
+        }
+    }
+
+    public static class Time
+    {
+        private static readonly Stopwatch _clock = Stopwatch.StartNew();
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static int frameCount { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+
+        public static float realtimeSinceStartup
+        {
+            get { return (float)_clock.Elapsed.TotalSeconds; }
+        }
+
+        internal static void Advance(float unscaled)
+        {
+            frameCount++;
+            unscaledDeltaTime = unscaled;
+            unscaledTime += unscaled;
+            deltaTime = unscaled * timeScale;
+            time += deltaTime;
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Console.WriteLine(message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Console.WriteLine("Warning: " + message);
+        }
+
+        public static void LogError(object message)
+        {
+            Console.WriteLine("Error: " + message);
+        }
+
+        public static void LogException(Exception exception)
+        {
+            Console.WriteLine("Exception: " + exception);
+        }
+    }
+}
