@@ -36,7 +36,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void WithoutThirdMarkerThePathGoesOnceItsChildrenAreGone()
+        public void ThePathDestroysItselfOnceItsMarkersAreGone()
         {
             GameObject path = new GameObject("path");
             new GameObject("dian1").transform.SetParent(path.transform);

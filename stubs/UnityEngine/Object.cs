@@ -32,7 +32,7 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
-            return this == (other as Object);
+            return other is Object obj ? this == obj : other == null && this == null;
         }
 
         public override int GetHashCode()
