@@ -17,8 +17,7 @@ namespace UnityEngine
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
         private static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
-        private static readonly Stopwatch _clock = Stopwatch.StartNew();
-        private static double _lastFrameTime;
+        private static float _lastFrameTime;
         internal static int building;
 
         public static bool hasQuit { get; private set; }
@@ -26,8 +25,8 @@ namespace UnityEngine
         /// <summary>Runs one frame; a negative deltaTime takes the real time since the last frame.</summary>
         public static void RunFrame(float deltaTime = -1f)
         {
-            double now = _clock.Elapsed.TotalSeconds;
-            float unscaled = deltaTime >= 0f ? deltaTime : (float)(now - _lastFrameTime);
+            float now = Time.realtimeSinceStartup;
+            float unscaled = deltaTime >= 0f ? deltaTime : now - _lastFrameTime;
             _lastFrameTime = now;
             Time.Advance(unscaled);
             foreach (MonoBehaviour behaviour in LiveBehaviours())

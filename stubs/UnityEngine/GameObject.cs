@@ -116,10 +116,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             Component component = AttachComponent(componentType);
-            if (!isTemplate)
-            {
-                EngineLoop.Refresh(component);
-            }
+            EngineLoop.Refresh(component);
             return component;
         }
 

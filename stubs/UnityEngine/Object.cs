@@ -80,7 +80,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            GameObject go = GameObjectOf(target);
             if (go != null)
             {
                 go.transform.root.gameObject.dontDestroyOnLoad = true;
@@ -110,7 +110,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             T clone = (T)Clone(original, null, false);
-            Transform t = (clone as GameObject)?.transform ?? (clone as Component)?.transform;
+            Transform t = GameObjectOf(clone)?.transform;
             if (t != null)
             {
                 t.position = position;
@@ -119,13 +119,19 @@ namespace UnityEngine
             return clone;
         }
 
+        /// <summary>The object itself if it is a GameObject, the object a component sits on, else null.</summary>
+        private static GameObject GameObjectOf(Object obj)
+        {
+            return obj as GameObject ?? (obj as Component)?.gameObject;
+        }
+
         private static Object Clone(Object original, Transform parent, bool worldSpace)
         {
             if (original == null)
             {
                 throw new ArgumentException("The Object you want to instantiate is null.");
             }
-            GameObject sourceObject = original as GameObject ?? (original as Component)?.gameObject;
+            GameObject sourceObject = GameObjectOf(original);
             if (sourceObject == null)
             {
                 Object copy = (Object)original.MemberwiseClone();

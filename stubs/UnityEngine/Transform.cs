@@ -60,10 +60,7 @@ namespace UnityEngine
                 Vector3 parentScale = newParent == null ? Vector3.one : newParent.lossyScale;
                 localScale = new Vector3(Divide(worldScale.x, parentScale.x), Divide(worldScale.y, parentScale.y), Divide(worldScale.z, parentScale.z));
             }
-            if (!gameObject.isTemplate)
-            {
-                EngineLoop.RefreshTree(gameObject);
-            }
+            EngineLoop.RefreshTree(gameObject);
         }
 
         internal void SetParentQuietly(Transform newParent)
