@@ -180,4 +180,28 @@ namespace GameFrameWork
 		}
 		
 	}
+
+	/// <summary>
+	/// The bundles in use: ABAsset reports each one that has loaded and each one that no parent
+	/// holds any more; the restart forgets them all.
+	/// </summary>
+	public class CommonAssetManager
+	{
+		private static readonly Dictionary<string, ABAsset> _abAssets = new Dictionary<string, ABAsset>();
+
+		public static void AbAssetLoad(ABAsset aba)
+		{
+			_abAssets[aba.path] = aba;
+		}
+
+		public static void AbAssetFree(ABAsset aba)
+		{
+			_abAssets.Remove(aba.path);
+		}
+
+		public static void DestroyAll()
+		{
+			_abAssets.Clear();
+		}
+	}
 }

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using DG.Tweening;
 using GameFrameWork;
 using UnityEngine;
-using UnityEngine.Networking;
 
 namespace GameFrameWork
 {

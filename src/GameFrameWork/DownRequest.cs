@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections;
 using System.Security.Cryptography;
 using UnityEngine;
-using UnityEngine.Networking;
 using DG.Tweening;
 
 namespace GameFrameWork

@@ -338,7 +338,7 @@ namespace GameFrameWork
                     else if (!_compressvoList.ContainsKey(pathGUId))
                     {
                         _abAdapter.AddAB(dps[i], new ABAsset(dps[i]));
-                        CompressVO compressVO = new CompressVO(dps[i],parentUrl);
+                        CompressVO compressVO = new CompressVO(dps[i],parentUrl,null);
                         _compressvoList.Add(pathGUId, compressVO);
                         LoadCompress(pathGUId);
                     }
@@ -403,7 +403,7 @@ namespace GameFrameWork
             if (compressVO.isDependencies == false)
             {
                 ABAsset dpsAsset = _abAdapter.GetAB(compressVO.pathGUId);
-                dpsAsset.InitAssetData();
+                dpsAsset.InitAssetData(null, null);
                 dpsAsset.SetIsDependencies(compressVO.isDependencies);
                 dpsAsset.childList = compressVO.childList;
                 for (int i = 0; i < compressVO.parms.Count; i++)
@@ -434,12 +434,12 @@ namespace GameFrameWork
                 ABAsset abAsset = _abAdapter.GetAB(pathGUId);
                 abAsset.isDiscard = false;
 
-                abAsset.InitAssetData();
+                abAsset.InitAssetData(null, null);
                 abAsset.SetIsDependencies(true);
             }
             else
             {
-                ABAsset shareAsset = new ABAsset(pathGUId, true);
+                ABAsset shareAsset = new ABAsset(pathGUId, true, null);
                 _abAdapter.AddAB(pathGUId, shareAsset);
             }
             ABAsset dpsAsset = _abAdapter.GetAB(pathGUId);

@@ -1,0 +1,10 @@
+namespace GameFrameWork
+{
+    /// <summary>
+    /// What a failed asynchronous download reports with its error event.
+    /// </summary>
+    public class AsynErrorVO
+    {
+        public string msg;
+    }
+}

@@ -1,0 +1,22 @@
+using GameFrameWork;
+
+/// <summary>
+/// The smallest GameManager, for the download queue's repair of a broken Lua package, until
+/// GameManager.cs joins the build (the start issue): delete this file then. Until then the restart
+/// is only logged.
+/// </summary>
+public class GameManager
+{
+    public static readonly GameManager instance = new GameManager();
+
+    public void BtnFixGame()
+    {
+        PersistentFileUtil.DeleteFile(PathData.URL_FIXGAME_FILE);
+        PersistentFileUtil.WriteFile(PathData.URL_FIXGAME_FILE, "fixgame");
+    }
+
+    public void RestartGame()
+    {
+        LogManager.instance.LogWarning("重启游戏");
+    }
+}
