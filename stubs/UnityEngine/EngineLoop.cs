@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's player loop. The host (the example, or a test) calls RunFrame
 // once a frame, and SendApplicationPause / Quit when the application is paused or closed. A frame
-// sends Start, Update, resumes coroutines, sends LateUpdate, then carries out the pending Destroy
-// calls. Messages are found by reflection, private ones included; an exception in one message is
-// logged and the loop goes on.
+// sends Start, Update, resumes coroutines, sends LateUpdate, renders the cameras, then carries out
+// the pending Destroy calls. Messages are found by reflection, private ones included; an exception
+// in one message is logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +40,7 @@ namespace UnityEngine
             SendToActive("Update");
             ResumeCoroutines();
             SendToActive("LateUpdate");
+            Camera.RenderAll();
             DestroyPending();
         }
 
@@ -105,23 +106,7 @@ namespace UnityEngine
         /// <summary>Calls the named message on the behaviour if its class declares it; one returning IEnumerator runs as a coroutine.</summary>
         internal static void Send(MonoBehaviour target, string message, params object[] args)
         {
-            Type type = target.GetType();
-            string key = type.AssemblyQualifiedName + ":" + message;
-            if (!_messages.TryGetValue(key, out MethodInfo method))
-            {
-                for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                {
-                    foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    {
-                        if (candidate.Name == message && candidate.GetParameters().Length == args.Length)
-                        {
-                            method = candidate;
-                            break;
-                        }
-                    }
-                }
-                _messages[key] = method;
-            }
+            MethodInfo method = FindMessage(target.GetType(), message, args.Length);
             if (method == null)
             {
                 return;
@@ -138,6 +123,28 @@ namespace UnityEngine
             {
                 Debug.LogException(e.InnerException ?? e);
             }
+        }
+
+        /// <summary>The message method the behaviour's class or a base declares with that many parameters, or null.</summary>
+        internal static MethodInfo FindMessage(Type type, string message, int count)
+        {
+            string key = type.AssemblyQualifiedName + ":" + message + ":" + count;
+            if (!_messages.TryGetValue(key, out MethodInfo method))
+            {
+                for (Type t = type; method == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (candidate.Name == message && candidate.GetParameters().Length == count)
+                        {
+                            method = candidate;
+                            break;
+                        }
+                    }
+                }
+                _messages[key] = method;
+            }
+            return method;
         }
 
         /// <summary>Brings one component up to date with its object's state: Awake once the object is active, then OnEnable or OnDisable.</summary>

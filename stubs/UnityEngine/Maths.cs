@@ -216,6 +216,40 @@ namespace UnityEngine
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
+        /// <summary>The rotation that turns the z axis to forward with the y axis kept as near world up as it can be.</summary>
+        public static Quaternion LookRotation(Vector3 forward)
+        {
+            Vector3 f = forward.normalized;
+            if (f == Vector3.zero)
+            {
+                return identity;
+            }
+            Vector3 r = Vector3.Cross(new Vector3(0f, 1f, 0f), f).normalized;
+            if (r == Vector3.zero)
+            {
+                r = new Vector3(1f, 0f, 0f);
+            }
+            Vector3 u = Vector3.Cross(f, r);
+            float trace = r.x + u.y + f.z;
+            if (trace > 0f)
+            {
+                float s = Mathf.Sqrt(trace + 1f) * 2f;
+                return new Quaternion((u.z - f.y) / s, (f.x - r.z) / s, (r.y - u.x) / s, 0.25f * s);
+            }
+            if (r.x > u.y && r.x > f.z)
+            {
+                float s = Mathf.Sqrt(1f + r.x - u.y - f.z) * 2f;
+                return new Quaternion(0.25f * s, (u.x + r.y) / s, (f.x + r.z) / s, (u.z - f.y) / s);
+            }
+            if (u.y > f.z)
+            {
+                float s = Mathf.Sqrt(1f + u.y - r.x - f.z) * 2f;
+                return new Quaternion((u.x + r.y) / s, 0.25f * s, (f.y + u.z) / s, (f.x - r.z) / s);
+            }
+            float t = Mathf.Sqrt(1f + f.z - r.x - u.y) * 2f;
+            return new Quaternion((f.x + r.z) / t, (f.y + u.z) / t, 0.25f * t, (r.y - u.x) / t);
+        }
+
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(

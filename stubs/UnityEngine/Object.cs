@@ -170,6 +170,7 @@ namespace UnityEngine
             GameObject clone = new GameObject(source.name, false);
             clone.activeSelfValue = source.activeSelf;
             clone.layer = source.layer;
+            clone.tag = source.tag;
             map[source] = clone;
             Transform sourceTransform = source.transform;
             clone.transform.localPosition = sourceTransform.localPosition;

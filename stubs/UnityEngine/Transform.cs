@@ -118,6 +118,15 @@ namespace UnityEngine
             set { localPosition = _parent == null ? value : _parent.InverseTransformPoint(value); }
         }
 
+        /// <summary>Turns the forward (z) axis towards a world point, keeping up near world up.</summary>
+        public void LookAt(Vector3 worldPosition)
+        {
+            if (worldPosition != position)
+            {
+                rotation = Quaternion.LookRotation(worldPosition - position);
+            }
+        }
+
         public Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);

@@ -1,0 +1,267 @@
+// Stand-in for the Unity engine's rendering types (Mesh, MeshFilter, MeshRenderer, Material, Shader,
+// Texture, Texture2D, RenderTexture, Sprite, Graphics). Nothing is drawn: meshes, materials and
+// renderers hold their data; a texture holds its pixels, and Graphics.Blit copies them (a material
+// pass copies them as they are, as no shader runs).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class Mesh : Object
+    {
+        private Vector3[] _vertices = new Vector3[0];
+        private Vector2[] _uv = new Vector2[0];
+        private int[] _triangles = new int[0];
+        private Color[] _colors = new Color[0];
+
+        // As in the engine, each array is copied in and out: a change to an array read from the
+        // mesh shows only once it is assigned back.
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])_vertices.Clone(); }
+            set { _vertices = (Vector3[])value.Clone(); }
+        }
+
+        public Vector2[] uv
+        {
+            get { return (Vector2[])_uv.Clone(); }
+            set { _uv = (Vector2[])value.Clone(); }
+        }
+
+        public int[] triangles
+        {
+            get { return (int[])_triangles.Clone(); }
+            set { _triangles = (int[])value.Clone(); }
+        }
+
+        public Color[] colors
+        {
+            get { return (Color[])_colors.Clone(); }
+            set { _colors = (Color[])value.Clone(); }
+        }
+
+        public void Clear()
+        {
+            _vertices = new Vector3[0];
+            _uv = new Vector2[0];
+            _triangles = new int[0];
+            _colors = new Color[0];
+        }
+    }
+
+    public sealed class MeshFilter : Component
+    {
+        [SerializeField]
+        private Mesh _mesh;
+        private Mesh _own;
+
+        /// <summary>
+        /// This filter's own mesh: an empty one when it has none, and a copy of a mesh it shares
+        /// with another filter (a clone shares its template's) on first use.
+        /// </summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (_mesh == null || !ReferenceEquals(_mesh, _own))
+                {
+                    _own = _mesh == null ? new Mesh() : Instantiate(_mesh);
+                    _mesh = _own;
+                }
+                return _mesh;
+            }
+            set
+            {
+                _mesh = value;
+                _own = value;
+            }
+        }
+    }
+
+    public sealed class MeshRenderer : Component
+    {
+        public Material sharedMaterial;
+        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
+        public bool receiveShadows = true;
+        public Rendering.LightProbeUsage lightProbeUsage = Rendering.LightProbeUsage.BlendProbes;
+        public Rendering.ReflectionProbeUsage reflectionProbeUsage = Rendering.ReflectionProbeUsage.BlendProbes;
+    }
+
+    public class Material : Object
+    {
+        private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
+
+        public Material(Shader shader)
+        {
+            this.shader = shader;
+        }
+
+        public Shader shader { get; set; }
+
+        /// <summary>The passes of its shader; no shader runs here, so one unless the host sets it.</summary>
+        public int passCount { get; set; } = 1;
+
+        public void SetFloat(string name, float value)
+        {
+            _floats[name] = value;
+        }
+    }
+
+    public sealed class Shader : Object
+    {
+        private static readonly Dictionary<string, int> _ids = new Dictionary<string, int>();
+        private static readonly Dictionary<int, Vector4> _globalVectors = new Dictionary<int, Vector4>();
+
+        private Shader()
+        {
+        }
+
+        /// <summary>There are no shader files: every name is found.</summary>
+        public static Shader Find(string name)
+        {
+            return new Shader { name = name };
+        }
+
+        public static int PropertyToID(string name)
+        {
+            if (!_ids.TryGetValue(name, out int id))
+            {
+                id = _ids.Count + 1;
+                _ids[name] = id;
+            }
+            return id;
+        }
+
+        public static void SetGlobalVector(int nameID, Vector4 value)
+        {
+            _globalVectors[nameID] = value;
+        }
+
+        public static Vector4 GetGlobalVector(string name)
+        {
+            _globalVectors.TryGetValue(PropertyToID(name), out Vector4 value);
+            return value;
+        }
+    }
+
+    public enum FilterMode
+    {
+        Point = 0,
+        Bilinear = 1,
+        Trilinear = 2
+    }
+
+    public class Texture : Object
+    {
+        internal Color[] pixels;
+        public FilterMode filterMode = FilterMode.Bilinear;
+
+        internal Texture(int width, int height)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        public int width { get; private set; }
+
+        public int height { get; private set; }
+
+        /// <summary>The pixel at (x, y) from the bottom left; clear while the texture holds none.</summary>
+        public Color GetPixel(int x, int y)
+        {
+            return pixels == null ? new Color(0f, 0f, 0f, 0f) : pixels[y * width + x];
+        }
+
+        internal void Fill(Color color)
+        {
+            pixels = new Color[width * height];
+            for (int i = 0; i < pixels.Length; i++)
+            {
+                pixels[i] = color;
+            }
+        }
+    }
+
+    public sealed class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) : base(width, height)
+        {
+        }
+    }
+
+    public sealed class RenderTexture : Texture
+    {
+        public RenderTexture(int width, int height, int depth) : base(width, height)
+        {
+        }
+
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
+        {
+            return new RenderTexture(width, height, depthBuffer);
+        }
+
+        public static void ReleaseTemporary(RenderTexture temp)
+        {
+            temp.Release();
+        }
+
+        /// <summary>True once something is drawn into it, until Release frees its pixels.</summary>
+        public bool IsCreated()
+        {
+            return pixels != null;
+        }
+
+        public void Release()
+        {
+            pixels = null;
+        }
+    }
+
+    public sealed class Sprite : Object
+    {
+        internal Sprite()
+        {
+        }
+    }
+
+    public static class Graphics
+    {
+        /// <summary>Copies source into dest, scaled to dest's size; a null dest is the screen, which keeps nothing.</summary>
+        public static void Blit(Texture source, RenderTexture dest, Material mat = null, int pass = -1)
+        {
+            if (dest == null)
+            {
+                return;
+            }
+            Color[] copy = new Color[dest.width * dest.height];
+            for (int y = 0; source != null && source.pixels != null && y < dest.height; y++)
+            {
+                for (int x = 0; x < dest.width; x++)
+                {
+                    copy[y * dest.width + x] = source.GetPixel(x * source.width / dest.width, y * source.height / dest.height);
+                }
+            }
+            dest.pixels = copy;
+        }
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum ShadowCastingMode
+    {
+        Off = 0,
+        On = 1
+    }
+
+    public enum LightProbeUsage
+    {
+        Off = 0,
+        BlendProbes = 1
+    }
+
+    public enum ReflectionProbeUsage
+    {
+        Off = 0,
+        BlendProbes = 1
+    }
+}
