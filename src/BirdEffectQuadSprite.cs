@@ -6,11 +6,6 @@ using UnityEngine;
 /// </summary>
 public class BirdEffectQuadSprite : WorldMapBaseQuad
 {
-	/// <summary>
-	/// Parsed sheet configs are shared by every instance and keyed by material name, so two packs
-	/// with the same material name share one config.
-	/// </summary>
-	static Hashtable configTable = new Hashtable();
 	public GameObject TexturePackPrefab;
 	public int PixelsPreUnit = 128;
 	public Vector2 SourceOrigin = Vector2.zero;

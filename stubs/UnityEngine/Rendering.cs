@@ -204,12 +204,6 @@ namespace UnityEngine
             temp.Release();
         }
 
-        /// <summary>True once something is drawn into it, until Release frees its pixels.</summary>
-        public bool IsCreated()
-        {
-            return pixels != null;
-        }
-
         public void Release()
         {
             pixels = null;
