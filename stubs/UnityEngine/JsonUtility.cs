@@ -109,7 +109,7 @@ namespace UnityEngine
                 }
                 else if (field.GetValue(obj) == null && field.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(field.FieldType))
                 {
-                    field.SetValue(obj, ElementType(field.FieldType) != null ? ReadValue(field.FieldType, default(JsonElement), depth + 1) : Create(field.FieldType));
+                    field.SetValue(obj, ReadValue(field.FieldType, default(JsonElement), depth + 1));
                 }
             }
             (obj as ISerializationCallbackReceiver)?.OnAfterDeserialize();
