@@ -43,7 +43,7 @@ public class Lua_GameFrameWork_LuaSamePropertyObjectUtil : LuaObject {
             // Declared as object, so any value passes here; CopyObjToLuaTable then picks the path
             // by runtime type name.
             checkType<object>(l, 1, out source);
-            LuaTable result = LuaSamePropertyObjectUtil.CopyObjToLuaTable(source);
+            object result = LuaSamePropertyObjectUtil.CopyObjToLuaTable(source);
             pushValue(l, true);
             pushValue(l, result);
             return 2;

@@ -3,7 +3,6 @@ using System.Collections;
 using SLua;
 using System;
 using System.Reflection;
-using UnityEngine.EventSystems;
 using GameFrameWork;
 namespace GameFrameWork {
     /// <summary>
@@ -31,7 +30,7 @@ namespace GameFrameWork {
         /// so any type whose name contains one of these strings takes that branch. A null obj
         /// throws at GetType.
         /// </summary>
-        public static LuaTable CopyObjToLuaTable(object obj) {
+        public static object CopyObjToLuaTable(object obj) {
             string typeStr = obj.GetType().ToString();
 
             if (typeStr.IndexOf("System.Collections.Hashtable") > -1) {
@@ -47,7 +46,7 @@ namespace GameFrameWork {
                 typeStr.IndexOf("System.Int32") > -1||
                 typeStr.IndexOf("System.Int64") > -1||
                 typeStr.IndexOf("System.Boolean")>-1) {
-                return obj as LuaTable;
+                return obj;
             }
             // Every type not named above is copied member by member as a plain object.
             LuaTable luaTab = CopyClassToLuaTable(obj);
@@ -130,12 +129,13 @@ namespace GameFrameWork {
                     LuaTable newTable = new LuaTable();
                     Lua.Instance.L.newtable(newTable);
                     foreach (var item in (LuaTable)kv.value) {
-                        Lua.Instance.L.pushObjectOrNil(CopyLuaTableToObj(item.key as LuaTable));
-                        Lua.Instance.L.pushObjectOrNil(CopyLuaTableToObj(item.value as LuaTable));
+                        Lua.Instance.L.pushObjectOrNil(item.key);
+                        Lua.Instance.L.pushObjectOrNil(item.value is LuaTable ? CopyLuaTableToObj((LuaTable)item.value) : item.value);
                         Lua.Instance.L.lua_settable(-3);
                     }
-                    Lua.Instance.L.pushObjectOrNil(CopyLuaTableToObj(kv.key as LuaTable));
-                    Lua.Instance.L.pushObjectOrNil(CopyLuaTableToObj(newTable));
+                    newTable.unref();
+                    Lua.Instance.L.pushObjectOrNil(kv.key);
+                    Lua.Instance.L.pushObjectOrNil(newTable);
                     Lua.Instance.L.lua_settable(-3);
                 }
             }

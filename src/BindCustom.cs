@@ -1,0 +1,15 @@
+using System;
+
+/// <summary>The game's binder list: each generated Lua binding's reg, parents before children, as Lua starts.</summary>
+public class BindCustom
+{
+    public static Action<IntPtr>[] GetBindList()
+    {
+        return new Action<IntPtr>[]
+        {
+            Lua_GameFrameWork_LuaSamePropertyObjectUtil.reg,
+            Lua_GameFrameWork_PersistentFileUtil.reg,
+            Lua_GameFrameWork_PingManager.reg,
+        };
+    }
+}

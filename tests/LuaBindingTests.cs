@@ -1,0 +1,178 @@
+using System;
+using System.Collections;
+using System.IO;
+using GameFrameWork;
+using SLua;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>Scripts reach the bound classes by their short names, and the rest by reflection.</summary>
+    public class LuaBindingTests : LuaScripts
+    {
+        [Fact]
+        public void ScriptsWriteReadAndDeletePersistentFilesAsTextOrBytes()
+        {
+            LuaTable r = RunTable(@"
+PersistentFileUtil.InitDirectory()
+PersistentFileUtil.WriteFile('Text/a.txt', 'hello')
+local bytes = PersistentFileUtil.ReadFileByte('Text/a.txt')
+PersistentFileUtil.WriteFile('Text/b.bytes', bytes)
+PersistentFileUtil.WriteFileStream('Text/c.txt', 'abcdef', 1, 3)
+PersistentFileUtil.WriteFileStream('Text/d.txt', {72, 73}, 0, 2)
+local r = {b = PersistentFileUtil.ReadFile('Text/b.bytes'), c = PersistentFileUtil.ReadFile('Text/c.txt'), d = PersistentFileUtil.ReadFile('Text/d.txt'),
+    len = bytes.Length, path = PersistentFileUtil.GetPersistentFilePath('Text/a.txt')}
+PersistentFileUtil.DeleteFile('Text/a.txt')
+r.gone = not PersistentFileUtil.IsExistFile('Text/a.txt')
+r.ok, r.err = pcall(PersistentFileUtil.WriteFile, 'Text/e.txt', 1)
+return r");
+            Assert.Equal("hello", r["b"]);
+            Assert.Equal("bcd", r["c"]);
+            Assert.Equal("HI", r["d"]);
+            Assert.Equal(5.0, r["len"]);
+            Assert.Equal(PersistentFileUtil.GetPersistentFilePath("Text/a.txt"), r["path"]);
+            Assert.Equal(true, r["gone"]);
+            Assert.Equal(false, r["ok"]);
+            Assert.Contains("No matched override function to call", (string)r["err"]);
+        }
+
+        [Fact]
+        public void ScriptSetsPingManagerInstanceAndPingsThisMachine()
+        {
+            LuaTable r = RunTable(@"
+local go = Slua.GetClass('UnityEngine.GameObject')('ping')
+PingManager.instance = go:AddComponent(PingManager)
+PingManager.instance:StartGetIp('127.0.0.1')
+local vo = PingManager.instance:GetPingVO()
+return {ip = vo.ip, ms = vo.ms, valid = vo.isvalide, same = PingManager.instance == go:GetComponent(PingManager)}");
+            Assert.Equal("127.0.0.1", r["ip"]);
+            Assert.Equal(1.0, r["valid"]);
+            Assert.InRange((double)r["ms"], 0, 4000);
+            Assert.Equal(true, r["same"]);
+            Assert.NotNull(PingManager.instance);
+        }
+
+        [Fact]
+        public void ScriptsCopyCSharpDataIntoTablesAndTablesIntoNewTables()
+        {
+            LuaTable fns = RunTable(@"
+return {
+    toLua = function(h, list, obj)
+        return {t = LuaSamePropertyObjectUtil.CopyHashtableToLuaTable(h), l = LuaSamePropertyObjectUtil.CopyArrayListToLuaTable(list),
+            o = LuaSamePropertyObjectUtil.CopyClassToLuaTable(obj), plain = LuaSamePropertyObjectUtil.CopyObjToLuaTable(5)}
+    end,
+    fromLua = function()
+        local src = {row = {x = 1, y = 's', sub = {z = {w = 2}}}, skip = 5}
+        local r = LuaSamePropertyObjectUtil.CopyLuaTableToObj(src)
+        return {r = r, fresh = r.row ~= src.row}
+    end}");
+            PingVO vo = new PingVO("1.2.3.4");
+            vo.ms = 5;
+            LuaTable r = (LuaTable)((LuaFunction)fns["toLua"]).call(
+                new Hashtable { { "a", 1 }, { "b", "x" }, { "n", new Hashtable { { "c", true } } } }, new ArrayList { 1, "y" }, vo);
+            LuaTable t = (LuaTable)r["t"];
+            Assert.Equal(1.0, t["a"]);
+            Assert.Equal("x", t["b"]);
+            Assert.Equal(true, ((LuaTable)t["n"])["c"]);
+            Assert.Equal(1.0, ((LuaTable)r["l"])[1]);
+            Assert.Equal("y", ((LuaTable)r["l"])[2]);
+            Assert.Equal("1.2.3.4", ((LuaTable)r["o"])["ip"]);
+            Assert.Equal(5.0, ((LuaTable)r["o"])["ms"]);
+            Assert.Equal(5.0, r["plain"]);
+
+            LuaTable back = (LuaTable)((LuaFunction)fns["fromLua"]).call();
+            LuaTable row = (LuaTable)((LuaTable)back["r"])["row"];
+            Assert.Equal(1.0, row["x"]);
+            Assert.Equal("s", row["y"]);
+            Assert.Equal(2.0, ((LuaTable)((LuaTable)row["sub"])["z"])["w"]);
+            Assert.Null(((LuaTable)back["r"])["skip"]);
+            Assert.Equal(true, back["fresh"]);
+        }
+
+        [Fact]
+        public void AFailureInCSharpBecomesALuaErrorAndALuaErrorGivesCSharpNull()
+        {
+            LuaTable r = RunTable(@"
+local function err(f) local ok, msg = pcall(f) return msg end
+local manager = Slua.GetClass('UnityEngine.GameObject')('p'):AddComponent(PingManager)
+Bad = {f = function() error('bad data') end}
+return {
+    arg = err(function() PersistentFileUtil.GetPersistentFilePath({}) end),
+    setter = err(function() PingManager.instance = 5 end),
+    self = err(function() manager.GetPingVO() end),
+    thrown = err(function() LuaSamePropertyObjectUtil.CopyObjToLuaTable(nil) end),
+    missing = err(function() Slua.GetClass('GameFrameWork.EventManager').instance:Nope() end),
+    noclass = err(function() Slua.GetClass('No.Such') end),
+    nomodule = err(function() require('LuaScript.Missing') end)}");
+            Assert.Contains("argument 1: String expected, got table", (string)r["arg"]);
+            Assert.Contains("argument 2: PingManager expected, got number", (string)r["setter"]);
+            Assert.Contains("object expected for self", (string)r["self"]);
+            Assert.Contains("Object reference not set", (string)r["thrown"]);
+            Assert.Contains("method 'Nope'", (string)r["missing"]);
+            Assert.Contains("no class No.Such", (string)r["noclass"]);
+            Assert.Contains("no script 'LuaScript/Missing.lua'", (string)r["nomodule"]);
+
+            GameGlobalData.instance.initLuaData();
+            Assert.Null(GameGlobalData.instance.callLuaFun("Bad", "f"));
+        }
+
+        [Fact]
+        public void ValuesConvertBothWays()
+        {
+            LuaTable r = RunTable(@"
+local go = Slua.GetClass('UnityEngine.GameObject')('v')
+go.transform.localPosition = {x = 1, y = 2, z = 3}
+local h = Slua.GetClass('System.Collections.Hashtable')()
+h.k = 'v'
+local keys = 0
+for k, v in pairs(h) do keys = keys + 1 end
+return {y = go.transform.localPosition.y, count = h.Count, n = #h, keys = keys,
+    f = math.type(Slua.GetClass('UnityEngine.Time').timeScale), i = math.type(h.Count), nothing = go.nothing, hash = h}");
+            Assert.Equal(2.0, r["y"]);
+            Assert.Equal(1.0, r["count"]);
+            Assert.Equal(1.0, r["n"]);
+            Assert.Equal(1.0, r["keys"]);
+            Assert.Equal("float", r["f"]);
+            Assert.Equal("integer", r["i"]);
+            Assert.Null(r["nothing"]);
+            Assert.Equal("v", ((Hashtable)r["hash"])["k"]);
+        }
+
+        [Fact]
+        public void LuaFunctionsBecomeDelegatesAndDelegatesAreCalledFromLua()
+        {
+            LuaTable r = RunTable(@"
+local EventManager = Slua.GetClass('GameFrameWork.EventManager')
+local got = {}
+local function handler(self, type, parms) got[#got + 1] = type .. ':' .. tostring(parms[0]) end
+local data = EventManager.instance:AddHandler('LUA_EVENT', handler)
+EventManager.instance:SendEvent('LUA_EVENT', nil, 'a')
+EventManager.instance:DelHandler('LUA_EVENT', data)
+EventManager.instance:SendEvent('LUA_EVENT', nil, 'b')
+return {got = table.concat(got, ','), handler = handler}");
+            Assert.Equal("LUA_EVENT:a", r["got"]);
+            Assert.IsType<LuaFunction>(r["handler"]);
+        }
+
+        [Fact]
+        public void StaticMembersLiveOnTheClassAndInstanceMembersOnEachObject()
+        {
+            LuaTable r = RunTable(@"
+local LuaManager = Slua.GetClass('GameFrameWork.LuaManager')
+LuaManager.socketResponseCount = 3
+PingManager.TIMEOUT = 1500
+local a = Slua.GetClass('UnityEngine.GameObject')('a'):AddComponent(PingManager)
+local b = Slua.GetClass('UnityEngine.GameObject')('b'):AddComponent(PingManager)
+a.updateTime = 12
+return {a = a.updateTime, b = b.updateTime, timeout = PingManager.TIMEOUT, count = LuaManager.socketResponseCount}");
+            Assert.Equal(3, LuaManager.socketResponseCount);
+            Assert.Equal(1500.0, PingManager.TIMEOUT);
+            Assert.Equal(12.0, r["a"]);
+            Assert.Equal(0.0, r["b"]);
+            Assert.Equal(1500.0, r["timeout"]);
+            Assert.Equal(3.0, r["count"]);
+            LuaManager.socketResponseCount = 10;
+            PingManager.TIMEOUT = 4000;
+        }
+    }
+}
