@@ -90,6 +90,90 @@ return {
         }
 
         [Fact]
+        public void ScriptTunesADynamicBone()
+        {
+            LuaTable r = RunTable(@"
+local go = Slua.GetClass('UnityEngine.GameObject')('bone')
+local bone = go:AddComponent(DynamicBone)
+bone.m_Damping = 0.25
+bone.m_Gravity = {x = 0, y = -1, z = 0}
+bone.m_FreezeAxis = 2
+bone.m_Root = go.transform
+bone:SetWeight(0.5)
+return {bone = bone, weight = bone:GetWeight(), axis = bone.m_FreezeAxis, gravity = bone.m_Gravity.y, root = bone.m_Root == go.transform}");
+            DynamicBone bone = (DynamicBone)r["bone"];
+            Assert.Equal(0.25f, bone.m_Damping);
+            Assert.Equal(-1f, bone.m_Gravity.y);
+            Assert.Equal(DynamicBone.FreezeAxis.Y, bone.m_FreezeAxis);
+            Assert.Same(bone.transform, bone.m_Root);
+            Assert.Equal(0.5f, bone.GetWeight());
+            Assert.Equal(0.5, r["weight"]);
+            Assert.Equal(2.0, r["axis"]);
+            Assert.Equal(-1.0, r["gravity"]);
+            Assert.Equal(true, r["root"]);
+        }
+
+        [Fact]
+        public void ScriptSetsPostProcessingFlagsProfileVignetteAndItsCallback()
+        {
+            LuaTable r = RunTable(@"
+local fx = Slua.GetClass('UnityEngine.GameObject')('cam'):AddComponent(WFX_PostProcessingBehaviour)
+WFX_PostProcessingBehaviour.isOpenProcess = true
+WFX_PostProcessingBehaviour.customScale = 0.5
+fx.isVignetteEndable = true
+fx.customWidth = 640
+fx.profile = WFX_PostProcessingProfile()
+local settings = fx.profile.vignette.settings
+settings.intensity = 0.9
+settings.mode = 1
+settings.center = {x = 0.25, y = 0.75}
+fx.profile.vignette.settings = settings
+local changed = fx.profile.vignette.settings
+local calls = 0
+local function onChange() calls = calls + 1 end
+fx.OnRenderTextureChange = {'+=', onChange}
+return {fx = fx, intensity = changed.intensity, mode = changed.mode, cx = changed.center.x, default = WFX_VignetteModelSettings.defaultSettings.intensity,
+    reset = function() fx.profile.vignette:Reset() end, calls = function() return calls end,
+    remove = function() fx.OnRenderTextureChange = {'-=', onChange} end}");
+            UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour fx = (UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour)r["fx"];
+            Assert.True(UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour.isOpenProcess);
+            Assert.Equal(0.5f, UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour.customScale);
+            Assert.True(fx.isVignetteEndable);
+            Assert.Equal(640, fx.customWidth);
+            Assert.Equal(0.9f, fx.profile.vignette.settings.intensity);
+            Assert.Equal(0.9f, (float)(double)r["intensity"]);
+            Assert.Equal(1.0, r["mode"]);
+            Assert.Equal(0.25, r["cx"]);
+            Assert.Equal(0.45f, (float)(double)r["default"]);
+            ((LuaFunction)r["reset"]).call();
+            Assert.Equal(0.45f, fx.profile.vignette.settings.intensity);
+
+            fx.OnRenderTextureChange();
+            Assert.Equal(1.0, ((LuaFunction)r["calls"]).call());
+            ((LuaFunction)r["remove"]).call();
+            Assert.Null(fx.OnRenderTextureChange);
+            UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour.isOpenProcess = false;
+            UnityEngine.WFX_PostProcessing.WFX_PostProcessingBehaviour.customScale = 1f;
+        }
+
+        [Fact]
+        public void ScriptMakesAWaterWaveAndStartsIt()
+        {
+            LuaTable r = RunTable(@"
+local w = WaterWaveEffect()
+w.waveSpeed = 2
+w.waveWidth = 0.5
+w:Wave({x = 0.25, y = 0.75, z = 0}, true)
+return {w = w, speed = w.waveSpeed, ignore = w.isIgnoreTimeScale}");
+            WaterWaveEffect wave = (WaterWaveEffect)r["w"];
+            Assert.Equal(2f, wave.waveSpeed);
+            Assert.Equal(0.5f, wave.waveWidth);
+            Assert.True(wave.isIgnoreTimeScale);
+            Assert.Equal(2.0, r["speed"]);
+            Assert.Equal(true, r["ignore"]);
+        }
+
+        [Fact]
         public void AFailureInCSharpBecomesALuaErrorAndALuaErrorGivesCSharpNull()
         {
             LuaTable r = RunTable(@"

@@ -89,6 +89,7 @@ namespace UnityEngine
     public class Material : Object
     {
         private readonly Dictionary<string, float> _floats = new Dictionary<string, float>();
+        private readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
 
         public Material(Shader shader)
         {
@@ -103,6 +104,23 @@ namespace UnityEngine
         public void SetFloat(string name, float value)
         {
             _floats[name] = value;
+        }
+
+        public float GetFloat(string name)
+        {
+            _floats.TryGetValue(name, out float value);
+            return value;
+        }
+
+        public void SetVector(string name, Vector4 value)
+        {
+            _vectors[name] = value;
+        }
+
+        public Vector4 GetVector(string name)
+        {
+            _vectors.TryGetValue(name, out Vector4 value);
+            return value;
         }
     }
 
