@@ -835,7 +835,7 @@ namespace GameFrameWork
 				{
 					string childPath = childList[i];
 					//检测数据存在
-					if( !AssetManager.HasAB(childPath) ){return;}//释放多次出现问题
+					if( !AssetManager.HasAB(childPath) ){continue;}//释放多次出现问题
 					//开始删除
 					ABAsset childABa = AssetManager.GetAB(childPath);
 					//如果子资源没有其他父资源的话，父资源那里记录的父原始资源的元素个数要减去一个，如果没有元素(删除)

@@ -693,7 +693,9 @@ namespace GameFrameWork
         /// <returns></returns>
         public static System.Object GetAssetsByPath(string pathName)
         {
-            ABAsset aBAsset = GetAB(pathName);
+            string path = pathName.Contains(PathData.URL_RESOURCES) ? pathName : PathData.URL_RESOURCES + "/" + pathName;
+            ResVO resVO = GameVersion.instance.GetResVOByResourcePath(TypeAB.isOneFile(path) ? path : TypeAB.GetFileABPath(path));
+            ABAsset aBAsset = resVO == null ? null : GetAB(resVO.realPath);
             // Only bundles that are fully loaded and not discarded are read. Anything still
             // loading yields null rather than waiting.
             if(aBAsset == null || aBAsset.isDiscard || aBAsset.abState != ABAsset.ABState.LoadOk)

@@ -13,10 +13,13 @@ namespace GameFrameWork
     {
         public static readonly DecompressionAndWriteFileUtil instance = new DecompressionAndWriteFileUtil();
 
-        /// <summary>Unpacks the zip shipped for resVO in StreamingAssets (resVO.pathGuid).</summary>
+        /// <summary>
+        /// Unpacks a zipped bundle shipped in StreamingAssets, in the bundle folder under its guid
+        /// name (where ResVO.isStreamingFile finds it).
+        /// </summary>
         public void AddDecompressFile(ResVO resVO, Action<string, ResVO> callback)
         {
-            Install(File.ReadAllBytes(StreamingFileUtil.GetWWWStreamFilePath(resVO.pathGuid)), resVO, true);
+            Install(File.ReadAllBytes(StreamingFileUtil.GetWWWStreamFilePath(PathData.URL_UNCOMPRESS_ASSET + "/" + resVO.guidName)), resVO, true);
             callback(resVO.guidName, resVO);
         }
 

@@ -481,7 +481,7 @@ namespace GameFrameWork
         /// <param name="parm">回调参数</param>
         private void AddABAsset(string pathGUId, string assetName, string name, string[] list, Action<object, object> action, object parm,bool isABPackage = false)
         {
-            ABAsset abAsset = new ABAsset(pathGUId);
+            ABAsset abAsset = new ABAsset(pathGUId, false, null);
             abAsset.isABPackage = isABPackage;
             abAsset.childList = list;
             _abAdapter.AddAB(pathGUId, abAsset);
