@@ -260,15 +260,41 @@ namespace Program.Tests
         [Fact]
         public void AZippedShippedBundleIsUnpackedBeforeItLoads()
         {
-            ShipBundles("Atlas;Font;Icons;LuaScript");
+            ShipBundles("Font;Icons;LuaScript");
             Ship("panel.assetbundles", Zip("panel.assetbundles", Zip("Panel.prefab", PANEL_JSON)));
+            Ship("atlas.assetbundles", Zip("atlas.assetbundles", Zip("a.txt", "atlas")));
             object loaded = null;
             AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded = go, null);
             RunFrames(4);
             Assert.Equal("Panel", Assert.IsType<GameObject>(loaded).name);
-            string installed = PathData.URL_UNCOMPRESS_ASSET + "/panel.assetbundles";
-            Assert.True(PersistentFileUtil.IsExistFile(installed));
-            Assert.True(AssetManager.HasAB(PersistentFileUtil.GetPersistentFilePath(installed)));
+            foreach (string guidName in new[] { "panel.assetbundles", "atlas.assetbundles" })
+            {
+                string installed = PathData.URL_UNCOMPRESS_ASSET + "/" + guidName;
+                Assert.True(PersistentFileUtil.IsExistFile(installed));
+                Assert.True(AssetManager.HasAB(PersistentFileUtil.GetPersistentFilePath(installed)));
+            }
+        }
+
+        [Fact]
+        public void TheInstalledVersionIsUsedUntilTheAppShipsNewerResources()
+        {
+            ShipBundles();
+            Assert.True(GameVersion.instance.IsNewApp());
+            WriteResource(GameVersion.VERSION_TIME_NAME, "2020-01-02 10:00");
+            string installed = PathData.URL_UNCOMPRESS_ASSET + "/" + GameVersion.VERSION_NAME;
+            PersistentFileUtil.WriteFile(installed, "{\"abList\":[" + Entry("UI/Panel.prefab", "panel2") + "]}");
+            PersistentFileUtil.WriteFile(PathData.URL_UNCOMPRESS_ASSET + "/" + GameVersion.VERSION_TIME_NAME, "2020-01-02 11:00");
+            GameVersion.instance.InitGameVersionConfig(false);
+            Assert.False(GameVersion.instance.IsNewApp());
+            Assert.Equal("2020-01-02 11:00", GameVersion.instance.curVersionTime);
+            Assert.Equal("panel2.assetbundles", GameVersion.instance.GetGuidName("Assets/ResourcesData/UI/Panel.prefab"));
+            Assert.Equal("panel.assetbundles", GameVersion.instance.GetStreamResVO("Assets/ResourcesData/UI/Panel.prefab").guidName);
+
+            PersistentFileUtil.WriteFile(PathData.URL_UNCOMPRESS_ASSET + "/" + GameVersion.VERSION_TIME_NAME, "2020-01-01 11:00");
+            GameVersion.instance.InitGameVersionConfig(false);
+            Assert.True(GameVersion.instance.IsNewApp());
+            Assert.Equal("2020-01-02 10:00", GameVersion.instance.curVersionTime);
+            Assert.Equal("panel.assetbundles", GameVersion.instance.GetGuidName("Assets/ResourcesData/UI/Panel.prefab"));
         }
 
         [Fact]
