@@ -16,139 +16,128 @@ namespace SLua
     {
         internal static readonly Dictionary<string, LuaCSFunction> functions = new Dictionary<string, LuaCSFunction>
         {
-            { "get", get }, { "set", set }, { "call", call }, { "new", create }, { "gc", gc }, { "eq", eq },
-            { "tostring", tostring }, { "len", len }, { "items", items }, { "type", type }, { "load", load }, { "log", log },
+            { "get", guard(get) }, { "set", guard(set) }, { "call", guard(call) }, { "new", guard(create) }, { "gc", guard(gc) },
+            { "eq", guard(eq) }, { "tostring", guard(tostring) }, { "len", guard(len) }, { "items", guard(items) },
+            { "type", guard(type) }, { "load", guard(load) }, { "log", guard(log) },
         };
+
+        /// <summary>f, with an exception it throws reported as a failure.</summary>
+        private static LuaCSFunction guard(LuaCSFunction f)
+        {
+            return l =>
+            {
+                try
+                {
+                    return f(l);
+                }
+                catch (Exception e)
+                {
+                    return LuaObject.error(l, e);
+                }
+            };
+        }
 
         /// <summary>(target, key): true, whether key names a method, and otherwise the value.</summary>
         private static int get(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            Type t;
+            object target = targetOf(L, out t);
+            object key = LuaState.main.toObject(L, 2);
+            IDictionary dict = target as IDictionary;
+            if (dict != null && key != null && dict.Contains(key))
             {
-                KLua L = KLua.FromIntPtr(l);
-                Type t;
-                object target = targetOf(L, out t);
-                object key = LuaState.main.toObject(L, 2);
-                IDictionary dict = target as IDictionary;
-                if (dict != null && key != null && dict.Contains(key))
-                {
-                    return push(l, false, dict[key]);
-                }
-                if (target is IList && key is double)
-                {
-                    return push(l, false, ((IList)target)[(int)(double)key]);
-                }
-                string name = key as string;
-                BindingFlags flags = flagsOf(target);
-                FieldInfo f = t.GetField(name, flags);
-                if (f != null)
-                {
-                    return push(l, false, f.GetValue(target));
-                }
-                PropertyInfo p = property(t, name, flags);
-                if (p != null)
-                {
-                    return push(l, false, p.GetValue(target));
-                }
-                return push(l, t.GetMember(name, MemberTypes.Method, flags).Length > 0, null);
+                return push(l, false, dict[key]);
             }
-            catch (Exception e)
+            if (target is IList && key is double)
             {
-                return LuaObject.error(l, e);
+                return push(l, false, ((IList)target)[(int)(double)key]);
             }
+            string name = key as string;
+            BindingFlags flags = flagsOf(target);
+            FieldInfo f = t.GetField(name, flags);
+            if (f != null)
+            {
+                return push(l, false, f.GetValue(target));
+            }
+            PropertyInfo p = property(t, name, flags);
+            if (p != null)
+            {
+                return push(l, false, p.GetValue(target));
+            }
+            return push(l, t.GetMember(name, MemberTypes.Method, flags).Length > 0, null);
         }
 
         /// <summary>(target, key, value): sets a dictionary entry, a field or a property.</summary>
         private static int set(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            LuaState s = LuaState.main;
+            Type t;
+            object target = targetOf(L, out t);
+            IDictionary dict = target as IDictionary;
+            if (dict != null)
             {
-                KLua L = KLua.FromIntPtr(l);
-                LuaState s = LuaState.main;
-                Type t;
-                object target = targetOf(L, out t);
-                IDictionary dict = target as IDictionary;
-                if (dict != null)
-                {
-                    dict[s.toObject(L, 2)] = s.toObject(L, 3);
-                    return push(l);
-                }
-                string name = L.ToString(2, false);
-                BindingFlags flags = flagsOf(target);
-                FieldInfo f = t.GetField(name, flags);
-                PropertyInfo p = property(t, name, flags);
-                if (f != null)
-                {
-                    f.SetValue(target, s.toType(L, 3, f.FieldType));
-                }
-                else if (p != null)
-                {
-                    p.SetValue(target, s.toType(L, 3, p.PropertyType));
-                }
-                else
-                {
-                    throw new MissingMemberException(t.Name, name);
-                }
+                dict[s.toObject(L, 2)] = s.toObject(L, 3);
                 return push(l);
             }
-            catch (Exception e)
+            string name = L.ToString(2, false);
+            BindingFlags flags = flagsOf(target);
+            FieldInfo f = t.GetField(name, flags);
+            PropertyInfo p = property(t, name, flags);
+            if (f != null)
             {
-                return LuaObject.error(l, e);
+                f.SetValue(target, s.toType(L, 3, f.FieldType));
             }
+            else if (p != null)
+            {
+                p.SetValue(target, s.toType(L, 3, p.PropertyType));
+            }
+            else
+            {
+                throw new MissingMemberException(t.Name, name);
+            }
+            return push(l);
         }
 
         /// <summary>(target, name, args...): calls the first method of that name the arguments fit.</summary>
         private static int call(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            Type t;
+            object target = targetOf(L, out t);
+            string name = L.ToString(2, false);
+            object[] args;
+            foreach (MethodInfo m in t.GetMethods(flagsOf(target)))
             {
-                KLua L = KLua.FromIntPtr(l);
-                Type t;
-                object target = targetOf(L, out t);
-                string name = L.ToString(2, false);
-                object[] args;
-                foreach (MethodInfo m in t.GetMethods(flagsOf(target)))
+                if (m.Name == name && !m.ContainsGenericParameters && bind(L, 3, m.GetParameters(), out args))
                 {
-                    if (m.Name == name && !m.ContainsGenericParameters && bind(L, 3, m.GetParameters(), out args))
-                    {
-                        object result = m.Invoke(target, args);
-                        return m.ReturnType == typeof(void) ? push(l) : push(l, result);
-                    }
+                    object result = m.Invoke(target, args);
+                    return m.ReturnType == typeof(void) ? push(l) : push(l, result);
                 }
-                throw new MissingMethodException(t.Name + "." + name + " taking " + (L.GetTop() - 2) + " argument(s)");
             }
-            catch (Exception e)
-            {
-                return LuaObject.error(l, e);
-            }
+            throw new MissingMethodException(t.Name + "." + name + " taking " + (L.GetTop() - 2) + " argument(s)");
         }
 
         /// <summary>(class, args...): a new object from the first constructor the arguments fit.</summary>
         private static int create(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            Type t;
+            targetOf(L, out t);
+            object[] args;
+            if (t.IsValueType && L.GetTop() == 1)
             {
-                KLua L = KLua.FromIntPtr(l);
-                Type t;
-                targetOf(L, out t);
-                object[] args;
-                if (t.IsValueType && L.GetTop() == 1)
-                {
-                    return push(l, Activator.CreateInstance(t));
-                }
-                foreach (ConstructorInfo c in t.GetConstructors())
-                {
-                    if (bind(L, 2, c.GetParameters(), out args))
-                    {
-                        return push(l, c.Invoke(args));
-                    }
-                }
-                throw new MissingMethodException(t.Name + " has no constructor taking " + (L.GetTop() - 1) + " argument(s)");
+                return push(l, Activator.CreateInstance(t));
             }
-            catch (Exception e)
+            foreach (ConstructorInfo c in t.GetConstructors())
             {
-                return LuaObject.error(l, e);
+                if (bind(L, 2, c.GetParameters(), out args))
+                {
+                    return push(l, c.Invoke(args));
+                }
             }
+            throw new MissingMethodException(t.Name + " has no constructor taking " + (L.GetTop() - 1) + " argument(s)");
         }
 
         private static int gc(IntPtr l)
@@ -165,107 +154,72 @@ namespace SLua
 
         private static int tostring(IntPtr l)
         {
-            try
-            {
-                return push(l, LuaState.main.objectAt(KLua.FromIntPtr(l), 1).ToString());
-            }
-            catch (Exception e)
-            {
-                return LuaObject.error(l, e);
-            }
+            return push(l, LuaState.main.objectAt(KLua.FromIntPtr(l), 1).ToString());
         }
 
         private static int len(IntPtr l)
         {
-            try
-            {
-                return push(l, ((ICollection)LuaState.main.objectAt(KLua.FromIntPtr(l), 1)).Count);
-            }
-            catch (Exception e)
-            {
-                return LuaObject.error(l, e);
-            }
+            return push(l, ((ICollection)LuaState.main.objectAt(KLua.FromIntPtr(l), 1)).Count);
         }
 
         /// <summary>(object): a table of a dictionary's entries, or of a list's items by index, for pairs.</summary>
         private static int items(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            LuaState s = LuaState.main;
+            object o = s.objectAt(L, 1);
+            L.PushBoolean(true);
+            L.NewTable();
+            IDictionary dict = o as IDictionary;
+            if (dict != null)
             {
-                KLua L = KLua.FromIntPtr(l);
-                LuaState s = LuaState.main;
-                object o = s.objectAt(L, 1);
-                L.PushBoolean(true);
-                L.NewTable();
-                IDictionary dict = o as IDictionary;
-                if (dict != null)
+                foreach (DictionaryEntry entry in dict)
                 {
-                    foreach (DictionaryEntry entry in dict)
-                    {
-                        s.pushObject(L, entry.Key);
-                        s.pushObject(L, entry.Value);
-                        L.RawSet(-3);
-                    }
-                    return 2;
-                }
-                int i = 0;
-                foreach (object item in (IEnumerable)o)
-                {
-                    s.pushObject(L, item);
-                    L.RawSetInteger(-2, i++);
+                    s.pushObject(L, entry.Key);
+                    s.pushObject(L, entry.Value);
+                    L.RawSet(-3);
                 }
                 return 2;
             }
-            catch (Exception e)
+            int i = 0;
+            foreach (object item in (IEnumerable)o)
             {
-                return LuaObject.error(l, e);
+                s.pushObject(L, item);
+                L.RawSetInteger(-2, i++);
             }
+            return 2;
         }
 
         /// <summary>(name): the class of that full name, from any loaded assembly.</summary>
         private static int type(IntPtr l)
         {
-            try
+            string name = KLua.FromIntPtr(l).ToString(1, false);
+            Type t = Type.GetType(name);
+            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
             {
-                string name = KLua.FromIntPtr(l).ToString(1, false);
-                Type t = Type.GetType(name);
-                foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-                {
-                    t = t ?? a.GetType(name);
-                }
-                if (t == null)
-                {
-                    throw new TypeLoadException("no class " + name);
-                }
-                return push(l, t);
+                t = t ?? a.GetType(name);
             }
-            catch (Exception e)
+            if (t == null)
             {
-                return LuaObject.error(l, e);
+                throw new TypeLoadException("no class " + name);
             }
+            return push(l, t);
         }
 
         /// <summary>require's searcher: module "a.b" is the script "a/b.lua" the state's loader reads.</summary>
         private static int load(IntPtr l)
         {
-            try
+            KLua L = KLua.FromIntPtr(l);
+            string fn = L.ToString(1, false).Replace('.', '/') + ".lua";
+            Func<string, byte[]> loader = LuaState.main.loaderDelegate;
+            byte[] bytes = loader == null ? null : loader(fn);
+            if (bytes == null)
             {
-                KLua L = KLua.FromIntPtr(l);
-                string fn = L.ToString(1, false).Replace('.', '/') + ".lua";
-                Func<string, byte[]> loader = LuaState.main.loaderDelegate;
-                byte[] bytes = loader == null ? null : loader(fn);
-                if (bytes == null)
-                {
-                    return push(l, "\n\tno script '" + fn + "'");
-                }
-                L.PushBoolean(L.LoadBuffer(bytes, "@" + fn) == LuaStatus.OK);
-                L.Insert(-2);
-                return 2;
+                return push(l, "\n\tno script '" + fn + "'");
             }
-            catch (Exception e)
-            {
-                return LuaObject.error(l, e);
-            }
+            L.PushBoolean(L.LoadBuffer(bytes, "@" + fn) == LuaStatus.OK);
+            L.Insert(-2);
+            return 2;
         }
 
         private static int log(IntPtr l)
