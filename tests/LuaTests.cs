@@ -66,10 +66,12 @@ namespace Program.Tests
         {
             Application.streamingAssetsPath = FindRepoFolder("Assets/StreamingAssets");
             LuaTable mainTableWhenRaised = null;
-            LuaManager.InitLua(() => EventManager.instance.AddHandler("START_GAME_LUA_MAIN", (self, type, parms) => mainTableWhenRaised = LuaManager.mainTable));
+            EventData handler = null;
+            LuaManager.InitLua(() => handler = EventManager.instance.AddHandler("START_GAME_LUA_MAIN", (self, type, parms) => mainTableWhenRaised = LuaManager.mainTable));
             LuaManager.mainTable = (LuaTable)LuaManager.luaSvr.start("LuaScript/GameLuaMain.lua");
             Assert.Null(mainTableWhenRaised);
             EngineLoop.RunFrame(0.1f);
+            EventManager.instance.DelHandler("START_GAME_LUA_MAIN", handler);
             Assert.Same(LuaManager.mainTable, mainTableWhenRaised);
 
             GameGlobalData.instance.initLuaData();

@@ -100,7 +100,7 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
         private readonly Dictionary<Type, int> _metatables = new Dictionary<Type, int>();
         private readonly Dictionary<string, int> _helpers = new Dictionary<string, int>();
         private readonly Dictionary<(Type, IntPtr), Delegate> _delegates = new Dictionary<(Type, IntPtr), Delegate>();
-        private readonly List<object> _keep = new List<object>();
+        private readonly List<KeraLua.LuaFunction> _keep = new List<KeraLua.LuaFunction>();
         private readonly int _cacheRef;
         private int _nextHandle;
         internal bool closed;
@@ -108,6 +108,8 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
         public LuaState()
         {
             _lua = new KLua();
+            // Only Dispose closes the state: a close on the finalizer thread would call back into C# there.
+            GC.SuppressFinalize(_lua);
             _lua.Encoding = Encoding.UTF8;
             main = this;
             _lua.NewTable();
