@@ -15,7 +15,7 @@ public class WaterWaveEffect : PostEffectBase
     public float waveLifeTime = 2f;
     public bool isIgnoreTimeScale;
     private Vector4 _startPos;
-    private float _waveStartTime;
+    private float _waveStartTime = float.NegativeInfinity;
 
     private float now
     {
