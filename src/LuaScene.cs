@@ -44,10 +44,8 @@ public class LuaScene : SceneBase
         if (_luaUpdateFun != null)
             GameFrameWork.LuaManager.addLuaUpdate.call(_luaUpdateFun, luatable);
 
-        // FixedUpdate is passed to addLuaUpdate here, while BeforeDispose removes it through
-        // removeLuaFixedUpdate.
         if (_luaFixUpdateFun != null)
-            GameFrameWork.LuaManager.addLuaUpdate.call(_luaFixUpdateFun, luatable);
+            GameFrameWork.LuaManager.addLuaFixedUpdate.call(_luaFixUpdateFun, luatable);
 
 
         LuaFunction luaTableFun = (LuaFunction)luatable["Init"];

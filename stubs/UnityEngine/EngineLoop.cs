@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine's player loop. The host (the example, or a test) calls RunFrame
 // once a frame, and SendApplicationPause / Quit when the application is paused or closed. A frame
 // sends Start, Update, resumes coroutines, sends LateUpdate, renders the cameras, then carries out
-// the pending Destroy calls. Messages are found by reflection, private ones included; an exception
-// in one message is logged and the loop goes on.
+// the pending Destroy calls and a scene load. Messages are found by reflection, private ones
+// included; an exception in one message is logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -42,6 +42,7 @@ namespace UnityEngine
             SendToActive("LateUpdate");
             Camera.RenderAll();
             DestroyPending();
+            SceneManagement.SceneManager.LoadPending();
         }
 
         public static void SendApplicationPause(bool paused)
@@ -72,6 +73,7 @@ namespace UnityEngine
             objects.Clear();
             _coroutines.Clear();
             _pendingDestroy.Clear();
+            SceneManagement.SceneManager.pendingScene = null;
             Resources.cache.Clear();
             hasQuit = false;
         }
