@@ -60,6 +60,11 @@ public class GameStart : MonoBehaviour
         LocalData.instance().InitData();                                    ///初始化本地数据
         LuaManager.DestoryLua();                                            ///清理Lua垃圾
 		ResManager.instance.Init (); 
+        if (PersistentFileUtil.IsExistFile(PathData.URL_FIXGAME_FILE))     // the player asked to repair the game
+        {
+            PersistentFileUtil.DeleteFile(PathData.URL_FIXGAME_FILE);
+            GameManager.instance.FixGame(false);
+        }
         PathData.Init();                                                    ///初始化路径
         AssetManager.gameStartMono = this;
         // Property IDs are cached once per process, and Update indexes into this array.
@@ -149,7 +154,7 @@ public class GameStart : MonoBehaviour
         GameObject gameStart1 = Resources.Load<GameObject>("UI/GameStart/GameStartContent");
         GameObject gameStartWindows = GameObject.Instantiate(gameStart1) as GameObject;
 
-        WinsManager.instance.RealyOpenWin(gameStartWindows, "UI/GameStart/GameStartContent.prefab", LayerManager.instance.MENU);
+        WinsManager.instance.RealyOpenWin(gameStartWindows, "UI/GameStart/GameStartContent.prefab", LayerManager.instance.MENU, null);
 
         BigDataManager.instance.SendSetupRegisterData(0, "启动初始化");
 
@@ -378,7 +383,7 @@ public class GameStart : MonoBehaviour
         GameCommandBase.Destroy();
         AppFrame.instance.InitGame();
         GameFrameWork.MelneVel.SocketConnection.instance.ClearEvent();
-        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect();
+        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect(false, true);
     }
 
     void OnApplicationQuit()
@@ -387,7 +392,7 @@ public class GameStart : MonoBehaviour
         // Runs the restart teardown on quit to release the managers and scene objects.
         GameManager.instance.RestartGame();
         GameFrameWork.MelneVel.SocketConnection.instance.ClearEvent();
-        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect();
+        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect(false, true);
 		EventManager.instance.SendEvent("APPLICATION_QUIT");
         ObbHttpManager.instance.StopObb();
 		if (LuaManager.OPEN_DYNAMIC_DOWN) {
