@@ -19,4 +19,10 @@ public class GameManager
     {
         LogManager.instance.LogWarning("重启游戏");
     }
+
+    /// <summary>The restart after an OBB download, which only an Android bridge carries out.</summary>
+    public void DllUpdateRestartGame()
+    {
+        LogManager.instance.LogWarning("C#级别的重启游戏");
+    }
 }

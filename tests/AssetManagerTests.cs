@@ -21,7 +21,7 @@ namespace Program.Tests
         }
 
         /// <summary>A zip file's bytes from pairs of entry name and content (text or bytes).</summary>
-        private static byte[] Zip(params object[] entries)
+        internal static byte[] Zip(params object[] entries)
         {
             using (MemoryStream file = new MemoryStream())
             {
@@ -45,7 +45,7 @@ namespace Program.Tests
             return Application.streamingAssetsPath + "/" + PathData.URL_UNCOMPRESS_ASSET + "/" + guidName;
         }
 
-        private static void Ship(string guidName, byte[] bytes)
+        internal static void Ship(string guidName, byte[] bytes)
         {
             Directory.CreateDirectory(Path.GetDirectoryName(Shipped(guidName)));
             File.WriteAllBytes(Shipped(guidName), bytes);

@@ -25,14 +25,14 @@ namespace GameFrameWork
 
         /// <summary>
         /// Installs downloaded bytes, unpacking them when isZip; error is called when they cannot be
-        /// unpacked or written. Recording the file in the version file (isSaveVersion) and the
-        /// dynamic download's own handling (isDynamic) come with the download issue.
+        /// unpacked or written. With isSaveVersion the file is recorded in ResUpdate's version text,
+        /// which the hot update's end saves; isDynamic changes nothing here.
         /// </summary>
         public void AddDecompressFile(byte[] bytes, ResVO resVO, bool isSaveVersion, Action<string, ResVO> complete, Action<string, ResVO> error, bool isZip, bool isDynamic)
         {
             try
             {
-                Install(bytes, resVO, isZip);
+                Install(bytes, resVO, isZip, isSaveVersion);
             }
             catch (Exception e)
             {
@@ -46,12 +46,18 @@ namespace GameFrameWork
         /// <summary>Installs a downloaded file and deletes it.</summary>
         public void CopyDecompressFile(string fileName, ResVO resVO, bool isSaveVersion, bool isDynamic, Action<string, ResVO> callback)
         {
-            Install(File.ReadAllBytes(fileName), resVO, resVO.isZip);
+            Install(File.ReadAllBytes(fileName), resVO, resVO.isZip, isSaveVersion);
             File.Delete(fileName);
             callback(resVO.guidName, resVO);
         }
 
-        private static void Install(byte[] bytes, ResVO resVO, bool isZip)
+        /// <summary>Saves the installed version text (ResUpdate.SaveVersionFile) as the version file.</summary>
+        public void AddVersionSave(string text)
+        {
+            PersistentFileUtil.WriteFile(PathData.URL_UNCOMPRESS_ASSET + "/" + GameVersion.VERSION_NAME, text);
+        }
+
+        private static void Install(byte[] bytes, ResVO resVO, bool isZip, bool isSaveVersion = false)
         {
             if (isZip)
             {
@@ -67,6 +73,14 @@ namespace GameFrameWork
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, bytes);
             resVO.ClearRealPathCache();
+            if (isSaveVersion && resVO.isCustomAsset)
+            {
+                ResUpdate.instance.AddNotABResVO(resVO);
+            }
+            else if (isSaveVersion)
+            {
+                ResUpdate.instance.AddResVO(resVO);
+            }
         }
     }
 }

@@ -180,7 +180,8 @@ namespace GameFrameWork
 
         /// <summary>
         /// Fills the tables from a version JSON, one ResVO an entry. A bundle ships zipped unless the
-        /// DeCompress list (UnCompressFile) names it; a custom file keeps its path as its file name.
+        /// DeCompress list (UnCompressFile) names it; a custom file keeps its path as its file name and
+        /// its md5 as the hash that the comparisons of versions read.
         /// </summary>
         private static void ReadTable(string json, Dictionary<string, ResVO> ab, Dictionary<string, ResVO> notAB)
         {
@@ -201,6 +202,7 @@ namespace GameFrameWork
             foreach (GameVersionNotABVO vo in ser.ToNotABList() ?? new List<GameVersionNotABVO>())
             {
                 ResVO resVO = NewResVO(vo.pathName, vo.pathName, vo.md5, vo.size, vo.dynamic);
+                resVO.abHashStr = vo.md5;
                 resVO.isCustomAsset = true;
                 notAB[vo.pathName] = resVO;
             }

@@ -1,0 +1,93 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// A folder served over HTTP on 127.0.0.1: a file's bytes, or 404. A path holding "stall" is
+    /// answered only once gate is set. It stops when disposed, or by itself after a minute.
+    /// </summary>
+    internal sealed class FileServer : IDisposable
+    {
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly string _folder;
+        public readonly string url;
+        public readonly ManualResetEventSlim gate = new ManualResetEventSlim();
+        /// <summary>Each request's path and query, in the order they came.</summary>
+        public readonly ConcurrentQueue<string> requests = new ConcurrentQueue<string>();
+
+        public FileServer(string folder)
+        {
+            _folder = folder;
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            _listener.Prefixes.Add(url);
+            _listener.Start();
+            Task.Run(Serve);
+            Task.Delay(60000).ContinueWith(t => Dispose());
+        }
+
+        /// <summary>Puts a file where the server serves it.</summary>
+        public void Put(string path, byte[] bytes)
+        {
+            path = Path.Combine(_folder, path);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            File.WriteAllBytes(path, bytes);
+        }
+
+        private async Task Serve()
+        {
+            while (true)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await _listener.GetContextAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                requests.Enqueue(context.Request.Url.PathAndQuery);
+                string path = Path.Combine(_folder, context.Request.Url.AbsolutePath.TrimStart('/'));
+                _ = Task.Run(() =>
+                {
+                    if (path.Contains("stall"))
+                    {
+                        gate.Wait();
+                    }
+                    try
+                    {
+                        if (File.Exists(path))
+                        {
+                            byte[] bytes = File.ReadAllBytes(path);
+                            context.Response.ContentLength64 = bytes.Length;
+                            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                        }
+                        else
+                        {
+                            context.Response.StatusCode = 404;
+                        }
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                    }
+                });
+            }
+        }
+
+        public void Dispose()
+        {
+            gate.Set();
+            _listener.Close();
+        }
+    }
+}
