@@ -67,14 +67,50 @@ namespace Program.Tests
             return PathData.URL_UNCOMPRESS_ASSET + "/" + guidName;
         }
 
-        /// <summary>Frames as GameStart.Update drives them, until done or ten seconds have passed.</summary>
+        /// <summary>
+        /// The bundle mode on a shipped version that names Panel (needing Atlas), Other, Lost and
+        /// StallC, none of them shipped; the server has each but Lost, zipped.
+        /// </summary>
+        private void ShipVersion()
+        {
+            WriteResource(GameVersion.VERSION_NAME, Version(Row("UI/Panel.prefab", "panel", "h") + "," + Row("UI/Atlas", "atlas", "h") + ","
+                + Row("UI/Other.prefab", "other", "h") + "," + Row("UI/Lost.prefab", "lost", "h") + "," + Row("UI/StallC.prefab", "stallc", "h")));
+            GameVersion.instance.InitGameVersionConfig(false);
+            AssetManagerTests.Ship(PathData.MAIN_FEAST_NAME, AssetManagerTests.Zip("AssetBundleManifest", "panel_h.assetbundles: atlas_h.assetbundles\n"));
+            AssetManager.LoadAllManifest(manifest => Assert.NotNull(manifest));
+            foreach (string name in new[] { "Panel", "Atlas", "Other", "StallC" })
+            {
+                _server.Put("CompressAsset/" + name.ToLowerInvariant() + "_h.zip", Bundle(name));
+            }
+        }
+
+        /// <summary>The kinds (PROGRESS, COMPLETE, ERROR) of the download events of a path, as they come, with their arguments.</summary>
+        private static List<object[]> Listen(string path)
+        {
+            List<object[]> events = new List<object[]>();
+            foreach (string kind in new[] { "PROGRESS", "COMPLETE", "ERROR" })
+            {
+                EventManager.instance.AddHandler("DYNAMIC_RES_DOWN_LOAD_" + kind + "_" + path, (self, type, parms) => events.Add(new object[] { kind }.Concat(parms).ToArray()));
+            }
+            return events;
+        }
+
+        private int Requests(string part)
+        {
+            return _server.requests.Count(request => request.Contains(part));
+        }
+
+        /// <summary>
+        /// Frames as GameStart.Update drives them, until done or ten seconds have passed; the game's
+        /// clock stands still in them, so only Frame(seconds) makes a download stall.
+        /// </summary>
         private static void RunUntil(Func<bool> done)
         {
             Stopwatch clock = Stopwatch.StartNew();
             while (!done())
             {
                 Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out");
-                Frame(0.02f);
+                Frame(0f);
                 Thread.Sleep(1);
             }
         }
@@ -142,6 +178,139 @@ namespace Program.Tests
             Assert.NotNull(GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/NewDyn.prefab"));
             Assert.Null(GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/Gone.prefab"));
             Assert.Equal(Convert.ToHexString(MD5.HashData(custom)), GameVersion.instance.GetCurNotABResVO("CustomAsset/c.txt").md5);
+        }
+
+        [Fact]
+        public void AFailedVersionRequestSendsTheUpdateError()
+        {
+            List<object> errors = new List<object>();
+            EventManager.instance.AddHandler("GAME_UPDATE_ERROR", (self, type, parms) => errors.Add(parms[0]));
+            string time = "unset";
+            ResUpdate.instance.GetServerVersionTime(string.Empty, answer => time = answer);
+            Assert.Null(time);
+            ResUpdate.instance.GetServerVersionTime(_server.url + "none.txt", answer => time = answer);
+            RunUntil(() => errors.Count == 1);
+            Assert.Equal("version:404 Not Found", errors[0]);
+            GameVersion.instance.serverVersionTime = "1";
+            ResUpdate.instance.GetServerVersion(_server.url + "res.txt", list => time = "listed");
+            RunUntil(() => errors.Count == 2);
+            Assert.Equal("versionTime:404 Not Found", errors[1]);
+            Assert.Contains("/res_1.txt?version=", _server.requests.Last());
+            Assert.Null(time);
+        }
+
+        [Fact]
+        public void ADownloadFailsOnA404AWrongMd5AndAStallAfterTwoRestarts()
+        {
+            Dictionary<string, ResVO> list = new Dictionary<string, ResVO>();
+            foreach (string name in new[] { "lost", "stall", "CustomAsset/bad.txt" })
+            {
+                ResVO resVO = new ResVO();
+                resVO.SetResData(name, name + ".assetbundles", name, false);
+                resVO.abHashStr = "h";
+                resVO.isCustomAsset = name.EndsWith(".txt");
+                resVO.md5 = "00";
+                list[name] = resVO;
+            }
+            _server.Put("CustomAsset/bad.txt", Encoding.UTF8.GetBytes("bad"));
+            Dictionary<string, RequestErorr> errors = new Dictionary<string, RequestErorr>();
+            Frame(1f);
+            new DownQueuest { MAX_LOAD_REQUEST = 3 }.OnStartDownAssets(_server.url, list, (end, request) => Assert.Fail("completed"), null,
+                (request, error) => errors.Add(request.resVO.name, error));
+            RunUntil(() => errors.Count == 2);
+            Assert.Equal("404 Not Found", errors["lost"].error);
+            Assert.Equal("MD5校验不一致", errors["CustomAsset/bad.txt"].error);
+            Assert.False(PersistentFileUtil.IsExistFile("CustomAsset/bad.txt"));
+            for (int restarts = 1; restarts <= 2; restarts++)
+            {
+                Frame(11f);
+                RunUntil(() => Requests("/UnCompressAsset/stall_h.assetbundles") == restarts + 1);
+                Assert.Equal(2, errors.Count);
+            }
+            Frame(11f);
+            Assert.True(errors["stall"].isOverTime);
+        }
+
+        [Fact]
+        public void ALoadDownloadsTheMissingBundleAndItsDependencyThenAnswers()
+        {
+            ShipVersion();
+            List<object[]> events = Listen("UI/Panel.prefab");
+            object loaded = null;
+            AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded = go, null);
+            Assert.True(AssetManager.CheckPathNeedDown("UI/Panel.prefab", out float progress, out int totalSize));
+            Assert.Equal(200, totalSize);
+            RunUntil(() => loaded != null);
+            Assert.Equal("Panel", ((GameObject)loaded).name);
+            Assert.Equal("PROGRESS", events[0][0]);
+            Assert.Equal(new object[] { "COMPLETE", "UI/Panel.prefab" }, events.Last().Take(2));
+            Assert.True(PersistentFileUtil.IsExistFile(Installed("atlas.assetbundles")));
+
+            List<object[]> lost = Listen("UI/Lost.prefab");
+            AssetManager.LoadAsset("UI/Lost.prefab", (go, parm) => Assert.Fail("loaded"), null);
+            RunUntil(() => lost.Any(e => (string)e[0] == "ERROR"));
+            Assert.Contains("404 Not Found", ((AsynErrorVO)lost.Last()[3]).msg);
+            Assert.Equal(2, Requests("/CompressAsset/lost_h.zip"));
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void DownLoadAssetFetchesABundleAheadOfUse(bool dynamicDown)
+        {
+            ShipVersion();
+            LuaManager.OPEN_DYNAMIC_DOWN = dynamicDown;
+            ResVO other = GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/Other.prefab");
+            List<object[]> events = Listen(other.name);
+            AssetManager.DownLoadAsset(other);
+            RunUntil(() => events.Any(e => (string)e[0] == "COMPLETE"));
+            Assert.Equal(new object[] { "COMPLETE", other.name, other, false }, events.Last());
+            Assert.True(PersistentFileUtil.IsExistFile(Installed("other.assetbundles")));
+            AssetManager.DownLoadAsset(other);
+            Assert.Equal(new object[] { "COMPLETE", other.name, other, true }, events.Last());
+
+            ResVO lost = GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/Lost.prefab");
+            List<object[]> lostEvents = Listen(lost.name);
+            AssetManager.DownLoadAsset(lost);
+            RunUntil(() => lostEvents.Any(e => (string)e[0] == "ERROR"));
+            Assert.Contains("404 Not Found", ((AsynErrorVO)lostEvents.Last()[3]).msg);
+        }
+
+        [Fact]
+        public void ABackgroundGroupWaitsWhileAForegroundOneDownloads()
+        {
+            ShipVersion();
+            List<string> loaded = new List<string>();
+            AssetManager.LoadAssetBackground("UI/Other.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            AssetManager.LoadAssetBackground("UI/Panel.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            AssetManager.LoadAsset("UI/StallC.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            RunUntil(() => loaded.Count == 1);
+            Assert.Equal("Other", loaded[0]);
+            Assert.True(DownLoadResComponent.GetPathInWatiingDown("UI/Panel.prefab"));
+            Assert.Equal(0, Requests("panel"));
+            _server.Open();
+            RunUntil(() => loaded.Count == 3);
+            Assert.Equal(new[] { "Other", "StallC", "Panel" }, loaded);
+        }
+
+        [Fact]
+        public void AFileAddedToAWaitingGroupCountsInItsProgress()
+        {
+            ShipVersion();
+            AssetManagerTests.Ship("atlas.assetbundles", AssetManagerTests.Zip("a.txt", "atlas"));
+            WriteResource("DeCompress.txt", "Atlas");
+            GameVersion.instance.InitGameVersionConfig(false);
+            _server.Put("CompressAsset/panel_h.zip", new byte[0]);
+            List<string> loaded = new List<string>();
+            AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            AssetManager.LoadAsset("UI/StallC.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            RunUntil(() => Requests("panel") == 1 && DownLoadResComponent.GetPathInWatiingDown("UI/Panel.prefab"));
+            File.Delete(Application.streamingAssetsPath + "/" + Installed("atlas.assetbundles"));
+            _server.Put("CompressAsset/panel_h.zip", Bundle("Panel"));
+            AssetManager.LoadAssetBackground("UI/Panel.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
+            _server.Open();
+            RunUntil(() => loaded.Count == 3);
+            Assert.Equal(new[] { "StallC", "Panel", "Panel" }, loaded);
         }
     }
 }

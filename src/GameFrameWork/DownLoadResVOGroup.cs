@@ -131,7 +131,7 @@ namespace GameFrameWork
 
         /// <summary>
         /// A name already in the group is ignored. A new entry starts at progress 0, so it counts
-        /// toward curProgress at once.
+        /// toward curProgress at once, and the size shares are rebuilt with it.
         /// </summary>
         public void AddDownLoadResVO(ResVO resVO)
         {
@@ -139,12 +139,13 @@ namespace GameFrameWork
             {
                 downLoadMap.Add(resVO.name, resVO);
                 progressMap.Add(resVO.name, 0);
+                fileSizeMap.Clear();
             }
         }
 
         /// <summary>
-        /// Size shares are computed once and reused. Callers clear fileSizeMap whenever the file
-        /// set changes, which forces a rebuild here. An empty group leaves the map empty.
+        /// Size shares are computed once and reused. fileSizeMap is cleared whenever the file set
+        /// changes, which forces a rebuild here. An empty group leaves the map empty.
         /// </summary>
         private void InitFileSize()
         {
