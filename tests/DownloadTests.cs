@@ -312,5 +312,39 @@ namespace Program.Tests
             RunUntil(() => loaded.Count == 3);
             Assert.Equal(new[] { "StallC", "Panel", "Panel" }, loaded);
         }
+
+        [Fact]
+        public void TheObbWindowShowsTheDownloadThenAsksForTheRestartOnce()
+        {
+            _server.Put("main.obb", new byte[3 * 1024 * 1024]);
+            ObbDownWin win = new GameObject("ObbDownWin").AddComponent<ObbDownWin>();
+            win.ProgressBar = win.gameObject.AddComponent<UIProgressBar>();
+            win.DescLabel1 = new GameObject("1").AddComponent<UILabel>();
+            win.DescLabel2 = new GameObject("2").AddComponent<UILabel>();
+            win.DescLabel3 = new GameObject("3").AddComponent<UILabel>();
+            win.DescLabel4 = new GameObject("4").AddComponent<UILabel>();
+            string file = Path.Combine(root, "obb", "main.obb");
+            foreach (string url in new[] { "none.obb", "main.obb" })
+            {
+                ObbHttpManager.instance.StartDown(_server.url + url, file);
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!ObbHttpManager.instance.loadSuccess && !ObbHttpManager.instance.loadFail)
+                {
+                    Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out");
+                    ThreadMonoBehavior.StaticUpdate();
+                }
+                for (int i = 0; i < 30; i++)
+                {
+                    EngineLoop.RunFrame(0.02f);
+                }
+            }
+            Assert.Equal("404 Not Found", win.DescLabel2.text);
+            Assert.False(ObbHttpManager.instance.loadSuccess);
+            Assert.Equal(3 * 1024 * 1024, new FileInfo(file).Length);
+            Assert.StartsWith("100%(", win.DescLabel1.text);
+            Assert.Equal("3MB / 3MB", win.DescLabel3.text);
+            Assert.Equal(1f, win.ProgressBar.value);
+            Assert.Equal("Downloading resources. Please wait.", win.DescLabel4.text);
+        }
     }
 }
