@@ -46,7 +46,7 @@ namespace GameFrameWork
             return TweenSettingsExtensions.OnUpdate(tween, action);
         }
         public DG.Tweening.Tween OnWaypointChange(DG.Tweening.Tween tween, DG.Tweening.TweenCallback action) {
-            return TweenSettingsExtensions.OnStepComplete(tween, action);
+            return TweenSettingsExtensions.OnWaypointChange(tween, action);
         }
         public DG.Tweening.Tween SetAs(DG.Tweening.Tween t, TweenParams tweenParams) {
             return TweenSettingsExtensions.SetAs(t, tweenParams);
