@@ -1,0 +1,200 @@
+using System.Collections.Generic;
+using DG.Tweening;
+using GameFrameWork;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class UiPartsTests : UiScene
+    {
+        private static void Near(Vector3 expected, Vector3 actual)
+        {
+            Assert.True((expected - actual).magnitude < 1e-4f, expected + " != " + actual);
+        }
+
+        private static string Text(string key)
+        {
+            return XLocalizationManager.instance.GetValue("Login.txt", key);
+        }
+
+        [Fact]
+        public void AControllersIndexSwitchesTheItemsLocalisedKey()
+        {
+            GameObject go = new GameObject("label");
+            UILabel label = go.AddComponent<UILabel>();
+            XUILocalize localize = go.AddComponent<XUILocalize>();
+            localize.fileName = "Login.txt";
+            UIControllerItem_XUILocalizeKeyName item = go.AddComponent<UIControllerItem_XUILocalizeKeyName>();
+            localize.Text("Login_tips_1");
+            Assert.NotEqual("Login_tips_1", label.text);
+            item.chosenIndexs = new List<int> { 0, 1 };
+            item.SaveChange();
+            localize.Text("Login_tips_2");
+            item.chosenIndexs = new List<int> { 1 };
+            Assert.True(item.IsChanged());
+            item.SaveChange();
+            Assert.False(item.IsChanged());
+
+            UIControllerPiece piece = new UIControllerPiece("state");
+            piece.itemList.Add(item);
+            piece.selectedIndex = 0;
+            Assert.Equal(Text("Login_tips_2"), label.text);
+            piece.selectedIndex = 5;
+            piece.selectedIndex = -1;
+            Assert.Equal(Text("Login_tips_2"), label.text);
+            piece.selectedIndex = 0;
+            Assert.Equal(Text("Login_tips_1"), label.text);
+            piece.selectedIndex = 1;
+            Assert.Equal(Text("Login_tips_2"), label.text);
+
+            label.text = "typed";
+            item.OnControllerChanged(piece);
+            Assert.Equal("state", item.controller);
+            Assert.Equal(Text("Login_tips_2"), label.text);
+            label.text = "typed";
+            XLocalizationManager.instance.ChangeLg("en");
+            Assert.Equal(Text("Login_tips_2"), label.text);
+        }
+
+        [Fact]
+        public void TheGuideMaskBuildsItsHoleOnStartAndRebuildsOnlyForANewSize()
+        {
+            GameObject go = new GameObject("mask");
+            MeshFilter filter = go.AddComponent<MeshFilter>();
+            go.AddComponent<MeshRenderer>();
+            GuideMask mask = go.AddComponent<GuideMask>();
+            mask.SetPosAndSize(0f, 0f, 200f, 100f);
+            Assert.Empty(filter.mesh.vertices);
+            Frames(1);
+            Vector3[] v = filter.mesh.vertices;
+            Assert.Equal(new[] { -1500f, 1500f, -1500f, 1500f, -100f, 100f, -100f, 100f }, System.Array.ConvertAll(v, p => p.x));
+            Assert.Equal(new[] { 1500f, 1500f, -1500f, -1500f, 50f, 50f, -50f, -50f }, System.Array.ConvertAll(v, p => p.y));
+            Assert.Equal(new[] { 0, 1, 4, 4, 1, 5, 5, 1, 7, 7, 1, 3, 7, 3, 2, 7, 2, 6, 6, 2, 4, 4, 2, 0 }, filter.mesh.triangles);
+
+            filter.mesh.Clear();
+            mask.SetPosAndSize(10f, 20f, 200f, 100f);
+            Assert.Equal(new Vector3(10f, 20f, 0f), go.transform.localPosition);
+            Assert.Empty(filter.mesh.vertices);
+            mask.SetPosAndSize(10f, 20f, 300f, 100f);
+            Assert.Equal(150f, filter.mesh.vertices[5].x);
+        }
+
+        [Fact]
+        public void TheHudAnchorsArePlacedOnTheUi()
+        {
+            Screen.width = 1000;
+            Screen.height = 500;
+            GameObject main = new GameObject("main");
+            main.tag = "MainCamera";
+            Camera camera = main.AddComponent<Camera>();
+            camera.orthographic = true;
+            main.transform.localPosition = new Vector3(0f, 0f, -10f);
+            HUDTriger hud = new GameObject("hud").AddComponent<HUDTriger>();
+            hud.HUD_TOP = new GameObject("top").transform;
+            hud.HUD_TOP.SetParent(hud.transform);
+            hud.HUD_TOP.localPosition = new Vector3(2f, 1f, 0f);
+
+            // On screen (600, 300) of 1000 x 500; the UI camera's half height is 1, so (0.4, 0.2), at depth 1.
+            Near(new Vector3(0.4f, 0.2f, 1f), hud.PosTop());
+            Near(hud.PosTop(), hud.PosBottom());
+            hud.HUD_BOTTOM = hud.HUD_TOP.parent;
+            Near(new Vector3(0f, 0f, 1f), hud.PosBottom());
+        }
+
+        [Fact]
+        public void AtlasMaterialsLoadOnceACopyAndPlaceholdersArePooled()
+        {
+            WriteResource("UI/Atlas/a.mat", "Unlit/Transparent Colored");
+            UIAtlas atlas = new GameObject("atlas").AddComponent<UIAtlas>();
+            List<object> loaded = new List<object>();
+            WebUIAtlasManager.instance.GetRes("UI/Atlas/a.mat", (res, parm) => loaded.Add(parm), atlas, "first");
+            WebUIAtlasManager.instance.GetRes("UI/Atlas/a.mat", (res, parm) => loaded.Add(res), atlas, null);
+            Material material = Assert.IsType<Material>(loaded[1]);
+            Assert.Equal("first", loaded[0]);
+            Assert.Equal("a(Clone)", material.name);
+            WebUIAtlasManager.instance.GetRes("UI/Atlas/a.mat", (res, parm) => loaded.Add(res), atlas, null);
+            Assert.Same(material, loaded[2]);
+            Assert.False(WebUIAtlasManager.instance.checkLoad());
+
+            GameObject template = new GameObject("loading");
+            WebLoadingUI placeholder = template.AddComponent<WebLoadingUI>();
+            placeholder.content = new GameObject("spinner");
+            placeholder.content.transform.SetParent(template.transform);
+            WebUIAtlasManager.instance.SetObject(template);
+            UISprite sprite = Sprite(atlas, 40, 80);
+            WebUIAtlasManager.instance.AddSprite(sprite);
+            WebUIAtlasManager.instance.AddSprite(sprite);
+            Assert.Equal(1, sprite.transform.childCount);
+            WebLoadingUI ui = sprite.GetComponentInChildren<WebLoadingUI>();
+            Assert.Equal(new Vector3(1.5f, 1.5f, 1f), ui.transform.localScale);
+            WebUIAtlasManager.instance.CheckSprite(sprite);
+            Assert.True(ui.content.activeSelf && ui.state == 1);
+
+            atlas.spriteMaterial = material;
+            WebUIAtlasManager.instance.CheckSprite(sprite);
+            Assert.False(ui.content.activeSelf);
+            Assert.Equal(2, ui.state);
+            Frames(1);
+            Assert.Same(LayerManager.instance.LAYER_POOL.transform, ui.transform.parent);
+            Assert.False(ui.gameObject.activeSelf);
+            Assert.Empty(UIAtlas.atlasLoadCompleteMap);
+
+            UISprite narrow = Sprite(null, 20, 80);
+            WebUIAtlasManager.instance.AddSprite(narrow);
+            Assert.Same(narrow.transform, ui.transform.parent);
+            Assert.True(ui.gameObject.activeSelf && ui.content.activeSelf);
+            Assert.Equal(new Vector3(2f, 2f, 1f), ui.transform.localScale);
+            narrow.gameObject.SetActive(false);
+            WebUIAtlasManager.instance.RemoveSprite(narrow);
+            Frames(1);
+            Assert.True(ui == null);
+
+            WebUIAtlasManager.instance.AddSprite(sprite);
+            WebUIAtlasManager.instance.RemoveSprite(sprite);
+            WebLoadingUI pooled = LayerManager.instance.LAYER_POOL.GetComponentInChildren<WebLoadingUI>(true);
+            WebUIAtlasManager.instance.DestroyAll();
+            Frames(1);
+            Assert.True(pooled == null);
+            WebUIAtlasManager.instance.AddSprite(sprite);
+            Assert.Equal(0, sprite.transform.childCount);
+        }
+
+        private static UISprite Sprite(UIAtlas atlas, int width, int height)
+        {
+            UISprite sprite = new GameObject("sprite").AddComponent<UISprite>();
+            sprite.atlas = atlas;
+            sprite.width = width;
+            sprite.height = height;
+            return sprite;
+        }
+
+        [Fact]
+        public void TweenSettingsReachTheirNamesakesAndAPathMovesItsTarget()
+        {
+            TweenSettingManager settings = TweenSettingManager.instance;
+            Transform target = new GameObject("mover").transform;
+            Tween tween = target.DOLocalPath(new[] { new Vector3(10f, 0f, 0f), new Vector3(10f, 10f, 0f) }, 2f);
+            List<string> calls = new List<string>();
+            settings.SetEase(tween, Ease.Linear);
+            settings.OnWaypointChange(tween, () => calls.Add("waypoint " + target.localPosition));
+            settings.OnStepComplete(tween, () => calls.Add("step"));
+            settings.OnComplete(tween, () => calls.Add("complete"));
+            Frames(1, 0.5f);
+            Near(new Vector3(5f, 0f, 0f), target.localPosition);
+            Frames(2, 0.5f);
+            Near(new Vector3(10f, 5f, 0f), target.localPosition);
+            Assert.Equal(new[] { "waypoint (10.00, 5.00, 0.00)" }, calls);
+            Frames(2, 0.5f);
+            Near(new Vector3(10f, 10f, 0f), target.localPosition);
+            Assert.Equal(new[] { "waypoint (10.00, 5.00, 0.00)", "waypoint (10.00, 10.00, 0.00)", "step", "complete" }, calls);
+
+            Transform curved = new GameObject("curved").transform;
+            Assert.Null(settings.DOLocalPath(curved, new[] { new Vector3(0f, 4f, 0f), new Vector3(4f, 4f, 0f) }, 1f, PathType.CatmullRom));
+            Frames(1, 0.5f);
+            Assert.True(curved.localPosition.x > 0f && curved.localPosition.y > 0f);
+            Frames(1, 0.5f);
+            Near(new Vector3(4f, 4f, 0f), curved.localPosition);
+        }
+    }
+}
