@@ -1,6 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using GameFrameWork;
+using SLua;
 using UnityEngine;
 using Xunit;
 
@@ -195,6 +197,70 @@ namespace Program.Tests
             Assert.True(curved.localPosition.x > 0f && curved.localPosition.y > 0f);
             Frames(1, 0.5f);
             Near(new Vector3(4f, 4f, 0f), curved.localPosition);
+        }
+
+        [Fact]
+        public void RichTextTurnsItsCodesIntoNguisAndMeasuresAndCachesIt()
+        {
+            LuaTable lua = StartLua("local got = {} function main() return {got = got, link = function(...) got.link = {...} end} end");
+            RichLabelManager rich = RichLabelManager.intance;
+            ExtendLabel label = new GameObject("rich").AddComponent<ExtendLabel>();
+            label.defaultColor = new Color(1f, 0.5f, 0f);
+            label.text = "[#C1]gold[#CEND][#BR][#C2]x[#CEND]";
+            rich.ForMatColor(label.gameObject);
+            Assert.Equal("[FF8000][3F9FFF]gold[-]\n[FFFFFF]x[-][-]", label.text);
+            Assert.Equal("Hi y", rich.FormatNguiCode("[b][3F9FFF]Hi[-][/b] [url=x]y[/url]"));
+            Assert.Equal("ab", rich.FormatColorCode("[ ＃C12]a[#CEND]b"));
+
+            int calls = 0;
+            rich.RegisterTransKeyValues("{name}", (key, info) => "Ann" + info);
+            rich.RegisterTransKeyValues("{name}", (key, info) => "Bob");
+            rich.RegisterTransKeyValues("{self}", (key, info) =>
+            {
+                calls++;
+                return key;
+            });
+            Assert.Equal("Hi Ann!Ann! {self}", rich.TransString("Hi {name}{name} {self}", "!"));
+            Assert.Equal(31, calls);
+
+            rich.RegisterLinkKeyHandler("item", (LuaFunction)lua["link"]);
+            rich.SendLinkKeyHandler("item", "sword", label.gameObject, 5);
+            rich.SendLinkKeyHandler("none", "shield", null, null);
+            LuaTable link = (LuaTable)((LuaTable)lua["got"])["link"];
+            Assert.Equal(new object[] { "item", "sword", label.gameObject, 5.0 }, new[] { link[1], link[2], link[3], link[4] });
+
+            // Half the size a printed character, the whole size a full-width one; codes are not printed.
+            Assert.Equal(40, rich.GetTextWidth("[FF0000]ab[-]中", 20, null));
+            Assert.Equal(30, rich.GetTextWidth("ab", 30, null));
+            Assert.Same(LayerManager.instance.LAYER_POOL.transform, rich.labelObj.transform.parent);
+
+            rich.ClearAllCache();
+            for (int i = 0; i < 250; i++)
+            {
+                rich.AddStringToCache("t" + i, new Hashtable(), 300);
+            }
+            Assert.NotNull(rich.GetStringMapFromCache("t200", 300));
+            Assert.Null(rich.GetStringMapFromCache("t201", 300));
+            Assert.Null(rich.GetStringMapFromCache("t0", 200));
+            rich.ClearAllCache();
+            Assert.Null(rich.GetStringMapFromCache("t0", 300));
+        }
+
+        [Fact]
+        public void ADragReleaseCallsLuaWithTheItemAndTheSurfaceAndPutsTheItemBack()
+        {
+            LuaTable lua = StartLua("local got = {} function main() return {got = got, drop = function(t, s) got.t = t got.s = s end} end");
+            UIDragDropLuaCallItem item = new GameObject("item").AddComponent<UIDragDropLuaCallItem>();
+            item.transform.localPosition = new Vector3(5f, 5f, 0f);
+            UICamera.hoveredObject = new GameObject("slot");
+            UICamera.Notify(item.gameObject, "OnDragEnd", null);
+            Assert.Equal(new Vector3(5f, 5f, 0f), item.transform.localPosition);
+            item.SetLuaReleaseFunc((LuaFunction)lua["drop"]);
+            UICamera.Notify(item.gameObject, "OnDragEnd", null);
+            LuaTable got = (LuaTable)lua["got"];
+            Assert.Same(item.transform, got["t"]);
+            Assert.Same(UICamera.hoveredObject, got["s"]);
+            Assert.Equal(Vector3.zero, item.transform.localPosition);
         }
     }
 }

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
-using System.Text;
 using GameFrameWork;
+using SLua;
 using UnityEngine;
 using Xunit;
 
@@ -60,7 +60,7 @@ namespace Program.Tests
 
     /// <summary>
     /// The scene GameStart makes for the windows (UI Root, its camera, the layers), the shipped
-    /// prefabs and texts, and the window events as they are sent.
+    /// Assets, and the window events as they are sent.
     /// </summary>
     public abstract class UiScene : EngineState, IDisposable
     {
@@ -74,14 +74,10 @@ namespace Program.Tests
             {
                 EventManager.instance.AddHandler(type, (self, name, parms) => events.Add(name + " " + string.Join(" ", parms)));
             }
-            string shipped = AppContext.BaseDirectory;
-            while (!File.Exists(Path.Combine(shipped, "Program.sln")))
+            string shipped = LuaTests.FindRepoFolder("Assets");
+            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
             {
-                shipped = Path.GetDirectoryName(shipped);
-            }
-            foreach (string file in Directory.GetFiles(Path.Combine(shipped, "Assets", "Resources"), "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(Application.dataPath, Path.GetRelativePath(Path.Combine(shipped, "Assets"), file));
+                string copy = Path.Combine(Application.dataPath, Path.GetRelativePath(shipped, file));
                 Directory.CreateDirectory(Path.GetDirectoryName(copy));
                 File.Copy(file, copy);
             }
@@ -99,11 +95,22 @@ namespace Program.Tests
 
         public new void Dispose()
         {
+            LuaManager.DestoryLua();
+            UICamera.hoveredObject = null;
             AssetManager.DestroyAll();
             WebUIAtlasManager.instance.DestroyAll();
             AssetManager.isSyncLoadAB = true;
             PredefineUtil.IS_RESOURCES = PredefineUtil.IS_SCRIPT_RESOURCE = true;
             base.Dispose();
+        }
+
+        /// <summary>Starts Lua and the shipped main script as GameStart does, then runs script's main() and gives back its table.</summary>
+        protected static LuaTable StartLua(string script)
+        {
+            File.WriteAllText(Application.streamingAssetsPath + "/LuaScript/UiTest.txt", script);
+            LuaManager.InitLua(() => LuaManager.mainTable = (LuaTable)LuaManager.luaSvr.start("LuaScript/GameLuaMain.lua"));
+            GameGlobalData.instance.initLuaData();
+            return (LuaTable)LuaManager.luaSvr.start("LuaScript/UiTest.lua");
         }
 
         protected static void Frames(int count, float deltaTime = 0.1f)
@@ -129,26 +136,15 @@ namespace Program.Tests
             return win.GetComponent<RecordingWindow>();
         }
 
-        /// <summary>
-        /// The bundle mode on a shipped version whose bundles hold the given assets (path under
-        /// Assets/ResourcesData, content), one bundle each, loaded asynchronously over later frames.
-        /// </summary>
-        protected void ShipBundles(params string[] assets)
+        /// <summary>The bundle mode on a shipped version of one bundle holding asset (under Assets/ResourcesData), loaded over later frames.</summary>
+        protected void ShipBundle(string asset, string content)
         {
-            PredefineUtil.IS_RESOURCES = false;
-            PredefineUtil.IS_SCRIPT_RESOURCE = false;
-            AssetManager.isSyncLoadAB = false;
+            PredefineUtil.IS_RESOURCES = PredefineUtil.IS_SCRIPT_RESOURCE = AssetManager.isSyncLoadAB = false;
             StreamingFileUtil.InitStreamPath();
             PathData.Init();
-            StringBuilder list = new StringBuilder();
-            for (int i = 0; i < assets.Length; i += 2)
-            {
-                string guid = "b" + i + ".assetbundles";
-                list.Append(i == 0 ? string.Empty : ",").Append("{\"pathName\":\"Assets/ResourcesData/" + assets[i] + "\",\"guidName\":\"" + guid + "\",\"abHash\":\"h\"}");
-                Ship(guid, Path.GetFileName(assets[i]), assets[i + 1]);
-            }
             WriteResource("DeCompress.txt", "Assets/ResourcesData");
-            WriteResource(GameVersion.VERSION_NAME, "{\"abList\":[" + list + "],\"notABList\":[]}");
+            WriteResource(GameVersion.VERSION_NAME, "{\"abList\":[{\"pathName\":\"Assets/ResourcesData/" + asset + "\",\"guidName\":\"b.assetbundles\",\"abHash\":\"h\"}]}");
+            Ship("b.assetbundles", Path.GetFileName(asset), content);
             Ship(PathData.MAIN_FEAST_NAME, "AssetBundleManifest", string.Empty);
             GameVersion.instance.InitGameVersionConfig(false);
             AssetManager.LoadAllManifest(manifest => Assert.NotNull(manifest));
@@ -171,7 +167,6 @@ namespace Program.Tests
     public class WindowsTests : UiScene
     {
         private const string A = "UI/T/A.prefab";
-        private const string B = "UI/T/B.prefab";
 
         [Fact]
         public void AWindowOpensOnTheSecondFrameAndClosesOverTheNextTwo()
@@ -238,7 +233,7 @@ namespace Program.Tests
         [Fact]
         public void ACloseDuringTheLoadCancelsTheOpen()
         {
-            ShipBundles("UI/T/Slow.prefab", "{\"name\":\"Slow\",\"components\":[{\"type\":\"Program.Tests.RecordingWindow\"}]}");
+            ShipBundle("UI/T/Slow.prefab", "{\"name\":\"Slow\",\"components\":[{\"type\":\"Program.Tests.RecordingWindow\"}]}");
             WinsManager.instance.OpenWin("UI/T/Slow.prefab", LayerManager.instance.UI);
             WinsManager.instance.CloseWin("UI/T/Slow.prefab", false);
             Frames(2);
@@ -289,18 +284,15 @@ namespace Program.Tests
         [Fact]
         public void TheBackgroundFlagFollowsTheLayerAndThePanel()
         {
-            OpenNow("UI/T/A.prefab", LayerManager.instance.MENU);
-            OpenNow("UI/T/ConfirmBoxPanel.prefab", LayerManager.instance.EFFECT);
-            OpenNow("UI/T/E.prefab", LayerManager.instance.EFFECT);
-            OpenNow("UI/T/T.prefab", LayerManager.instance.TIPS);
-            OpenNow("UI/T/CommonToolTip.prefab", LayerManager.instance.TIPS);
-            OpenNow("UI/T/Top.prefab", LayerManager.instance.TOP_UI);
-            events.Clear();
-            foreach (string prefab in new[] { "A", "ConfirmBoxPanel", "E", "T", "CommonToolTip", "Top" })
+            LayerManager layers = LayerManager.instance;
+            GameObject[] on = { layers.MENU, layers.EFFECT, layers.EFFECT, layers.TIPS, layers.TIPS, layers.TOP_UI };
+            string[] names = { "A", "ConfirmBoxPanel", "E", "T", "CommonToolTip", "Top" };
+            for (int i = 0; i < names.Length; i++)
             {
-                WinsManager.instance.ShowWin("UI/T/" + prefab + ".prefab");
+                OpenNow("UI/T/" + names[i] + ".prefab", on[i]);
+                WinsManager.instance.ShowWin("UI/T/" + names[i] + ".prefab");
             }
-            Assert.Equal(new[] { "False", "True", "False", "True", "False", "True" }, events.ConvertAll(e => e.Split(' ')[2]));
+            Assert.Equal(new[] { "False", "True", "False", "True", "False", "True" }, events.FindAll(e => e.StartsWith("WINDOW_SHOW")).ConvertAll(e => e.Split(' ')[2]));
         }
 
         [Fact]
@@ -335,7 +327,7 @@ namespace Program.Tests
         [Fact]
         public void NoWindowIsDestroyedWhileAnAtlasLoads()
         {
-            ShipBundles("UI/Atlas/a.txt", "material");
+            ShipBundle("UI/Atlas/a.txt", "material");
             RecordingWindow win = OpenNow("UI/T/A.prefab", LayerManager.instance.UI);
             WinsManager.instance.CloseWin("UI/T/A.prefab", true);
             Frames(2);
