@@ -94,5 +94,51 @@ return b");
             SceneMove.isTouchTwo = false;
             Assert.Equal(string.Empty, table["taps"]);
         }
+
+        [Fact]
+        public void KeyboardTestLiftsItsAnchorOrCallsLuaWhileOneOfItsInputsHasFocus()
+        {
+            LuaTable lift = RunTable("local t = {} t.f = function(height, anchor) t.height = height t.anchor = anchor end return t");
+            GameObject uiRoot = new GameObject("UI Root");
+            uiRoot.AddComponent<UIRoot>();
+            GameObject cameraObject = new GameObject("Camera");
+            cameraObject.transform.SetParent(uiRoot.transform, false);
+            cameraObject.AddComponent<Camera>().orthographic = true;
+            CameraManager.instance.init();
+            GameObject panel = new GameObject("chat");
+            KeyboardTest keyboard = panel.AddComponent<KeyboardTest>();
+            GameObject field = new GameObject("input");
+            field.transform.SetParent(panel.transform, false);
+            field.transform.localPosition = new Vector3(0f, -6f, 1f);
+            UIInput input = field.AddComponent<UIInput>();
+            input.label = field.AddComponent<UILabel>();
+            input.label.width = input.label.height = 2;
+
+            // The label's bottom edge lies 144 pixels below the screen; the keyboard of this platform has no height.
+            UIInput.selection = input;
+            RunFrames(10);
+            UIAnchor anchor = panel.GetComponent<UIAnchor>();
+            Assert.True(anchor.enabled);
+            Assert.Equal(144f, anchor.pixelOffset.y, 3);
+            UIInput.selection = new GameObject("other").AddComponent<UIInput>();
+            RunFrames(10);
+            Assert.Equal(0f, anchor.pixelOffset.y);
+
+            keyboard.SetLuaF((LuaFunction)lift["f"]);
+            UIInput.selection = input;
+            RunFrames(10);
+            UIInput.selection = null;
+            Assert.Equal(144.0, (double)lift["height"], 3);
+            Assert.Same(anchor, lift["anchor"]);
+            Assert.Equal(0f, anchor.pixelOffset.y);
+        }
+
+        private static void RunFrames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame(0.1f);
+            }
+        }
     }
 }
