@@ -115,6 +115,8 @@ return b");
             input.label.width = input.label.height = 2;
 
             // The label's bottom edge lies 144 pixels below the screen; the keyboard of this platform has no height.
+            Screen.width = 1280;
+            Screen.height = 720;
             UIInput.selection = input;
             RunFrames(10);
             UIAnchor anchor = panel.GetComponent<UIAnchor>();
