@@ -16,7 +16,10 @@ public class PlatformManager
     /// <summary>The largest screen size the start screen lays out for.</summary>
     public int curMaxScreenSize;
     /// <summary>The device's screen height in pixels.</summary>
-    public int screenHeight;
+    public int screenHeight
+    {
+        get { return UnityEngine.Screen.height; }
+    }
 
     /// <summary>Reads the platform SDK's parameters; a desktop has none.</summary>
     public void InitPlatformInfo()
