@@ -26,7 +26,7 @@ public class BigDataManager
     private string _gameVersionCode = string.Empty;
     private string _headInfo = string.Empty;
     private string _packageName = string.Empty;
-    private string _url = "https://telemetry.example/log/";
+    public string _url = "https://telemetry.example/log/";
 
     private string _adId = string.Empty;
     /// <summary>

@@ -1,10 +1,11 @@
+using System;
 using GameFrameWork;
 using GameFrameWork.MelneVel;
 using Xunit;
 
 namespace Program.Tests
 {
-    public class CommandTests : EngineState
+    public class CommandTests : NetState
     {
         [Fact]
         public void ErrorCodeTextIsLookedUpByDestAndResult()
@@ -18,6 +19,47 @@ namespace Program.Tests
             Assert.Equal("No such city", codes.GetErrorCodeTxt(2001, 12, -5));
             Assert.Equal("Banned", codes.GetErrorCodeTxt(0, 12, -10005));
             Assert.Equal("2001_-6", codes.GetErrorCodeTxt(2001, 12, -6));
+        }
+
+        [Fact]
+        public void ANegativeResultFliesItsErrorText()
+        {
+            WriteResource("Localization/en/ErrorCode.txt", "-1_-5=Not enough gold\n2001_-5=No such city\n");
+            XLocalizationManager.instance.ChangeLg("en");
+            GameLuaCommand module = new GameLuaCommand(12);
+            Assert.True(module.FlyErrorCode(0));
+            Assert.False(module.FlyErrorCode(-5, false));
+            Assert.Null(Lua("FlyWordManager.lastText"));
+            Assert.False(module.FlyErrorCode(-5));
+            Assert.Equal("Not enough gold", Lua("FlyWordManager.lastText"));
+            Assert.False(module.FlyErrorCodeByCustomMid(-5, true, 2001));
+            Assert.Equal("No such city", Lua("FlyWordManager.lastText"));
+        }
+
+        [Fact]
+        public void ASocketEventClosesEveryWaitingPanel()
+        {
+            GameLuaCommand module = new GameLuaCommand(21);
+            module.LuaRegisterHandler(3, null, null, null);
+            module.LuaRegisterHandler(4, null, null, null);
+            AppFrame.instance.SimpleInstrSend(21, 3, null, null, true, 0);
+            AppFrame.instance.SimpleInstrSend(21, 4, null, null, false, 0);
+            Assert.NotNull(Lua("WaitingPanelManager.open.CommandWait_21_4"));
+
+            SocketConnection.instance.Connect("127.0.0.1", ClosedPort());
+            NextSocketEvent();
+            Assert.Null(Lua("WaitingPanelManager.open.CommandWait_21_3"));
+            Assert.Null(Lua("WaitingPanelManager.open.CommandWait_21_4"));
+        }
+
+        [Fact]
+        public void ALogTextIsRegisteredOnceUntilTheModulesAreDestroyed()
+        {
+            new GameLuaCommand(5).LuaRegisterHandler(1, null, "建造", null);
+            GameLuaCommand other = new GameLuaCommand(6);
+            Assert.Throws<Exception>(() => other.LuaRegisterHandler(1, null, "建造", null));
+            GameCommandBase.Destroy();
+            other.LuaRegisterHandler(2, null, "建造", null);
         }
     }
 }

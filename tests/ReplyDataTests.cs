@@ -1,3 +1,9 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using GameFrameWork.MelneVel;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +18,26 @@ namespace Program.Tests
             Assert.Equal(3, dto.result);
             Assert.Equal(0L, dto.content.kingInfo.kingExpireTime);
             Assert.NotNull(dto.GetUnSerializable());
+        }
+
+        [Fact]
+        public void ACompressedStringIsInflatedAndJsonParsedToCollections()
+        {
+            SocketConnection connection = SocketConnection.instance;
+            MemoryStream compressed = new MemoryStream();
+            using (ZLibStream zlib = new ZLibStream(compressed, CompressionLevel.Optimal, true))
+            {
+                zlib.Write(Encoding.UTF8.GetBytes("{\"城\":1}"));
+            }
+            Assert.Equal("{\"城\":1}", connection.DecompressCustomObjectByString(Convert.ToBase64String(compressed.ToArray()), 1, 2));
+
+            Hashtable table = (Hashtable)connection.ParseJsonString("{\"a\":[1,2147483648,1.5,\"s\",true,{\"b\":null}]}", 1, 2);
+            ArrayList list = (ArrayList)table["a"];
+            Assert.Equal(new object[] { 1, 2147483648L, "1.5", "s", true }, list.GetRange(0, 5).ToArray());
+            Assert.True(((Hashtable)list[5]).ContainsKey("b"));
+            Assert.Equal(new object[] { true, 7, 2147483648L, "x" }, new object[] { connection.ParseJsonString("true", 1, 2),
+                connection.ParseJsonString("7", 1, 2), connection.ParseJsonString("2147483648", 1, 2), connection.ParseJsonString("\"x\"", 1, 2) });
+            Assert.Null(connection.ParseJsonString("{", 1, 2));
         }
     }
 }

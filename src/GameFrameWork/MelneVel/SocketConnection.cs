@@ -866,7 +866,7 @@ namespace GameFrameWork.MelneVel
 		///<summary>
 		/// 主动断开连接
 		///</summary>
-		public void Disconnect(bool isDispathEvent, bool isClearBufResponses, int errorId = 0)
+		public void Disconnect(bool isDispathEvent = false, bool isClearBufResponses = true, int errorId = 0)
 		{
 			//关闭(主动断开)
 			OnDisconnect (isDispathEvent, isClearBufResponses, errorId);
