@@ -22,6 +22,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TextsFollowTheChosenLanguage()
+        {
+            WriteResource("Localization/en/ResourcesLanguage.txt", "loading5=OK\n");
+            WriteResource("Localization/cn/ResourcesLanguage.txt", "loading5=确定\n");
+            int changes = 0;
+            EventData handler = EventManager.instance.AddHandler(GameEventType.CHANGE_LANGUAGE, (self, type, parms) => changes++);
+            XLocalizationManager.instance.ChangeLg("en");
+            Assert.Equal("OK", XLocalizationManager.instance.GetResourcesLanguage("loading5"));
+            XLocalizationManager.instance.ChangeLg("cn");
+            Assert.Equal("确定", XLocalizationManager.instance.GetResourcesLanguage("loading5"));
+            EventManager.instance.DelHandler(GameEventType.CHANGE_LANGUAGE, handler);
+            Assert.Equal(2, changes);
+        }
+
+        [Fact]
         public void ANegativeResultFliesItsErrorText()
         {
             WriteResource("Localization/en/ErrorCode.txt", "-1_-5=Not enough gold\n2001_-5=No such city\n");
