@@ -37,12 +37,15 @@ namespace Program.Tests
             get { return _client.Result.GetStream(); }
         }
 
+        /// <summary>Writes the parts joined, in one write.</summary>
         public void Write(params byte[][] parts)
         {
+            MemoryStream joined = new MemoryStream();
             foreach (byte[] part in parts)
             {
-                stream.Write(part, 0, part.Length);
+                joined.Write(part, 0, part.Length);
             }
+            stream.Write(joined.ToArray());
         }
 
         public void Dispose()
@@ -197,10 +200,9 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
                 NetworkStream stream = server.stream;
-                Assert.Equal("CONNECT", NextSocketEvent().type);
                 AppFrame.instance.SimpleInstrSend(4, 9, new Hashtable { { "id", 1 } }, "first", false, 0);
                 AppFrame.instance.SimpleInstrSend(4, 9, null, "second", false, 0);
 
@@ -229,9 +231,8 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
-                Assert.Equal("CONNECT", NextSocketEvent().type);
 
                 string big = "\"" + new string('a', 9000) + "\"";
                 byte[] second = Frame(2, 4, 9, "second");
@@ -240,7 +241,6 @@ function main() end");
                 Assert.True(Pump(() => replies.Count == 1));
                 server.Write(second[10..], third[..3000]);
                 Assert.True(Pump(() => replies.Count == 2));
-                Thread.Sleep(50);
                 server.Write(third[3000..]);
                 Assert.True(Pump(() => replies.Count == 3));
                 Assert.Equal(new object[] { "first", "second", big }, replies.ConvertAll(r => r.serverData));
@@ -252,9 +252,8 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
-                Assert.Equal("CONNECT", NextSocketEvent().type);
 
                 server.Write(Frame(1, 4, 9, "true"), Frame(2, 4, 9, "3.5"), Frame(3, 4, 9, "42"), Frame(4, 4, 9, "abc"),
                     Frame(5, 4, 9, "{\"result\":-3}", 0, true), Frame(6, 4, 9, ""));
@@ -270,9 +269,8 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
-                Assert.Equal("CONNECT", NextSocketEvent().type);
 
                 server.Write(Frame(1, 4, 9, "x", 3), Frame(2, 4, 9, "ok"), Frame(3, 4, 9, "ok"), Frame(4, 5, 6, "down", 5));
                 Assert.True(Pump(() => replies.Count == 2 && events.Count == 3));
@@ -289,9 +287,8 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
-                Assert.Equal("CONNECT", NextSocketEvent().type);
 
                 List<byte[]> frames = new List<byte[]>();
                 for (int sn = 1; sn <= 31; sn++)
@@ -316,9 +313,8 @@ function main() end");
         {
             using (RawServer server = new RawServer())
             {
-                SocketConnection.instance.Connect("127.0.0.1", server.port);
+                Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
-                Assert.Equal("CONNECT", NextSocketEvent().type);
 
                 // The reply before the close still arrives, then the close.
                 server.Write(Frame(1, 4, 9, "last"));
