@@ -46,7 +46,9 @@ namespace Program.Tests
                 {
                     Assert.Contains("&dataType=81&info={\"ms\":30}", Answer(listener, HttpStatusCode.Accepted));
                 }
+                // Once stopped, nothing is posted any more.
                 telemetry.StopThread();
+                telemetry.Send(new Hashtable { { "type", BigDataType.PING_TIME } });
                 Assert.False(listener.GetContextAsync().Wait(300));
             }
         }
