@@ -1,6 +1,7 @@
 using System.Collections;
 using System.IO;
 using System.Net;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Xunit;
@@ -9,6 +10,13 @@ namespace Program.Tests
 {
     public class BigDataManagerTests
     {
+        /// <summary>Points the game's telemetry at a closed port of this machine for every test, before any test runs.</summary>
+        [ModuleInitializer]
+        internal static void KeepTelemetryOnThisMachine()
+        {
+            BigDataManager.instance._url = "http://127.0.0.1:" + NetState.ClosedPort() + "/log/";
+        }
+
         /// <summary>Answers the next post with status and gives its body.</summary>
         private static string Answer(HttpListener listener, HttpStatusCode status)
         {
