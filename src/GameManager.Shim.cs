@@ -1,13 +1,19 @@
 using GameFrameWork;
+using UnityEngine;
 
 /// <summary>
-/// The smallest GameManager, for the download queue's repair of a broken Lua package, until
-/// GameManager.cs joins the build (the start issue): delete this file then. Until then the restart
-/// is only logged.
+/// The smallest GameManager, for the download queue's repair of a broken Lua package and the
+/// unpacker's quit, until GameManager.cs joins the build (the start issue): delete this file then.
+/// Until then the restart is only logged.
 /// </summary>
 public class GameManager
 {
     public static readonly GameManager instance = new GameManager();
+
+    public void QuitGame()
+    {
+        Application.Quit();
+    }
 
     public void BtnFixGame()
     {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
@@ -729,7 +728,7 @@ namespace GameFrameWork
             value.Add("outPath", outPath);
             value.Add("data", data);
 
-            string outNewFilePath = Application.persistentDataPath + "/" + PathData.URL_UNCOMPRESS_ASSET;
+            string outNewFilePath = PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET);
             value.Add("outNewFilePath", outNewFilePath);
 
             DecompressPackageBigInfo packageInfo = DecompressPackageFileManager.instance.GetPackageRecompressInfos(data.index);
@@ -962,10 +961,7 @@ namespace GameFrameWork
                         }
                         newFileStream.Write(buffer, 0, readByte);
                         tempLength -= readByte;
-                        // A read returns at most tempLength bytes, so this check only fails if
-                        // Read returns more than asked. A read returning 0 bytes before the end
-                        // keeps this loop running without progress.
-                        if (tempLength < 0)
+                        if (readByte <= 0)
                         {
                             UpLoadErrorMessage("fileName:" + fileInfo.fileName + ",读取流文件错误,所属的文件：" + outPath);
                             tempState = STATE_DECOMPRESS_ERROR;
