@@ -4,12 +4,21 @@ using Xunit;
 
 namespace Program.Tests
 {
-    public class WorldViewTests : EngineState
+    public class WorldViewTests : EngineState, System.IDisposable
     {
         public WorldViewTests()
         {
             Screen.width = 2000;
             Screen.height = 1000;
+            EventManager.instance.Init();
+        }
+
+        public new void Dispose()
+        {
+            Screen.width = 1280;
+            Screen.height = 720;
+            EventManager.instance.Init();
+            base.Dispose();
         }
 
         [Fact]
@@ -96,7 +105,6 @@ namespace Program.Tests
         [Fact]
         public void WindowsThatNeedABackdropGetABlurredShotKeptUntilTheyClose()
         {
-            EventManager.instance.Init();
             GameObject eye = new GameObject("ui camera");
             Camera camera = eye.AddComponent<Camera>();
             ScreenshotsToRT shots = eye.AddComponent<ScreenshotsToRT>();
