@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's rendering types (Mesh, MeshFilter, MeshRenderer, Material, Shader,
-// Texture, Texture2D, RenderTexture, Sprite, Graphics). Nothing is drawn: meshes, materials and
+// Texture, RenderTexture, Sprite, Graphics). Nothing is drawn: meshes, materials and
 // renderers hold their data; a texture holds its pixels, and Graphics.Blit copies them (a material
 // pass copies them as they are, as no shader runs).
 using System.Collections.Generic;
@@ -196,13 +196,6 @@ namespace UnityEngine
             {
                 pixels[i] = color;
             }
-        }
-    }
-
-    public sealed class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) : base(width, height)
-        {
         }
     }
 
