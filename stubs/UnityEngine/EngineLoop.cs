@@ -29,17 +29,22 @@ namespace UnityEngine
             float unscaled = deltaTime >= 0f ? deltaTime : now - _lastFrameTime;
             _lastFrameTime = now;
             Time.Advance(unscaled);
-            foreach (MonoBehaviour behaviour in LiveBehaviours())
+            // A behaviour made during a Start starts in the same frame.
+            for (bool starting = true; starting;)
             {
-                if (!behaviour.started && behaviour.isActiveAndEnabled && !behaviour.destroyed)
+                starting = false;
+                foreach (MonoBehaviour behaviour in LiveBehaviours())
                 {
-                    behaviour.started = true;
-                    Send(behaviour, "Start");
+                    if (!behaviour.started && behaviour.isActiveAndEnabled && !behaviour.destroyed)
+                    {
+                        behaviour.started = starting = true;
+                        Send(behaviour, "Start");
+                    }
                 }
             }
-            SendToActive("Update");
+            SendToActive("Update", true);
             ResumeCoroutines();
-            SendToActive("LateUpdate");
+            SendToActive("LateUpdate", true);
             Camera.RenderAll();
             DestroyPending();
             SceneManagement.SceneManager.LoadPending();
@@ -47,7 +52,7 @@ namespace UnityEngine
 
         public static void SendApplicationPause(bool paused)
         {
-            SendToActive("OnApplicationPause", paused);
+            SendToActive("OnApplicationPause", false, paused);
         }
 
         /// <summary>Sends OnApplicationQuit once; Application.Quit comes here too.</summary>
@@ -56,7 +61,7 @@ namespace UnityEngine
             if (!hasQuit)
             {
                 hasQuit = true;
-                SendToActive("OnApplicationQuit");
+                SendToActive("OnApplicationQuit", false);
             }
         }
 
@@ -94,11 +99,12 @@ namespace UnityEngine
             return list;
         }
 
-        private static void SendToActive(string message, params object[] args)
+        /// <summary>Sends the message to the enabled behaviours of active objects; startedOnly leaves out those not yet started.</summary>
+        private static void SendToActive(string message, bool startedOnly, params object[] args)
         {
             foreach (MonoBehaviour behaviour in LiveBehaviours())
             {
-                if (behaviour.isActiveAndEnabled && !behaviour.destroyed)
+                if (behaviour.isActiveAndEnabled && !behaviour.destroyed && (behaviour.started || !startedOnly))
                 {
                     Send(behaviour, message, args);
                 }
