@@ -4,21 +4,26 @@
 // resume and quit on: type "pause", "resume" or "quit" and Enter, or press Ctrl+C to quit.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Threading;
+using GameFrameWork;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
 public static class Example
 {
     private static readonly ConcurrentQueue<string> _commands = new ConcurrentQueue<string>();
+    private static readonly Dictionary<UILabel, string> _shown = new Dictionary<UILabel, string>();
 
     public static void Main()
     {
         Application.dataPath = FindAssets();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "Program-example");
         Console.WriteLine("[host] Assets " + Application.dataPath + ", persistent files " + Application.persistentDataPath);
+        ResManager.instance.resIPAddress = "http://127.0.0.1/";
+        BigDataManager.instance._url = "http://127.0.0.1/log/";
         SceneManager.sceneLoader = BuildScene;
         Console.CancelKeyPress += (sender, e) =>
         {
@@ -35,16 +40,35 @@ public static class Example
                 Pass(command);
             }
             EngineLoop.RunFrame();
+            ShowScreen();
             double frame = 1000.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
             int wait = (int)(frame - clock.Elapsed.TotalMilliseconds);
             Thread.Sleep(Math.Max(wait, 0));
             clock.Restart();
         }
-        Console.WriteLine("[host] quit");
+        Console.WriteLine("[host] the frame loop has ended");
+    }
+
+    /// <summary>Shows, as text, what the screen shows: each label under the UI Root whose text has changed.</summary>
+    private static void ShowScreen()
+    {
+        GameObject uiRoot = GameObject.Find("UI Root");
+        if (uiRoot == null)
+        {
+            return;
+        }
+        foreach (UILabel label in uiRoot.GetComponentsInChildren<UILabel>())
+        {
+            if (!_shown.TryGetValue(label, out string text) || text != label.text)
+            {
+                _shown[label] = label.text;
+                Console.WriteLine("[screen] " + label.name + ": " + label.text.Replace("\n", " "));
+            }
+        }
     }
 
     /// <summary>Builds the objects the start scene holds.</summary>
-    private static void BuildScene(string sceneName)
+    public static void BuildScene(string sceneName)
     {
         Console.WriteLine("[host] scene " + sceneName);
         GameObject uiRoot = new GameObject("UI Root");
@@ -53,6 +77,7 @@ public static class Example
         GameObject restart = new GameObject("ResetGameObject_System");
         AddChild(restart, "ChildGameObject", false);
         AddChild(restart, "ResetGameObject_System_Camera", false).AddComponent<Camera>();
+        new GameObject("GameStart").AddComponent<GameStart>();
     }
 
     private static GameObject AddChild(GameObject parent, string name, bool active)

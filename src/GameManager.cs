@@ -139,7 +139,7 @@ public class GameManager
         AssetManager.DestroyAll();
         LevelManager.instance.ResetLoginScene();
         WorldMapBaseQuad.configTable.Clear();
-        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect(false, true);
+        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect();
 		if (LuaManager.OPEN_DYNAMIC_DOWN) {
 			DynamicDownManager.instance.StopThread ();
 		}

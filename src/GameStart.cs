@@ -383,7 +383,7 @@ public class GameStart : MonoBehaviour
         GameCommandBase.Destroy();
         AppFrame.instance.InitGame();
         GameFrameWork.MelneVel.SocketConnection.instance.ClearEvent();
-        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect(false, true);
+        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect();
     }
 
     void OnApplicationQuit()
@@ -392,7 +392,7 @@ public class GameStart : MonoBehaviour
         // Runs the restart teardown on quit to release the managers and scene objects.
         GameManager.instance.RestartGame();
         GameFrameWork.MelneVel.SocketConnection.instance.ClearEvent();
-        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect(false, true);
+        GameFrameWork.MelneVel.SocketConnection.instance.Disconnect();
 		EventManager.instance.SendEvent("APPLICATION_QUIT");
         ObbHttpManager.instance.StopObb();
 		if (LuaManager.OPEN_DYNAMIC_DOWN) {

@@ -38,6 +38,15 @@ public class ObbHttpManager : ThreadMonoBehavior
         StartThread();
     }
 
+    /// <summary>
+    /// Whether the start must wait for the OBB to download. Only an Android build keeps its
+    /// resources in one; this build ships them with the app, so it never waits.
+    /// </summary>
+    public bool NeedLoadObb(GameStart gameStart)
+    {
+        return false;
+    }
+
     /// <summary>No OBB is to be downloaded: any download stops.</summary>
     public void CloseObbDown()
     {

@@ -1,36 +1,230 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using GameFrameWork;
 using SLua;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>The start: scenes that Lua tables stand behind, and the city's buildings.</summary>
-    public class StartTests : LuaScripts
+    /// <summary>The start as the example drives it, the scenes that Lua tables stand behind, the city's buildings and the keyboard.</summary>
+    public class StartTests : LuaScripts, IDisposable
     {
-        /// <summary>Ships the game's scripts, starts the main one and takes its functions, as GameStart does.</summary>
-        private void StartMain()
+        private readonly List<string> _events = new List<string>();
+
+        public new void Dispose()
         {
-            foreach (string file in Directory.GetFiles(LuaTests.FindRepoFolder("Assets/StreamingAssets/LuaScript")))
+            SceneManager.sceneLoader = null;
+            base.Dispose();
+        }
+
+        /// <summary>Starts the game as the example does, with the shipped assets: the start scene through the host's loader, up to its Awake.</summary>
+        private void Boot()
+        {
+            CopyFolder(LuaTests.FindRepoFolder("Assets"), Application.dataPath);
+            WinsManager.instance.KillAllWin();
+            EventManager.instance.Init();
+            SceneManager.sceneLoader = Example.BuildScene;
+            Example.BuildScene(LevelManager.LOGIN_SCENE);
+        }
+
+        private static void CopyFolder(string from, string to)
+        {
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
             {
-                WriteScript(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file));
+                string target = Path.Combine(to, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target, true);
             }
+        }
+
+        /// <summary>Records each sending of the events, with its values.</summary>
+        private void Listen(params string[] types)
+        {
+            foreach (string type in types)
+            {
+                EventManager.instance.AddHandler(type, (self, t, parms) => _events.Add(t + "(" + string.Join(",", parms) + ")"));
+            }
+        }
+
+        [Fact]
+        public void ColdStartRunsTheChainToLuaStartAndEachFrameDrivesTheShaderTimeAndLua()
+        {
+            Boot();
+            RunFrames(1);
+            Assert.Equal(true, LuaManager.mainTable["started"]);
+            Assert.Equal(30, Application.targetFrameRate);
+            GameStartProgress screen = LayerManager.instance.MENU.GetComponentInChildren<GameStartProgress>();
+            Assert.Same(screen, WinsManager.instance.GetWin("UI/GameStart/GameStartContent.prefab"));
+            RunFrames(40);
+            UIProgressBar bar = screen.GetComponentInChildren<UIProgressBar>();
+            Assert.Equal(1f, bar.value);
+            Assert.Equal(1.0, GameGlobalData.instance.getLuaData("LoginData.state"));
+
+            LuaTable scene = LuaManager.CreatLuaTable();
+            double delta = -1;
+            LuaManager.addLuaUpdate.call((Action<LuaTable, double, double>)((t, d, now) => delta = d), scene);
+            EngineLoop.RunFrame(0.25f);
+            float t = Time.unscaledTime;
+            Assert.Equal(250.0, delta);
+            Assert.Equal(new Vector4(t / 20, t, t * 2, t * 3), Shader.GetGlobalVector("_RealTime"));
+        }
+
+        [Fact]
+        public void AwakeReadsTheInstalledVersionBeforeBuglyIsConfiguredAndTakesTheSceneObjects()
+        {
+            PersistentFileUtil.InitDirectory();
+            Directory.CreateDirectory(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET));
+            PersistentFileUtil.WriteFile(PathData.URL_UNCOMPRESS_ASSET + "/" + GameVersion.VERSION_TIME_NAME, "2030-01-02 03:04");
             LuaManager.InitLua(() => { });
-            LuaManager.mainTable = (LuaTable)LuaManager.luaSvr.start("LuaScript/GameLuaMain.lua");
-            GameGlobalData.instance.initLuaData();
-            LuaManager.mainUpdate = (LuaFunction)LuaManager.mainTable["Update"];
-            LuaManager.mainFixUpdate = (LuaFunction)LuaManager.mainTable["FixedUpdate"];
-            LuaManager.addLuaUpdate = (LuaFunction)LuaManager.mainTable["AddUpdateFun"];
-            LuaManager.removeLuaUpdate = (LuaFunction)LuaManager.mainTable["RemoveUpdateFun"];
-            LuaManager.addLuaFixedUpdate = (LuaFunction)LuaManager.mainTable["AddFixedUpdateFun"];
-            LuaManager.removeLuaFixedUpdate = (LuaFunction)LuaManager.mainTable["RemoveFixedUpdateFun"];
+            Boot();
+            Assert.Null(LuaManager.luaSvr);
+            Assert.Equal("2030-01-02 03:04", GameVersion.instance.curVersionTime);
+            Assert.Equal("2030-01-02 03:04", BuglyAgent.appVersion);
+            Assert.Equal(PlatformManager.instance.getHardWareUniqueCode, BuglyAgent.user);
+            Assert.Equal(LogSeverity.LogError, BuglyAgent.autoReportLogLevel);
+            Assert.True(BuglyAgent.exceptionHandlerEnabled);
+            GameObject uiRoot = GameObject.Find("UI Root");
+            Assert.Same(uiRoot, GameManager.instance.uiRoot);
+            Assert.Same(uiRoot.transform, LayerManager.instance.MENU.transform.parent);
+            Assert.Same(uiRoot.GetComponentInChildren<Camera>(), CameraManager.instance.ui_camera);
+        }
+
+        [Theory]
+        [InlineData("French", "en-US", true, "fr")]
+        [InlineData(null, "zh-CN", true, "zh")]
+        [InlineData("Klingon", "en-US", true, "eng")]
+        [InlineData("Klingon", "en-US", false, "en")]
+        public void TheLanguageIsTheSavedOneElseTheSystemsThenEnglishThenEn(string saved, string culture, bool englishRow, string chosen)
+        {
+            Boot();
+            WriteScript("BaseDataManager", "BaseDataManager = {} local rows = {{language = 'French', dataName = 'fr'}, {language = 'ChineseSimplified', dataName = 'zh'}"
+                + (englishRow ? ", {language = 'English', dataName = 'eng'}" : "") + "}\n"
+                + "function BaseDataManager.getSingleBaseDataByAttr(name, attrs) for _, row in ipairs(rows) do if row.language == attrs.language then return row end end end");
+            foreach (string language in new[] { "fr", "zh", "eng", "en" })
+            {
+                WriteResource("Localization/" + language + "/ResourcesLanguage.txt", "chosen=" + language);
+            }
+            LocalData.data["LocalLanguageKey"] = saved;
+            System.Globalization.CultureInfo before = System.Globalization.CultureInfo.CurrentUICulture;
+            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
+            try
+            {
+                RunFrames(1);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentUICulture = before;
+            }
+            Assert.Equal(chosen, XLocalizationManager.instance.GetResourcesLanguage("chosen"));
+        }
+
+        [Fact]
+        public void PauseAndResumeReachTheGameAndAResumeIsJudgedByTheTimeAwayOnTheNextFrame()
+        {
+            Boot();
+            RunFrames(1);
+            Listen("ON_APPLICATION_PAUSE");
+            try
+            {
+                EngineLoop.SendApplicationPause(false);
+                RunFrames(1);
+                Assert.Empty(_events);
+                // Away for less than bgTimeout, for bgTimeout with fewer or as many queued replies as count, for maxBgTimeout.
+                foreach ((float bg, float maxBg, int count, string resumed) in new[] { (30f, 300f, 10, "False"), (0f, 300f, 1, "False"), (0f, 300f, 0, "True"), (0f, 0f, 10, "True") })
+                {
+                    LuaManager.bgTimeout = bg;
+                    LuaManager.maxBgTimeout = maxBg;
+                    LuaManager.socketResponseCount = count;
+                    EngineLoop.SendApplicationPause(true);
+                    EngineLoop.SendApplicationPause(false);
+                    Assert.Equal(new[] { "ON_APPLICATION_PAUSE(True)" }, _events);
+                    RunFrames(1);
+                    Assert.Equal(new[] { "ON_APPLICATION_PAUSE(True)", "ON_APPLICATION_PAUSE(False," + resumed + ")" }, _events);
+                    _events.Clear();
+                }
+            }
+            finally
+            {
+                LuaManager.bgTimeout = 30;
+                LuaManager.maxBgTimeout = 300;
+                LuaManager.socketResponseCount = 10;
+            }
+        }
+
+        [Fact]
+        public void AnErrorConfirmedRestartsOnceTearsDownAndTheHostLoadsTheStartSceneForANewBoot()
+        {
+            Boot();
+            RunFrames(1);
+            GameObject oldStart = GameManager.instance.gameStart, oldRoot = GameManager.instance.uiRoot;
+            LuaTable oldMain = LuaManager.mainTable;
+            GameObject overlay = GameObject.Find("ResetGameObject_System").transform.Find("ChildGameObject").gameObject;
+            Listen("APPLICATION_RESTART");
+            GameManager.instance.ShowErrorAndRefresh("lost");
+            Assert.Equal("lost", GameGlobalData.instance.getLuaData("ConfirmBoxPanelManager.current.text"));
+            ((Action<object>)GameGlobalData.instance.getLuaData("ConfirmBoxPanelManager.current.callback"))(null);
+            GameManager.instance.RestartGame();
+            Assert.True(overlay.activeSelf);
+            RunFrames(1);
+            Assert.Empty(_events);
+            EngineLoop.RunFrame(0.15f);
+            Assert.Equal(new[] { "APPLICATION_RESTART()" }, _events);
+            Assert.True(oldStart == null && oldRoot == null);
+            Assert.NotNull(GameManager.instance.gameStart);
+            Assert.NotSame(oldStart, GameManager.instance.gameStart);
+
+            RunFrames(1);
+            Assert.NotSame(oldMain, LuaManager.mainTable);
+            Assert.Equal(true, LuaManager.mainTable["started"]);
+            Assert.False(overlay.activeSelf);
+            Listen("APPLICATION_RESTART");
+            GameManager.instance.RestartGame();
+            RunFrames(3);
+            Assert.Equal(new[] { "APPLICATION_RESTART()", "APPLICATION_RESTART()" }, _events);
+        }
+
+        [Fact]
+        public void AFixAskedForRepairsTheAssetFoldersAtTheNextStartAndQuitEndsTheLoop()
+        {
+            Boot();
+            RunFrames(1);
+            string stale = PathData.URL_UNCOMPRESS_ASSET + "/stale.assetbundles";
+            string copy = Application.persistentDataPath + "/" + DecompressPackage.PACKAGE_NAME + "_0";
+            PersistentFileUtil.WriteFile(stale, "x");
+            File.WriteAllText(copy, "x");
+            GameManager.instance.BtnFixGame();
+            GameManager.instance.RestartGame();
+            RunFrames(4);
+            Assert.False(PersistentFileUtil.IsExistFile(PathData.URL_FIXGAME_FILE));
+            Assert.False(PersistentFileUtil.IsExistFile(stale) || File.Exists(copy));
+            Assert.True(Directory.Exists(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET)));
+            Assert.Equal(true, LuaManager.mainTable["started"]);
+
+            GameManager.instance.ClearAllCache();
+            Assert.False(Directory.Exists(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET)));
+            Listen("APPLICATION_QUIT");
+            try
+            {
+                GameManager.instance.QuitGame();
+                Assert.True(EngineLoop.hasQuit);
+                Assert.Equal(new[] { "APPLICATION_QUIT()" }, _events);
+                Assert.True(ObbHttpManager.instance.exitGame);
+            }
+            finally
+            {
+                ObbHttpManager.instance.exitGame = false;
+                typeof(BigDataManager).GetField("_isEnd", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(BigDataManager.instance, false);
+            }
         }
 
         [Fact]
         public void LevelManagerChangesLuaScenesAndTheirUpdatesRunThroughTheMainTable()
         {
-            StartMain();
+            Boot();
+            RunFrames(1);
             WriteScript("Scenes", @"
 local log = {}
 local function scene(name)
@@ -64,7 +258,8 @@ return {a = scene('a'), b = scene('b'), log = function() local text = table.conc
         [Fact]
         public void BuildingTapsReachTheLuaTableUnlessOverUiMovingOrTwoFingers()
         {
-            StartMain();
+            Boot();
+            RunFrames(1);
             WriteScript("Building", @"
 local b = {taps = ''}
 for _, f in ipairs({'OnMouseClick', 'OnMouseDown', 'OnMouseUp', 'OnMouseOut'}) do
