@@ -111,7 +111,7 @@ public static class Example
     }
 
     /// <summary>The repository's Assets folder, above the program's own folder.</summary>
-    private static string FindAssets()
+    public static string FindAssets()
     {
         for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
         {

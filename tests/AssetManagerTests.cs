@@ -1,5 +1,4 @@
 using System.IO;
-using System.IO.Compression;
 using System.Text;
 using GameFrameWork;
 using UnityEngine;
@@ -8,48 +7,9 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>AssetManager as the start and the windows call it, in the Resources mode and on bundles the tests ship.</summary>
-    public class AssetManagerTests : EngineState, System.IDisposable
+    public class AssetManagerTests : EngineState
     {
         private const string PANEL_JSON = "{\"name\":\"Panel\"}";
-
-        public new void Dispose()
-        {
-            AssetManager.DestroyAll();
-            AssetManager.isSyncLoadAB = true;
-            PredefineUtil.IS_RESOURCES = PredefineUtil.IS_RELEASE = PredefineUtil.IS_SCRIPT_RESOURCE = true;
-            base.Dispose();
-        }
-
-        /// <summary>A zip file's bytes from pairs of entry name and content (text or bytes).</summary>
-        internal static byte[] Zip(params object[] entries)
-        {
-            using (MemoryStream file = new MemoryStream())
-            {
-                using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Create))
-                {
-                    for (int i = 0; i < entries.Length; i += 2)
-                    {
-                        using (Stream entry = zip.CreateEntry((string)entries[i]).Open())
-                        {
-                            entry.Write(entries[i + 1] as byte[] ?? Encoding.UTF8.GetBytes((string)entries[i + 1]));
-                        }
-                    }
-                }
-                return file.ToArray();
-            }
-        }
-
-        /// <summary>Where a bundle ships: the bundle folder in StreamingAssets.</summary>
-        private static string Shipped(string guidName)
-        {
-            return Application.streamingAssetsPath + "/" + PathData.URL_UNCOMPRESS_ASSET + "/" + guidName;
-        }
-
-        internal static void Ship(string guidName, byte[] bytes)
-        {
-            Directory.CreateDirectory(Path.GetDirectoryName(Shipped(guidName)));
-            File.WriteAllBytes(Shipped(guidName), bytes);
-        }
 
         private static string Entry(string path, string guid)
         {
@@ -63,23 +23,15 @@ namespace Program.Tests
         /// </summary>
         private void ShipBundles(string unzipped = "Assets/ResourcesData")
         {
-            PredefineUtil.IS_RESOURCES = false;
-            PredefineUtil.IS_SCRIPT_RESOURCE = false;
-            StreamingFileUtil.InitStreamPath();
-            PathData.Init();
-            WriteResource("DeCompress.txt", unzipped);
-            WriteResource(GameVersion.VERSION_NAME, "{\"abList\":[" + Entry("UI/Panel.prefab", "panel") + "," + Entry("UI/Atlas", "atlas") + ","
-                + Entry("UI/Font", "font") + "," + Entry("UI/Icons", "icons") + "," + Entry("LuaScript", "lua")
-                + "],\"notABList\":[{\"pathName\":\"CustomAsset/c.txt\"}]}");
             Ship("panel.assetbundles", Zip("Panel.prefab", PANEL_JSON));
             Ship("atlas.assetbundles", Zip("a.txt", "atlas"));
             Ship("font.assetbundles", Zip("f.txt", "font"));
             Ship("icons.assetbundles", Zip("A.prefab", "{\"name\":\"A\"}", "B.prefab", "{\"name\":\"B\"}"));
             Ship("lua.assetbundles", Zip("Main.bytes", "return 2"));
-            Ship(PathData.MAIN_FEAST_NAME, Zip("AssetBundleManifest",
-                "panel_h.assetbundles: atlas_h.assetbundles font_h.assetbundles\nicons_h.assetbundles: atlas_h.assetbundles\n"));
-            GameVersion.instance.InitGameVersionConfig(false);
-            AssetManager.LoadAllManifest(manifest => Assert.NotNull(manifest));
+            ShipVersion(unzipped, "{\"abList\":[" + Entry("UI/Panel.prefab", "panel") + "," + Entry("UI/Atlas", "atlas") + ","
+                + Entry("UI/Font", "font") + "," + Entry("UI/Icons", "icons") + "," + Entry("LuaScript", "lua")
+                + "],\"notABList\":[{\"pathName\":\"CustomAsset/c.txt\"}]}",
+                "panel_h.assetbundles: atlas_h.assetbundles font_h.assetbundles\nicons_h.assetbundles: atlas_h.assetbundles\n");
         }
 
         /// <summary>Frames as GameStart.Update drives AssetManager.</summary>

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Threading;
 using GameFrameWork;
 using SharpCompress.Compressors.LZMA;
 using UnityEngine;
@@ -264,13 +262,7 @@ namespace Program.Tests
 
         private static void RunUntil(Func<bool> done)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(watch.Elapsed.TotalSeconds < 20, "the unpack did not finish");
-                EngineLoop.RunFrame(0.1f);
-                Thread.Sleep(5);
-            }
+            RunUntil(done, () => EngineLoop.RunFrame(0.1f));
         }
     }
 }

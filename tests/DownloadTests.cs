@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
-using System.Threading;
 using GameFrameWork;
 using UnityEngine;
 using Xunit;
@@ -32,10 +30,8 @@ namespace Program.Tests
         public new void Dispose()
         {
             _server.Dispose();
-            AssetManager.DestroyAll();
             LuaManager.OPEN_DYNAMIC_DOWN = false;
             GameVersion.instance.serverVersionTime = string.Empty;
-            PredefineUtil.IS_RESOURCES = PredefineUtil.IS_SCRIPT_RESOURCE = true;
             base.Dispose();
         }
 
@@ -58,8 +54,8 @@ namespace Program.Tests
         /// <summary>A bundle whose one asset is a prefab of that name, zipped once more when the download is.</summary>
         private static byte[] Bundle(string name, bool zipped = true)
         {
-            byte[] bundle = AssetManagerTests.Zip(name + ".prefab", "{\"name\":\"" + name + "\"}");
-            return zipped ? AssetManagerTests.Zip(name.ToLowerInvariant() + ".assetbundles", bundle) : bundle;
+            byte[] bundle = Zip(name + ".prefab", "{\"name\":\"" + name + "\"}");
+            return zipped ? Zip(name.ToLowerInvariant() + ".assetbundles", bundle) : bundle;
         }
 
         private static string Installed(string guidName)
@@ -71,13 +67,10 @@ namespace Program.Tests
         /// The bundle mode on a shipped version that names Panel (needing Atlas), Other, Lost and
         /// StallC, none of them shipped; the server has each but Lost, zipped.
         /// </summary>
-        private void ShipVersion()
+        private void ShipBundles()
         {
-            WriteResource(GameVersion.VERSION_NAME, Version(Row("UI/Panel.prefab", "panel", "h") + "," + Row("UI/Atlas", "atlas", "h") + ","
-                + Row("UI/Other.prefab", "other", "h") + "," + Row("UI/Lost.prefab", "lost", "h") + "," + Row("UI/StallC.prefab", "stallc", "h")));
-            GameVersion.instance.InitGameVersionConfig(false);
-            AssetManagerTests.Ship(PathData.MAIN_FEAST_NAME, AssetManagerTests.Zip("AssetBundleManifest", "panel_h.assetbundles: atlas_h.assetbundles\n"));
-            AssetManager.LoadAllManifest(manifest => Assert.NotNull(manifest));
+            ShipVersion("Plain", Version(Row("UI/Panel.prefab", "panel", "h") + "," + Row("UI/Atlas", "atlas", "h") + "," + Row("UI/Other.prefab", "other", "h")
+                + "," + Row("UI/Lost.prefab", "lost", "h") + "," + Row("UI/StallC.prefab", "stallc", "h")), "panel_h.assetbundles: atlas_h.assetbundles\n");
             foreach (string name in new[] { "Panel", "Atlas", "Other", "StallC" })
             {
                 _server.Put("CompressAsset/" + name.ToLowerInvariant() + "_h.zip", Bundle(name));
@@ -100,19 +93,10 @@ namespace Program.Tests
             return _server.requests.Count(request => request.Contains(part));
         }
 
-        /// <summary>
-        /// Frames as GameStart.Update drives them, until done or ten seconds have passed; the game's
-        /// clock stands still in them, so only Frame(seconds) makes a download stall.
-        /// </summary>
+        /// <summary>Frames as GameStart.Update drives them until done; the game's clock stands still in them, so only Frame(seconds) makes a download stall.</summary>
         private static void RunUntil(Func<bool> done)
         {
-            Stopwatch clock = Stopwatch.StartNew();
-            while (!done())
-            {
-                Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out");
-                Frame(0f);
-                Thread.Sleep(1);
-            }
+            RunUntil(done, () => Frame(0f));
         }
 
         private static void Frame(float seconds)
@@ -132,7 +116,7 @@ namespace Program.Tests
                 + "," + Row("UI/Dyn.prefab", "dyn", "h", true) + "," + Row("UI/Gone.prefab", "gone", "h") + "," + manifest + "m\"}", Custom("CustomAsset/c.txt", new byte[0]));
             WriteResource(GameVersion.VERSION_NAME, installed);
             GameVersion.instance.InitGameVersionConfig(false);
-            AssetManagerTests.Ship("same.assetbundles", Bundle("Same"));
+            Ship("same.assetbundles", Bundle("Same"));
             foreach (string file in new[] { Installed("dyn.assetbundles"), Installed("gone.assetbundles"), "CustomAsset/c.txt" })
             {
                 PersistentFileUtil.WriteFile(file, "old");
@@ -142,9 +126,9 @@ namespace Program.Tests
                 + "," + Row("UI/Changed.prefab", "changed", "h2") + "," + Row("UI/Dyn.prefab", "dyn", "h2", true) + "," + Row("UI/New.prefab", "new", "h")
                 + "," + Row("UI/NewDyn.prefab", "newdyn", "h", true) + "," + manifest + "m2\"}", Custom("CustomAsset/c.txt", custom))));
             _server.Put("UnCompressAsset/plain_h.assetbundles", Bundle("Plain", false));
-            _server.Put("CompressAsset/changed_h2.zip", AssetManagerTests.Zip("changed.assetbundles", changed));
+            _server.Put("CompressAsset/changed_h2.zip", Zip("changed.assetbundles", changed));
             _server.Put("CompressAsset/new_h.zip", Bundle("New"));
-            _server.Put("CompressAsset/ABAsset_202001021000.zip", AssetManagerTests.Zip("ABAsset", AssetManagerTests.Zip("AssetBundleManifest", "")));
+            _server.Put("CompressAsset/ABAsset_202001021000.zip", Zip("ABAsset", Zip("AssetBundleManifest", "")));
             _server.Put("CustomAsset/c.txt", custom);
 
             ResUpdate.instance.Init();
@@ -234,7 +218,7 @@ namespace Program.Tests
         [Fact]
         public void ALoadDownloadsTheMissingBundleAndItsDependencyThenAnswers()
         {
-            ShipVersion();
+            ShipBundles();
             List<object[]> events = Listen("UI/Panel.prefab");
             object loaded = null;
             AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded = go, null);
@@ -258,7 +242,7 @@ namespace Program.Tests
         [InlineData(true)]
         public void DownLoadAssetFetchesABundleAheadOfUse(bool dynamicDown)
         {
-            ShipVersion();
+            ShipBundles();
             LuaManager.OPEN_DYNAMIC_DOWN = dynamicDown;
             ResVO other = GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/Other.prefab");
             List<object[]> events = Listen(other.name);
@@ -279,7 +263,7 @@ namespace Program.Tests
         [Fact]
         public void ABackgroundGroupWaitsWhileAForegroundOneDownloads()
         {
-            ShipVersion();
+            ShipBundles();
             List<string> loaded = new List<string>();
             AssetManager.LoadAssetBackground("UI/Other.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
             AssetManager.LoadAssetBackground("UI/Panel.prefab", (go, parm) => loaded.Add(((GameObject)go).name), null);
@@ -296,8 +280,8 @@ namespace Program.Tests
         [Fact]
         public void AFileAddedToAWaitingGroupCountsInItsProgress()
         {
-            ShipVersion();
-            AssetManagerTests.Ship("atlas.assetbundles", AssetManagerTests.Zip("a.txt", "atlas"));
+            ShipBundles();
+            Ship("atlas.assetbundles", Zip("a.txt", "atlas"));
             WriteResource("DeCompress.txt", "Atlas");
             GameVersion.instance.InitGameVersionConfig(false);
             _server.Put("CompressAsset/panel_h.zip", new byte[0]);
@@ -327,12 +311,7 @@ namespace Program.Tests
             foreach (string url in new[] { "none.obb", "main.obb" })
             {
                 ObbHttpManager.instance.StartDown(_server.url + url, file);
-                Stopwatch clock = Stopwatch.StartNew();
-                while (!ObbHttpManager.instance.loadSuccess && !ObbHttpManager.instance.loadFail)
-                {
-                    Assert.True(clock.Elapsed.TotalSeconds < 10, "timed out");
-                    ThreadMonoBehavior.StaticUpdate();
-                }
+                RunUntil(() => ObbHttpManager.instance.loadSuccess || ObbHttpManager.instance.loadFail, ThreadMonoBehavior.StaticUpdate);
                 for (int i = 0; i < 30; i++)
                 {
                     EngineLoop.RunFrame(0.02f);

@@ -64,7 +64,7 @@ namespace Program.Tests
         [Fact]
         public void ShippedMainScriptRaisesStartGameLuaMainAfterMainReturnedAndAnswersTheGame()
         {
-            Application.streamingAssetsPath = FindRepoFolder("Assets/StreamingAssets");
+            Application.streamingAssetsPath = Example.FindAssets() + "/StreamingAssets";
             LuaTable mainTableWhenRaised = null;
             EventData handler = null;
             LuaManager.InitLua(() => handler = EventManager.instance.AddHandler("START_GAME_LUA_MAIN", (self, type, parms) => mainTableWhenRaised = LuaManager.mainTable));
@@ -163,18 +163,6 @@ function main() end");
             Assert.Null(LuaManager.GetJsonData("{broken"));
 
             Assert.Equal("{\"deviceId\":\"d1\"}", LuaManager.ObjectToJsonString(new Hashtable { { "deviceId", "d1" } }));
-        }
-
-        internal static string FindRepoFolder(string relative)
-        {
-            for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                if (Directory.Exists(Path.Combine(dir.FullName, relative)))
-                {
-                    return Path.Combine(dir.FullName, relative);
-                }
-            }
-            throw new DirectoryNotFoundException(relative);
         }
     }
 }

@@ -41,22 +41,6 @@ namespace Program.Tests
             return pack;
         }
 
-        internal static void Near(float[] expected, Vector3[] actual)
-        {
-            Assert.Equal(expected.Length / 2, actual.Length);
-            for (int i = 0; i < actual.Length; i++)
-            {
-                Assert.Equal(expected[2 * i], actual[i].x, 4);
-                Assert.Equal(expected[2 * i + 1], actual[i].y, 4);
-                Assert.Equal(0f, actual[i].z);
-            }
-        }
-
-        internal static void Near(float[] expected, Vector2[] actual)
-        {
-            Near(expected, System.Array.ConvertAll(actual, uv => (Vector3)uv));
-        }
-
         private static BirdEffectQuadSprite Quad(GameObject pack, params string[] names)
         {
             BirdEffectQuadSprite quad = new GameObject("bird").AddComponent<BirdEffectQuadSprite>();

@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using GameFrameWork;
 using GameFrameWork.MelneVel;
 using GameServer;
@@ -68,7 +66,7 @@ namespace Program.Tests
 
         protected NetState()
         {
-            WriteScript("GameModules", File.ReadAllText(LuaTests.FindRepoFolder("Assets/StreamingAssets") + "/LuaScript/GameModules.txt"));
+            WriteScript("GameModules", File.ReadAllText(Example.FindAssets() + "/StreamingAssets/LuaScript/GameModules.txt"));
             Run(@"require 'LuaScript.GameModules'
 local AppFrame = Slua.GetClass('GameFrameWork.AppFrame')
 local GameLuaCommand = Slua.GetClass('GameLuaCommand')
@@ -106,26 +104,16 @@ function main() end");
             return EchoServer.Frame(sn, dest, cmd, state, Encoding.UTF8.GetBytes(payload), isCompress);
         }
 
-        /// <summary>Calls DispatchResponse once a frame until done holds; false after five seconds.</summary>
-        protected static bool Pump(Func<bool> done)
+        /// <summary>Calls DispatchResponse once a frame until done holds.</summary>
+        protected static void Pump(Func<bool> done)
         {
-            Stopwatch watch = Stopwatch.StartNew();
-            while (!done())
-            {
-                if (watch.ElapsedMilliseconds > 5000)
-                {
-                    return false;
-                }
-                Thread.Sleep(5);
-                SocketConnection.instance.DispatchResponse();
-            }
-            return true;
+            RunUntil(done, SocketConnection.instance.DispatchResponse);
         }
 
         protected SocketEvent NextSocketEvent()
         {
             int count = events.Count;
-            Assert.True(Pump(() => events.Count > count));
+            Pump(() => events.Count > count);
             return Assert.IsType<SocketEvent>(events[count]);
         }
 
@@ -184,7 +172,7 @@ function main() end");
                 Assert.Equal(21.0, Lua("March.sent.moduleId"));
                 Assert.NotNull(Lua("WaitingPanelManager.open.CommandWait_21_3"));
 
-                Assert.True(Pump(() => Lua("March.reply") != null));
+                Pump(() => Lua("March.reply") != null);
                 Assert.Null(Lua("WaitingPanelManager.open.CommandWait_21_3"));
                 Instruction reply = (Instruction)Lua("March.reply");
                 Assert.Equal(3, reply.cmd);
@@ -220,7 +208,7 @@ function main() end");
 
                 // Replies in another order, and one for a request never sent.
                 server.Write(Frame(2, 4, 9, "2"), Frame(7, 4, 9, "7"), Frame(1, 4, 9, "1"));
-                Assert.True(Pump(() => replies.Count == 3));
+                Pump(() => replies.Count == 3);
                 Assert.Equal(new object[] { 2, 7, 1 }, replies.ConvertAll(r => r.serverData));
                 Assert.Equal(new object[] { "second", null, "first" }, replies.ConvertAll(r => r.socketClientVO.clientData));
             }
@@ -238,11 +226,11 @@ function main() end");
                 byte[] second = Frame(2, 4, 9, "second");
                 byte[] third = Frame(3, 4, 9, big);
                 server.Write(new byte[] { 1, 2, 3, 4, 5 }, Frame(1, 4, 9, "first"), second[..10]);
-                Assert.True(Pump(() => replies.Count == 1));
+                Pump(() => replies.Count == 1);
                 server.Write(second[10..], third[..3000]);
-                Assert.True(Pump(() => replies.Count == 2));
+                Pump(() => replies.Count == 2);
                 server.Write(third[3000..]);
-                Assert.True(Pump(() => replies.Count == 3));
+                Pump(() => replies.Count == 3);
                 Assert.Equal(new object[] { "first", "second", big }, replies.ConvertAll(r => r.serverData));
             }
         }
@@ -257,7 +245,7 @@ function main() end");
 
                 server.Write(Frame(1, 4, 9, "true"), Frame(2, 4, 9, "3.5"), Frame(3, 4, 9, "42"), Frame(4, 4, 9, "abc"),
                     Frame(5, 4, 9, "{\"result\":-3}", 0, true), Frame(6, 4, 9, ""));
-                Assert.True(Pump(() => replies.Count == 6));
+                Pump(() => replies.Count == 6);
                 Assert.Equal(new object[] { true, 3.5, 42, "abc" }, replies.GetRange(0, 4).ConvertAll(r => r.serverData));
                 Assert.Equal(-3.0, Assert.IsType<LuaTable>(replies[4].serverData)["result"]);
                 Assert.Null(replies[5].serverData);
@@ -273,7 +261,7 @@ function main() end");
                 List<Instruction> replies = Receive(4, 9);
 
                 server.Write(Frame(1, 4, 9, "x", 3), Frame(2, 4, 9, "ok"), Frame(3, 4, 9, "ok"), Frame(4, 5, 6, "down", 5));
-                Assert.True(Pump(() => replies.Count == 2 && events.Count == 3));
+                Pump(() => replies.Count == 2 && events.Count == 3);
                 ProtocolEvent denied = Assert.IsType<ProtocolEvent>(events[1]);
                 Assert.Equal(ProtocolEvent.PROTOCOL_STATE_ERROR, denied.type);
                 Assert.Equal(3, denied.state);
@@ -296,11 +284,7 @@ function main() end");
                     frames.Add(Frame(sn, 4, 9, sn.ToString()));
                 }
                 server.Write(frames.ToArray());
-                Stopwatch watch = Stopwatch.StartNew();
-                while (SocketConnection.instance.GetResponsesCount < 31 && watch.ElapsedMilliseconds < 5000)
-                {
-                    Thread.Sleep(5);
-                }
+                RunUntil(() => SocketConnection.instance.GetResponsesCount == 31, () => { });
                 SocketConnection.instance.DispatchResponse();
                 Assert.Equal(30, replies.Count);
                 SocketConnection.instance.DispatchResponse();
@@ -329,7 +313,7 @@ function main() end");
                 Connect(server.port);
                 List<Instruction> replies = Receive(4, 9);
                 AppFrame.instance.SimpleInstrSend(4, 9, null, null, false, 0);
-                Thread.Sleep(100);
+                RunUntil(() => SocketConnection.instance.GetResponsesCount == 1, () => { });
                 // The pending reply is dropped; one DISCONNECT tells of the end.
                 SocketConnection.instance.Disconnect(true, true, 7);
                 SocketConnection.instance.Disconnect(true, true, 8);

@@ -23,21 +23,11 @@ namespace Program.Tests
         /// <summary>Starts the game as the example does, with the shipped assets: the start scene through the host's loader, up to its Awake.</summary>
         private void Boot()
         {
-            CopyFolder(LuaTests.FindRepoFolder("Assets"), Application.dataPath);
+            ShipAssets();
             WinsManager.instance.KillAllWin();
             EventManager.instance.Init();
             SceneManager.sceneLoader = Example.BuildScene;
             Example.BuildScene(LevelManager.LOGIN_SCENE);
-        }
-
-        private static void CopyFolder(string from, string to)
-        {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
         }
 
         /// <summary>Records each sending of the events, with its values.</summary>

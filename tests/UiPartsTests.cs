@@ -10,11 +10,6 @@ namespace Program.Tests
 {
     public class UiPartsTests : UiScene
     {
-        private static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True((expected - actual).magnitude < 1e-4f, expected + " != " + actual);
-        }
-
         private static string Text(string key)
         {
             return XLocalizationManager.instance.GetValue("Login.txt", key);

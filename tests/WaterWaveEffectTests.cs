@@ -28,10 +28,6 @@ namespace Program.Tests
             Assert.Equal(0.4f, wave.material.GetFloat("_curWaveDis"), 4);
             EngineLoop.RunFrame(1f);
             Assert.False(wave.enabled);
-
-            Time.timeScale = 1f;
-            Screen.width = 1280;
-            Screen.height = 720;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using GameFrameWork;
 using SLua;
 using UnityEngine;
@@ -74,13 +73,7 @@ namespace Program.Tests
             {
                 EventManager.instance.AddHandler(type, (self, name, parms) => events.Add(name + " " + string.Join(" ", parms)));
             }
-            string shipped = LuaTests.FindRepoFolder("Assets");
-            foreach (string file in Directory.GetFiles(shipped, "*", SearchOption.AllDirectories))
-            {
-                string copy = Path.Combine(Application.dataPath, Path.GetRelativePath(shipped, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(copy));
-                File.Copy(file, copy);
-            }
+            ShipAssets();
             XLocalizationManager.instance.ChangeLg("en");
             GameObject uiRoot = new GameObject("UI Root");
             uiRoot.AddComponent<UIRoot>();
@@ -97,10 +90,7 @@ namespace Program.Tests
         {
             LuaManager.DestoryLua();
             UICamera.hoveredObject = null;
-            AssetManager.DestroyAll();
             WebUIAtlasManager.instance.DestroyAll();
-            AssetManager.isSyncLoadAB = true;
-            PredefineUtil.IS_RESOURCES = PredefineUtil.IS_SCRIPT_RESOURCE = true;
             base.Dispose();
         }
 
@@ -139,28 +129,9 @@ namespace Program.Tests
         /// <summary>The bundle mode on a shipped version of one bundle holding asset (under Assets/ResourcesData), loaded over later frames.</summary>
         protected void ShipBundle(string asset, string content)
         {
-            PredefineUtil.IS_RESOURCES = PredefineUtil.IS_SCRIPT_RESOURCE = AssetManager.isSyncLoadAB = false;
-            StreamingFileUtil.InitStreamPath();
-            PathData.Init();
-            WriteResource("DeCompress.txt", "Assets/ResourcesData");
-            WriteResource(GameVersion.VERSION_NAME, "{\"abList\":[{\"pathName\":\"Assets/ResourcesData/" + asset + "\",\"guidName\":\"b.assetbundles\",\"abHash\":\"h\"}]}");
-            Ship("b.assetbundles", Path.GetFileName(asset), content);
-            Ship(PathData.MAIN_FEAST_NAME, "AssetBundleManifest", string.Empty);
-            GameVersion.instance.InitGameVersionConfig(false);
-            AssetManager.LoadAllManifest(manifest => Assert.NotNull(manifest));
-        }
-
-        private static void Ship(string guidName, string entry, string content)
-        {
-            string file = Application.streamingAssetsPath + "/" + PathData.URL_UNCOMPRESS_ASSET + "/" + guidName;
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            using (ZipArchive zip = new ZipArchive(File.Create(file), ZipArchiveMode.Create))
-            {
-                using (StreamWriter writer = new StreamWriter(zip.CreateEntry(entry).Open()))
-                {
-                    writer.Write(content);
-                }
-            }
+            AssetManager.isSyncLoadAB = false;
+            Ship("b.assetbundles", Zip(Path.GetFileName(asset), content));
+            ShipVersion("Assets/ResourcesData", "{\"abList\":[{\"pathName\":\"Assets/ResourcesData/" + asset + "\",\"guidName\":\"b.assetbundles\",\"abHash\":\"h\"}]}", string.Empty);
         }
     }
 

@@ -76,7 +76,7 @@ namespace Program.Tests
             QuadTile tile = tiles[2].GetComponent<QuadTile>();
             Assert.Equal(new object[] { "a.png", pack, 16, false }, new object[] { tile.TileResName, tile.TexturePackPrefab, tile.PixelsPreUnit, tiles[2].activeSelf });
             // Frame "a" from the origin (0,0) at 16 pixels a unit: x 4 .. 68, y -6 .. -38.
-            QuadSpriteTests.Near(new[] { 0.25f, -0.375f, 0.25f, -2.375f, 4.25f, -0.375f, 4.25f, -2.375f }, tiles[2].GetComponent<MeshFilter>().mesh.vertices);
+            Near(new[] { 0.25f, -0.375f, 0.25f, -2.375f, 4.25f, -0.375f, 4.25f, -2.375f }, tiles[2].GetComponent<MeshFilter>().mesh.vertices);
 
             string[] names = { "a.png", "b.png" };
             GameObject[] decs = map.CreateDecQuad(names, pack, false, 8, 8, 16);
@@ -88,7 +88,7 @@ namespace Program.Tests
             foreach (GameObject quad in new[] { decs[0], monsters[0], wonders[1] })
             {
                 Assert.False(quad.activeSelf);
-                QuadSpriteTests.Near(new[] { -0.25f, 0.125f, -0.25f, -1.875f, 3.75f, 0.125f, 3.75f, -1.875f }, quad.GetComponent<MeshFilter>().mesh.vertices);
+                Near(new[] { -0.25f, 0.125f, -0.25f, -1.875f, 3.75f, 0.125f, 3.75f, -1.875f }, quad.GetComponent<MeshFilter>().mesh.vertices);
             }
             Assert.True(monsters[0].GetComponent<QuadSprite>().enabled);
             // Buildings are built later, once shown.

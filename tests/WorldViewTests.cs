@@ -15,8 +15,6 @@ namespace Program.Tests
 
         public new void Dispose()
         {
-            Screen.width = 1280;
-            Screen.height = 720;
             EventManager.instance.Init();
             base.Dispose();
         }
@@ -36,8 +34,8 @@ namespace Program.Tests
 
             // Height 2 x 5 = 10, width 10 x 2000/1000 = 20.
             Mesh mesh = fog.GetComponent<MeshFilter>().mesh;
-            QuadSpriteTests.Near(new[] { -10f, 5f, -10f, -5f, 10f, 5f, 10f, -5f }, mesh.vertices);
-            QuadSpriteTests.Near(new[] { 0f, 1f, 0f, 0f, 1f, 1f, 1f, 0f }, mesh.uv);
+            Near(new[] { -10f, 5f, -10f, -5f, 10f, 5f, 10f, -5f }, mesh.vertices);
+            Near(new[] { 0f, 1f, 0f, 0f, 1f, 1f, 1f, 0f }, mesh.uv);
             Assert.Equal(new[] { 1, 2, 3, 2, 1, 0 }, mesh.triangles);
         }
 
@@ -53,7 +51,7 @@ namespace Program.Tests
             EngineLoop.RunFrame(0.1f);
             Mesh mesh = ground.GetComponent<MeshFilter>().mesh;
             Assert.Equal(new[] { 0, 3, 1, 3, 4, 1, 1, 4, 2, 4, 5, 2 }, mesh.triangles);
-            QuadSpriteTests.Near(new[] { 0f, 0f, 0.5f, 0f, 1f, 0f, 0f, 1f, 0.5f, 1f, 1f, 1f }, mesh.uv);
+            Near(new[] { 0f, 0f, 0.5f, 0f, 1f, 0f, 0f, 1f, 0.5f, 1f, 1f, 1f }, mesh.uv);
             Assert.Equal(new[] { 0f, 0f, 0f, 0.5f, 0.5f, 0.5f }, System.Array.ConvertAll(mesh.colors, c => c.r));
             // Height (sin(2d - k) + 1) / 2 x 0.25 at distance d from the wave's centre, first at (0,0) with k = 0:
             // 0.125 at (0,0), (sin 2 + 1) / 8 = 0.238662 at (1,0), (sin 2.828427 + 1) / 8 = 0.163509 at (1,1).
@@ -67,11 +65,6 @@ namespace Program.Tests
             // Then the centre is at (0.03,0) and k = 0.02: (sin 0.04 + 1) / 8 = 0.129999 at (0,0).
             EngineLoop.RunFrame(0.1f);
             Assert.Equal(0.1299987f, ground.GetComponent<MeshFilter>().mesh.vertices[0].y, 5);
-        }
-
-        private static void Near(Vector3 expected, Vector3 actual)
-        {
-            Assert.True((expected - actual).magnitude < 1e-4f, expected + " != " + actual);
         }
 
         [Fact]
