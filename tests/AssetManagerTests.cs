@@ -57,6 +57,13 @@ namespace Program.Tests
             Assert.Same(panel, AssetManager.LoadAssetSync("UI/ResPanel.prefab"));
             AssetManager.LoadSpritesAsset("UI/ResPanel.prefab", (go, parm) => back = go, null);
             Assert.Null(back);
+            AssetManager.LoadSpritesAsset("UI/ResIcons.png", (go, parm) => back = go, null);
+            Assert.IsType<Object[]>(back);
+            AssetManager.LoadAsset("Scenes/Res.unity", (go, parm) => back = go, null);
+            Assert.Null(back);
+            back = "none";
+            AssetManager.LoadAsset("UI/ResMissing.prefab", (go, parm) => back = go, null);
+            Assert.Equal("none", back);
             AssetManager.LoadAllManifest(manifest => back = manifest ?? (object)"none");
             Assert.Equal("none", back);
 
@@ -207,6 +214,18 @@ namespace Program.Tests
             Directory.CreateDirectory(Application.streamingAssetsPath + "/LuaScript");
             File.WriteAllText(Application.streamingAssetsPath + "/LuaScript/Main.txt", "return 1");
             Assert.Equal("return 1", AssetManager.LoadTextFileStringSync("LuaScript/Main.lua"));
+        }
+
+        [Fact]
+        public void UnCompressFileReadsItsListAndMatchesBySubstring()
+        {
+            UnCompressFile list = new UnCompressFile();
+            Assert.False(list.IsNoCompressFile("build/ui_main"));
+            WriteResource("DeCompress.txt", " ui;\r\nsound ;\n; ");
+            list.InitData();
+            Assert.True(list.IsNoCompressFile("build/ui_main"));
+            Assert.True(list.IsNoCompressFile("sound/click"));
+            Assert.False(list.IsNoCompressFile("music"));
         }
 
         [Fact]

@@ -6,12 +6,13 @@ namespace Program.Tests
     public class JingjidiPathCtrlTests : EngineState
     {
         [Fact]
-        public void MarkersShrinkInTurnAndThePathDestroysItself()
+        public void MarkersShrinkInTurnUpToTheFirstGapAndThePathGoesWithItsLastChild()
         {
             GameObject path = new GameObject("path");
             Transform first = new GameObject("dian1").transform;
             Transform second = new GameObject("dian2").transform;
-            new GameObject("dian4").transform.SetParent(path.transform);
+            Transform fourth = new GameObject("dian4").transform;
+            fourth.SetParent(path.transform);
             first.SetParent(path.transform);
             second.SetParent(path.transform);
             JingjidiPathCtrl ctrl = path.AddComponent<JingjidiPathCtrl>();
@@ -31,21 +32,11 @@ namespace Program.Tests
                 EngineLoop.RunFrame(0.3f);
             }
             Assert.True(first == null && second == null);
-            Assert.NotNull(path.transform.Find("dian4"));
-            Assert.True(path != null);
-        }
+            Assert.True(fourth != null && path != null);
 
-        [Fact]
-        public void ThePathDestroysItselfOnceItsMarkersAreGone()
-        {
-            GameObject path = new GameObject("path");
-            new GameObject("dian1").transform.SetParent(path.transform);
-            JingjidiPathCtrl ctrl = path.AddComponent<JingjidiPathCtrl>();
-            ctrl.PlayHide();
-            for (int i = 0; i < 20; i++)
-            {
-                EngineLoop.RunFrame(0.3f);
-            }
+            Object.Destroy(fourth.gameObject);
+            EngineLoop.RunFrame(0.3f);
+            EngineLoop.RunFrame(0.3f);
             Assert.True(path == null);
         }
     }

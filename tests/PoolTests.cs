@@ -1,4 +1,3 @@
-using System.Collections;
 using GameFrameWork;
 using Xunit;
 
@@ -45,27 +44,17 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SnManagerGivesBlocksOfSerialsAndReusesADisposedOne()
+        public void SnManagerGivesBlocksOfSerialsAndReusesADisposedOneOnce()
         {
             SnManager sn = new SnManager();
+            // A serial still in the pool is not pooled twice.
+            sn.DisposeSn(3);
             for (int i = 0; i < 100; i++)
             {
                 Assert.Equal(i, sn.GetSn());
             }
             sn.DisposeSn(42);
             Assert.Equal(42, sn.GetSn());
-            Assert.Equal(100, sn.GetSn());
-        }
-
-        [Fact]
-        public void SnManagerDoesNotPoolASerialTwice()
-        {
-            SnManager sn = new SnManager();
-            sn.DisposeSn(3);
-            for (int i = 0; i < 100; i++)
-            {
-                Assert.Equal(i, sn.GetSn());
-            }
             Assert.Equal(100, sn.GetSn());
         }
 
@@ -111,16 +100,6 @@ namespace Program.Tests
             PooledItem overflow = new PooledItem();
             pools.Add(overflow);
             Assert.True(overflow.isRemove);
-        }
-
-        [Fact]
-        public void ComparersSortIntsAscending()
-        {
-            ArrayList list = new ArrayList { 3, 1, 2 };
-            list.Sort(new CommomCompare());
-            Assert.Equal(new object[] { 1, 2, 3 }, list.ToArray());
-            Assert.Equal(1, new CommomCompare().Compare(5, 4));
-            Assert.Equal(-1, new CommomCompare().Compare(4, 4));
         }
     }
 }

@@ -12,9 +12,21 @@ namespace Program.Tests
     public class ReplyDataTests
     {
         [Fact]
-        public void AReplyWithoutItsContentReadsWithZeroedNestedClasses()
+        public void APlayerResultReadFromJsonGivesItsMapAndZeroedNestedClassesWithoutItsContent()
         {
-            PlayerResultDto dto = JsonUtility.FromJson<PlayerResultDto>("{\"result\":3}");
+            string json = "{\"result\":1,\"content\":{\"playerId\":9007199254740993,\"playerName\":\"Ann\",\"food\":5," +
+                "\"cidSet\":[\"a\"],\"kingInfo\":{\"kingTitle\":2,\"kingExpireTime\":77}}}";
+            PlayerResultDto dto = JsonUtility.FromJson<PlayerResultDto>(json);
+            Hashtable map = (Hashtable)dto.GetUnSerializable();
+            Assert.Equal(1, map["result"]);
+            Hashtable content = (Hashtable)map["content"];
+            Assert.Equal(9007199254740993L, content["playerId"]);
+            Assert.Equal("Ann", content["playerName"]);
+            Assert.Equal(5L, content["food"]);
+            Assert.Equal(77L, ((Hashtable)content["kingInfo"])["kingExpireTime"]);
+            Assert.Equal(new[] { "a" }, dto.content.cidSet);
+
+            dto = JsonUtility.FromJson<PlayerResultDto>("{\"result\":3}");
             Assert.Equal(3, dto.result);
             Assert.Equal(0L, dto.content.kingInfo.kingExpireTime);
             Assert.NotNull(dto.GetUnSerializable());
