@@ -157,6 +157,7 @@ namespace Program.Tests
             Assert.True(win.isAlive && win.gameObject.activeInHierarchy);
             Assert.Equal("WINDOW_OPEN " + A, events[1]);
 
+            double closing = ServerTimeManager.instance.curTime;
             WinsManager.instance.CloseWin(A, false);
             Frames(1);
             Assert.Equal("WINDOW_LIEF_READY_CLOSE " + A, events[2]);
@@ -164,7 +165,7 @@ namespace Program.Tests
             Frames(1);
             Assert.Equal("WINDOW_CLOSE " + A, events[3]);
             Assert.False(win.isAlive || win.gameObject.activeSelf);
-            Assert.True(Math.Abs(ServerTimeManager.instance.curTime - win.removeTime) < 1000);
+            Assert.InRange(win.removeTime, closing, ServerTimeManager.instance.curTime);
 
             WinsManager.instance.OpenWin(A, LayerManager.instance.UI, "again");
             Frames(2);
