@@ -312,10 +312,7 @@ namespace Program.Tests
             {
                 ObbHttpManager.instance.StartDown(_server.url + url, file);
                 RunUntil(() => ObbHttpManager.instance.loadSuccess || ObbHttpManager.instance.loadFail, ThreadMonoBehavior.StaticUpdate);
-                for (int i = 0; i < 30; i++)
-                {
-                    EngineLoop.RunFrame(0.02f);
-                }
+                Frames(30, 0.02f);
             }
             Assert.Equal("404 Not Found", win.DescLabel2.text);
             Assert.False(ObbHttpManager.instance.loadSuccess);

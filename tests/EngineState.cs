@@ -95,6 +95,14 @@ namespace Program.Tests
             AssetManager.LoadAllManifest(loaded => Assert.NotNull(loaded));
         }
 
+        protected static void Frames(int count, float deltaTime = 0.1f)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.RunFrame(deltaTime);
+            }
+        }
+
         /// <summary>Runs step, as a frame or a poll, until done holds; fails after twenty seconds.</summary>
         protected static void RunUntil(Func<bool> done, Action step)
         {

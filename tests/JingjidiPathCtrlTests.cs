@@ -22,21 +22,15 @@ namespace Program.Tests
             EngineLoop.RunFrame(0.3f);
             Assert.Equal(1f, first.localScale.x);
             ctrl.PlayHide();
-            EngineLoop.RunFrame(0.3f);
-            EngineLoop.RunFrame(0.3f);
-            EngineLoop.RunFrame(0.3f);
+            Frames(3, 0.3f);
             Assert.True(first.localScale.x < 0.15f && first.localScale.x > 0.01f);
             Assert.Equal(1f, second.localScale.x);
-            for (int i = 0; i < 10; i++)
-            {
-                EngineLoop.RunFrame(0.3f);
-            }
+            Frames(10, 0.3f);
             Assert.True(first == null && second == null);
             Assert.True(fourth != null && path != null);
 
             Object.Destroy(fourth.gameObject);
-            EngineLoop.RunFrame(0.3f);
-            EngineLoop.RunFrame(0.3f);
+            Frames(2, 0.3f);
             Assert.True(path == null);
         }
     }

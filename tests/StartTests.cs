@@ -43,12 +43,12 @@ namespace Program.Tests
         public void ColdStartRunsTheChainToLuaStartAndEachFrameDrivesTheShaderTimeAndLua()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             Assert.Equal(true, LuaManager.mainTable["started"]);
             Assert.Equal(30, Application.targetFrameRate);
             GameStartProgress screen = LayerManager.instance.MENU.GetComponentInChildren<GameStartProgress>();
             Assert.Same(screen, WinsManager.instance.GetWin("UI/GameStart/GameStartContent.prefab"));
-            RunFrames(40);
+            Frames(40);
             UIProgressBar bar = screen.GetComponentInChildren<UIProgressBar>();
             Assert.Equal(1f, bar.value);
             Assert.Equal(1.0, GameGlobalData.instance.getLuaData("LoginData.state"));
@@ -102,7 +102,7 @@ namespace Program.Tests
             System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
             try
             {
-                RunFrames(1);
+                Frames(1);
             }
             finally
             {
@@ -115,12 +115,12 @@ namespace Program.Tests
         public void PauseAndResumeReachTheGameAndAResumeIsJudgedByTheTimeAwayOnTheNextFrame()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             Listen("ON_APPLICATION_PAUSE");
             try
             {
                 EngineLoop.SendApplicationPause(false);
-                RunFrames(1);
+                Frames(1);
                 Assert.Empty(_events);
                 // Away for less than bgTimeout, for bgTimeout with fewer or as many queued replies as count, for maxBgTimeout.
                 foreach ((float bg, float maxBg, int count, string resumed) in new[] { (30f, 300f, 10, "False"), (0f, 300f, 1, "False"), (0f, 300f, 0, "True"), (0f, 0f, 10, "True") })
@@ -131,7 +131,7 @@ namespace Program.Tests
                     EngineLoop.SendApplicationPause(true);
                     EngineLoop.SendApplicationPause(false);
                     Assert.Equal(new[] { "ON_APPLICATION_PAUSE(True)" }, _events);
-                    RunFrames(1);
+                    Frames(1);
                     Assert.Equal(new[] { "ON_APPLICATION_PAUSE(True)", "ON_APPLICATION_PAUSE(False," + resumed + ")" }, _events);
                     _events.Clear();
                 }
@@ -148,7 +148,7 @@ namespace Program.Tests
         public void AnErrorConfirmedRestartsOnceTearsDownAndTheHostLoadsTheStartSceneForANewBoot()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             GameObject oldStart = GameManager.instance.gameStart, oldRoot = GameManager.instance.uiRoot;
             LuaTable oldMain = LuaManager.mainTable;
             GameObject overlay = GameObject.Find("ResetGameObject_System").transform.Find("ChildGameObject").gameObject;
@@ -158,7 +158,7 @@ namespace Program.Tests
             ((Action<object>)GameGlobalData.instance.getLuaData("ConfirmBoxPanelManager.current.callback"))(null);
             GameManager.instance.RestartGame();
             Assert.True(overlay.activeSelf);
-            RunFrames(1);
+            Frames(1);
             Assert.Empty(_events);
             EngineLoop.RunFrame(0.15f);
             Assert.Equal(new[] { "APPLICATION_RESTART()" }, _events);
@@ -166,13 +166,13 @@ namespace Program.Tests
             Assert.NotNull(GameManager.instance.gameStart);
             Assert.NotSame(oldStart, GameManager.instance.gameStart);
 
-            RunFrames(1);
+            Frames(1);
             Assert.NotSame(oldMain, LuaManager.mainTable);
             Assert.Equal(true, LuaManager.mainTable["started"]);
             Assert.False(overlay.activeSelf);
             Listen("APPLICATION_RESTART");
             GameManager.instance.RestartGame();
-            RunFrames(3);
+            Frames(3);
             Assert.Equal(new[] { "APPLICATION_RESTART()", "APPLICATION_RESTART()" }, _events);
         }
 
@@ -180,14 +180,14 @@ namespace Program.Tests
         public void AFixAskedForRepairsTheAssetFoldersAtTheNextStartAndQuitEndsTheLoop()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             string stale = PathData.URL_UNCOMPRESS_ASSET + "/stale.assetbundles";
             string copy = Application.persistentDataPath + "/" + DecompressPackage.PACKAGE_NAME + "_0";
             PersistentFileUtil.WriteFile(stale, "x");
             File.WriteAllText(copy, "x");
             GameManager.instance.BtnFixGame();
             GameManager.instance.RestartGame();
-            RunFrames(4);
+            Frames(4);
             Assert.False(PersistentFileUtil.IsExistFile(PathData.URL_FIXGAME_FILE));
             Assert.False(PersistentFileUtil.IsExistFile(stale) || File.Exists(copy));
             Assert.True(Directory.Exists(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET)));
@@ -214,7 +214,7 @@ namespace Program.Tests
         public void LevelManagerChangesLuaScenesAndTheirUpdatesRunThroughTheMainTable()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             WriteScript("Scenes", @"
 local log = {}
 local function scene(name)
@@ -249,7 +249,7 @@ return {a = scene('a'), b = scene('b'), log = function() local text = table.conc
         public void BuildingTapsReachTheLuaTableUnlessOverUiMovingOrTwoFingers()
         {
             Boot();
-            RunFrames(1);
+            Frames(1);
             WriteScript("Building", @"
 local b = {taps = ''}
 for _, f in ipairs({'OnMouseClick', 'OnMouseDown', 'OnMouseUp', 'OnMouseOut'}) do
@@ -303,29 +303,21 @@ return b");
             Screen.width = 1280;
             Screen.height = 720;
             UIInput.selection = input;
-            RunFrames(10);
+            Frames(10);
             UIAnchor anchor = panel.GetComponent<UIAnchor>();
             Assert.True(anchor.enabled);
             Assert.Equal(144f, anchor.pixelOffset.y, 3);
             UIInput.selection = new GameObject("other").AddComponent<UIInput>();
-            RunFrames(10);
+            Frames(10);
             Assert.Equal(0f, anchor.pixelOffset.y);
 
             keyboard.SetLuaF((LuaFunction)lift["f"]);
             UIInput.selection = input;
-            RunFrames(10);
+            Frames(10);
             UIInput.selection = null;
             Assert.Equal(144.0, (double)lift["height"], 3);
             Assert.Same(anchor, lift["anchor"]);
             Assert.Equal(0f, anchor.pixelOffset.y);
-        }
-
-        private static void RunFrames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.RunFrame(0.1f);
-            }
         }
     }
 }

@@ -103,14 +103,6 @@ namespace Program.Tests
             return (LuaTable)LuaManager.luaSvr.start("LuaScript/UiTest.lua");
         }
 
-        protected static void Frames(int count, float deltaTime = 0.1f)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.RunFrame(deltaTime);
-            }
-        }
-
         /// <summary>Writes a window prefab of RecordingWindow with the given fields.</summary>
         protected void WritePanel(string path, string fields = "")
         {
