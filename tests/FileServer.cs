@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
 
 namespace Program.Tests
@@ -23,10 +22,7 @@ namespace Program.Tests
         public FileServer(string folder)
         {
             _folder = folder;
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            url = "http://127.0.0.1:" + NetState.ClosedPort() + "/";
             _listener.Prefixes.Add(url);
             _listener.Start();
             Task.Run(Serve);
