@@ -7,11 +7,7 @@ namespace GameFrameWork
     /// </summary>
     public class EventData
     {
-        public string type;
         public EventManager.EventHandler handler;
-        /// <summary>The owner and the value given to AddHandler, kept with the handler.</summary>
-        public object target;
-        public object param;
     }
 
     /// <summary>
@@ -31,9 +27,10 @@ namespace GameFrameWork
             _handlers.Clear();
         }
 
+        /// <summary>target and param come in GameStart's form (null, null) and nothing reads them.</summary>
         public EventData AddHandler(string type, EventHandler handler, object target = null, object param = null)
         {
-            EventData data = new EventData { type = type, handler = handler, target = target, param = param };
+            EventData data = new EventData { handler = handler };
             if (!_handlers.TryGetValue(type, out List<EventData> list))
             {
                 list = new List<EventData>();
