@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Moves the city's camera by touch. While two fingers touch the screen the gesture zooms the
-/// camera, and the buildings ignore it.
+/// The city camera's touch gesture: isTouchTwo is true while two fingers touch the screen (the
+/// camera zooms), and the buildings ignore the touch then. Nothing here reads touches, so it stays
+/// false.
 /// </summary>
 public class SceneMove : MonoBehaviour
 {
