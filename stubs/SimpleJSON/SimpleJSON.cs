@@ -111,7 +111,7 @@ public abstract class JSONNode
                 }
                 return array;
             case JsonValueKind.String:
-                return new JSONData(e.GetString());
+                return new JSONData(e.GetString(), e.ValueKind);
             default:
                 return new JSONData(e.GetRawText(), e.ValueKind);
         }
@@ -121,17 +121,6 @@ public abstract class JSONNode
 public class JSONClass : JSONNode, IEnumerable<KeyValuePair<string, JSONNode>>
 {
     private readonly Dictionary<string, JSONNode> _members = new Dictionary<string, JSONNode>();
-
-    public JSONNode this[string aKey]
-    {
-        get
-        {
-            JSONNode node;
-            _members.TryGetValue(aKey, out node);
-            return node;
-        }
-        set { _members[aKey] = value; }
-    }
 
     public void Add(string aKey, JSONNode aItem)
     {
@@ -164,16 +153,6 @@ public class JSONClass : JSONNode, IEnumerable<KeyValuePair<string, JSONNode>>
 public class JSONArray : JSONNode, IEnumerable<JSONNode>
 {
     private readonly List<JSONNode> _items = new List<JSONNode>();
-
-    public JSONNode this[int aIndex]
-    {
-        get { return _items[aIndex]; }
-    }
-
-    public int Count
-    {
-        get { return _items.Count; }
-    }
 
     public void Add(JSONNode aItem)
     {
@@ -208,26 +187,10 @@ public class JSONData : JSONNode
     private readonly string _text;
     private readonly JsonValueKind _kind;
 
-    public JSONData(string aData) : this(aData, JsonValueKind.String)
-    {
-    }
-
-    public JSONData(double aData) : this(aData.ToString("R", CultureInfo.InvariantCulture), JsonValueKind.Number)
-    {
-    }
-
-    public JSONData(long aData) : this(aData.ToString(CultureInfo.InvariantCulture), JsonValueKind.Number)
-    {
-    }
-
-    public JSONData(bool aData) : this(aData ? "true" : "false", aData ? JsonValueKind.True : JsonValueKind.False)
-    {
-    }
-
     internal JSONData(string text, JsonValueKind kind)
     {
         _text = text;
-        _kind = kind == JsonValueKind.String && text == null ? JsonValueKind.Null : kind;
+        _kind = kind;
     }
 
     public override string Value
