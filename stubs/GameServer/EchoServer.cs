@@ -2,7 +2,7 @@
 // client writes (marker 0x91201314, body length; body: check code, sn, dest, cmd, one byte, JSON
 // length, JSON) and answers each with a reply frame of the same sn, dest and cmd, state 0, that
 // carries the request's JSON back. It serves one client at a time, and stops by itself once no
-// client has been connected for idleSeconds, or when disposed.
+// client has been connected for a minute, or when disposed.
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -16,15 +16,14 @@ namespace GameServer
     public class EchoServer : IDisposable
     {
         public const int PACKAGE_HEAD = unchecked((int)0x91201314);
+        private const int IDLE_SECONDS = 60;
         private readonly TcpListener _listener;
-        private readonly int _idleSeconds;
         private volatile bool _stopped;
         private TcpClient _client;
 
         /// <summary>Listens on port (0 takes a free one) of 127.0.0.1.</summary>
-        public EchoServer(int port, int idleSeconds = 60)
+        public EchoServer(int port)
         {
-            _idleSeconds = idleSeconds;
             _listener = new TcpListener(IPAddress.Loopback, port);
             _listener.Start();
             Thread thread = new Thread(Run);
@@ -83,7 +82,7 @@ namespace GameServer
             Stopwatch idle = Stopwatch.StartNew();
             try
             {
-                while (!_stopped && idle.Elapsed.TotalSeconds < _idleSeconds)
+                while (!_stopped && idle.Elapsed.TotalSeconds < IDLE_SECONDS)
                 {
                     if (!_listener.Pending())
                     {
