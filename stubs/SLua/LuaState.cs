@@ -124,10 +124,10 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
             {
                 throw new InvalidOperationException(_lua.ToString(-1, false));
             }
-            foreach (string name in new[] { "wrap", "R", "begin", "finish", "getpath", "traceback", "index", "newindex", "len" })
+            _lua.PushNil();
+            while (_lua.Next(-2))
             {
-                _lua.GetField(-1, name);
-                _helpers[name] = _lua.Ref(Registry);
+                _helpers[_lua.ToString(-2, false)] = _lua.Ref(Registry);
             }
             _lua.Pop(1);
             _lua.DoString("return setmetatable({}, {__mode = 'v'})");
