@@ -39,8 +39,7 @@ end
 local R = {__index = member, __newindex = cs.set, __gc = cs.gc, __eq = cs.eq, __tostring = cs.tostring, __len = cs.len,
     __call = function(o, ...) return cs.call(o, 'Invoke', ...) end,
     __pairs = function(o) return next, cs.items(o), nil end}
-local C = {__index = function(c, k) return member(c, k, true) end, __newindex = cs.set,
-    __call = function(c, ...) return cs.new(c, ...) end}
+local C = {__index = function(c, k) return member(c, k, true) end, __newindex = cs.set, __call = cs.new}
 Slua = {GetClass = function(name) return setmetatable({__type = cs.type(name)}, C) end}
 print = function(...)
     local t = table.pack(...)
@@ -69,7 +68,7 @@ local function finish(rec, ctor, type, parent)
     _G[rec.name] = setmetatable(rec.statics, {
         __index = function(t, k) local g = rec.sgetters[k] if g then return g(t) end end,
         __newindex = function(t, k, v) local s = rec.ssetters[k] if s then s(t, v) else rawset(t, k, v) end end,
-        __call = ctor and function(t, ...) return ctor(t, ...) end})
+        __call = ctor})
     return M
 end
 local function getpath(path)
