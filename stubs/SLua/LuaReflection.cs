@@ -231,17 +231,12 @@ namespace SLua
         /// <summary>Argument 1: an object, or a class table whose static members are meant.</summary>
         private static object targetOf(KLua L, out Type t)
         {
-            LuaState s = LuaState.main;
             if (L.Type(1) == LuaType.Table)
             {
-                t = (Type)s.toType(L, 1, typeof(Type));
+                t = (Type)LuaState.main.toType(L, 1, typeof(Type));
                 return null;
             }
-            object o = s.objectAt(L, 1);
-            if (o == null)
-            {
-                throw new ArgumentException("argument 1: object expected");
-            }
+            object o = LuaObject.checkSelf(L.Handle);
             t = o.GetType();
             return o;
         }
