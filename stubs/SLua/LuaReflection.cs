@@ -211,8 +211,7 @@ namespace SLua
         {
             KLua L = KLua.FromIntPtr(l);
             string fn = L.ToString(1, false).Replace('.', '/') + ".lua";
-            Func<string, byte[]> loader = LuaState.main.loaderDelegate;
-            byte[] bytes = loader == null ? null : loader(fn);
+            byte[] bytes = LuaState.main.loaderDelegate(fn);
             if (bytes == null)
             {
                 return push(l, "\n\tno script '" + fn + "'");

@@ -142,7 +142,7 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
         /// <summary>Runs a script the loader reads and gives back its first result; errors are logged and give null.</summary>
         public object doFile(string fn)
         {
-            byte[] bytes = loaderDelegate == null ? null : loaderDelegate(fn);
+            byte[] bytes = loaderDelegate(fn);
             if (bytes == null)
             {
                 Debug.LogError("Lua script not found: " + fn);
