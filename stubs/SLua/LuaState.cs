@@ -39,8 +39,7 @@ end
 local R = {__index = member, __newindex = cs.set, __gc = cs.gc, __eq = cs.eq, __tostring = cs.tostring, __len = cs.len,
     __call = function(o, ...) return cs.call(o, 'Invoke', ...) end,
     __pairs = function(o) return next, cs.items(o), nil end}
-local C = {__index = function(c, k) return member(c, k, true) end, __newindex = cs.set,
-    __call = function(c, ...) return cs.new(c, ...) end}
+local C = {__index = function(c, k) return member(c, k, true) end, __newindex = cs.set, __call = cs.new}
 Slua = {GetClass = function(name) return setmetatable({__type = cs.type(name)}, C) end}
 print = function(...)
     local t = table.pack(...)
@@ -69,7 +68,7 @@ local function finish(rec, ctor, type, parent)
     _G[rec.name] = setmetatable(rec.statics, {
         __index = function(t, k) local g = rec.sgetters[k] if g then return g(t) end end,
         __newindex = function(t, k, v) local s = rec.ssetters[k] if s then s(t, v) else rawset(t, k, v) end end,
-        __call = ctor and function(t, ...) return ctor(t, ...) end})
+        __call = ctor})
     return M
 end
 local function getpath(path)
@@ -124,10 +123,10 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
             {
                 throw new InvalidOperationException(_lua.ToString(-1, false));
             }
-            foreach (string name in new[] { "wrap", "R", "begin", "finish", "getpath", "traceback", "index", "newindex", "len" })
+            _lua.PushNil();
+            while (_lua.Next(-2))
             {
-                _lua.GetField(-1, name);
-                _helpers[name] = _lua.Ref(Registry);
+                _helpers[_lua.ToString(-2, false)] = _lua.Ref(Registry);
             }
             _lua.Pop(1);
             _lua.DoString("return setmetatable({}, {__mode = 'v'})");
@@ -143,7 +142,7 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
         /// <summary>Runs a script the loader reads and gives back its first result; errors are logged and give null.</summary>
         public object doFile(string fn)
         {
-            byte[] bytes = loaderDelegate == null ? null : loaderDelegate(fn);
+            byte[] bytes = loaderDelegate(fn);
             if (bytes == null)
             {
                 Debug.LogError("Lua script not found: " + fn);
