@@ -27,21 +27,6 @@ namespace UnityEngine
             y = newY;
         }
 
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
         public override string ToString()
         {
             return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")";
@@ -155,11 +140,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return HashCode.Combine(x, y, z);
-        }
-
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
         }
 
         public static implicit operator Vector3(Vector2 v)
@@ -299,11 +279,6 @@ namespace UnityEngine
             _direction = direction.normalized;
         }
 
-        public Vector3 origin
-        {
-            get { return _origin; }
-        }
-
         public Vector3 direction
         {
             get { return _direction; }
@@ -366,12 +341,6 @@ namespace UnityEngine
         public static int Range(int min, int max)
         {
             return min < max ? _random.Next(min, max) : min;
-        }
-
-        /// <summary>A float from min to max, both included.</summary>
-        public static float Range(float min, float max)
-        {
-            return min + (float)_random.NextDouble() * (max - min);
         }
     }
 }
