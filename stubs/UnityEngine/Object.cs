@@ -61,12 +61,12 @@ namespace UnityEngine
             return obj != null;
         }
 
-        /// <summary>Destroys at the end of the current frame, or once t seconds have passed.</summary>
-        public static void Destroy(Object obj, float t = 0f)
+        /// <summary>Destroys at the end of the current frame.</summary>
+        public static void Destroy(Object obj)
         {
             if (obj != null)
             {
-                EngineLoop.ScheduleDestroy(obj, t);
+                EngineLoop.ScheduleDestroy(obj);
             }
         }
 
@@ -87,45 +87,14 @@ namespace UnityEngine
             }
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Instantiate((Object)original);
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)Clone(original, parent, false);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool instantiateInWorldSpace) where T : Object
-        {
-            return (T)Clone(original, parent, instantiateInWorldSpace);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            T clone = (T)Clone(original, null, false);
-            Transform t = GameObjectOf(clone)?.transform;
-            if (t != null)
-            {
-                t.position = position;
-                t.rotation = rotation;
-            }
-            return clone;
-        }
-
         /// <summary>The object itself if it is a GameObject, the object a component sits on, else null.</summary>
         private static GameObject GameObjectOf(Object obj)
         {
             return obj as GameObject ?? (obj as Component)?.gameObject;
         }
 
-        private static Object Clone(Object original, Transform parent, bool worldSpace)
+        /// <summary>A copy of the object; a GameObject or component brings a copy of its whole object tree.</summary>
+        public static T Instantiate<T>(T original) where T : Object
         {
             if (original == null)
             {
@@ -134,7 +103,7 @@ namespace UnityEngine
             GameObject sourceObject = GameObjectOf(original);
             if (sourceObject == null)
             {
-                Object copy = (Object)original.MemberwiseClone();
+                T copy = (T)original.MemberwiseClone();
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
@@ -152,17 +121,13 @@ namespace UnityEngine
                         CopySerializedFields(pair.Key, pair.Value, map, 0);
                     }
                 }
-                if (parent != null)
-                {
-                    cloneObject.transform.SetParent(parent, worldSpace);
-                }
             }
             finally
             {
                 EngineLoop.building--;
             }
             EngineLoop.RefreshTree(cloneObject);
-            return map[original];
+            return (T)map[original];
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)
