@@ -13,7 +13,7 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>Work started in one frame and done on a later one.</summary>
-    public class AsyncOperation : YieldInstruction
+    public class AsyncOperation
     {
         private readonly int _frame = Time.frameCount;
 

@@ -89,15 +89,5 @@ namespace UnityEngine
         {
             EngineLoop.StopCoroutines(this, routine);
         }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutines(this, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this, null);
-        }
     }
 }

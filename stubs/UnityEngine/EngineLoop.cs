@@ -15,7 +15,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<Coroutine> _coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<Object, float>> _pendingDestroy = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> _pendingDestroy = new List<Object>();
         private static readonly Dictionary<string, MethodInfo> _messages = new Dictionary<string, MethodInfo>();
         private static float _lastFrameTime;
         internal static int building;
@@ -208,10 +208,6 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            if (routine == null)
-            {
-                throw new ArgumentNullException(nameof(routine));
-            }
             Coroutine coroutine = new Coroutine(owner, routine);
             Step(coroutine);
             if (!coroutine.done)
@@ -221,11 +217,12 @@ namespace UnityEngine
             return coroutine;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, object which)
+        /// <summary>Stops the owner's coroutine which, or all of its coroutines when which is null.</summary>
+        internal static void StopCoroutines(MonoBehaviour owner, Coroutine which)
         {
             foreach (Coroutine coroutine in _coroutines.ToArray())
             {
-                if (coroutine.owner == owner && (which == null || which == coroutine || which == coroutine.routine))
+                if (coroutine.owner == owner && (which == null || which == coroutine))
                 {
                     coroutine.done = true;
                     _coroutines.Remove(coroutine);
@@ -253,6 +250,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A WWW or an async operation is waited for until it is done; anything else waits one frame.</summary>
         private static bool IsReady(Coroutine coroutine)
         {
             object wait = coroutine.waitFor;
@@ -260,71 +258,41 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (wait is WaitForSeconds seconds)
-            {
-                return Time.time >= coroutine.waitStart + seconds.seconds;
-            }
-            if (wait is Coroutine other)
-            {
-                return other.done;
-            }
-            PropertyInfo isDone = wait?.GetType().GetProperty("isDone");
-            if (isDone != null && isDone.PropertyType == typeof(bool))
-            {
-                return (bool)isDone.GetValue(wait);
-            }
-            return true;
+            return wait is AsyncOperation operation ? operation.isDone : !(wait is WWW www) || www.isDone;
         }
 
-        /// <summary>Runs the coroutine to its next yield; a yielded IEnumerator runs nested at once.</summary>
+        /// <summary>Runs the coroutine to its next yield.</summary>
         private static void Step(Coroutine coroutine)
         {
-            while (!coroutine.done)
+            try
             {
-                IEnumerator top = coroutine.stack.Peek();
-                bool moved;
-                try
+                if (coroutine.routine.MoveNext())
                 {
-                    moved = top.MoveNext();
-                }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                    coroutine.done = true;
+                    coroutine.waitFor = coroutine.routine.Current;
+                    coroutine.waitFrame = Time.frameCount;
                     return;
                 }
-                if (!moved)
-                {
-                    coroutine.stack.Pop();
-                    coroutine.done = coroutine.stack.Count == 0;
-                    continue;
-                }
-                if (top.Current is IEnumerator nested)
-                {
-                    coroutine.stack.Push(nested);
-                    continue;
-                }
-                coroutine.waitFor = top.Current;
-                coroutine.waitFrame = Time.frameCount;
-                coroutine.waitStart = Time.time;
-                return;
             }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+            }
+            coroutine.done = true;
         }
 
-        internal static void ScheduleDestroy(Object obj, float delay)
+        internal static void ScheduleDestroy(Object obj)
         {
-            _pendingDestroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+            _pendingDestroy.Add(obj);
         }
 
+        /// <summary>Destroys what was marked for it before this frame's end; what OnDestroy marks goes at the next.</summary>
         private static void DestroyPending()
         {
-            foreach (KeyValuePair<Object, float> pending in _pendingDestroy.ToArray())
+            Object[] pending = _pendingDestroy.ToArray();
+            _pendingDestroy.Clear();
+            foreach (Object obj in pending)
             {
-                if (pending.Value <= Time.time)
-                {
-                    _pendingDestroy.Remove(pending);
-                    DestroyNow(pending.Key);
-                }
+                DestroyNow(obj);
             }
         }
 
