@@ -1,8 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine.JsonUtility): reads and writes the fields the engine
 // serializes (public ones and [SerializeField] private ones) of plain classes and structs, their
-// [Serializable] nested classes, lists and arrays; properties, dictionaries and Hashtables are left
-// out. A class without a parameterless constructor is built without one. ISerializationCallbackReceiver
-// is called before writing and after reading.
+// [Serializable] nested classes, lists and arrays; properties, engine objects, dictionaries and
+// Hashtables are left out. A class without a parameterless constructor is built without one.
+// ISerializationCallbackReceiver is called before writing and after reading.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -20,32 +20,18 @@ namespace UnityEngine
 
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
-            if (obj == null)
-            {
-                return string.Empty;
-            }
-            return WriteObject(obj, 0).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
+            return obj == null ? string.Empty : WriteObject(obj, 0).ToJsonString();
         }
 
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default(T);
             }
             using (JsonDocument document = JsonDocument.Parse(json))
             {
-                return ReadObject(type, document.RootElement, 0);
+                return (T)ReadObject(typeof(T), document.RootElement, 0);
             }
         }
 
@@ -77,10 +63,6 @@ namespace UnityEngine
             {
                 return JsonNode.Parse(JsonSerializer.Serialize(value, type));
             }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return new JsonObject { ["instanceID"] = value is Object o && o != null ? o.GetInstanceID() : 0 };
-            }
             Type element = ElementType(type);
             if (element != null)
             {
@@ -107,7 +89,7 @@ namespace UnityEngine
                 {
                     field.SetValue(obj, ReadValue(field.FieldType, value, depth + 1));
                 }
-                else if (field.GetValue(obj) == null && field.FieldType != typeof(string) && !typeof(Object).IsAssignableFrom(field.FieldType))
+                else if (field.GetValue(obj) == null && field.FieldType != typeof(string))
                 {
                     field.SetValue(obj, ReadValue(field.FieldType, default(JsonElement), depth + 1));
                 }
@@ -138,10 +120,6 @@ namespace UnityEngine
                     return Convert.ChangeType(double.Parse(raw, CultureInfo.InvariantCulture), type);
                 }
                 return Convert.ChangeType(decimal.Parse(raw, NumberStyles.Float, CultureInfo.InvariantCulture), type);
-            }
-            if (typeof(Object).IsAssignableFrom(type))
-            {
-                return null;
             }
             Type element = ElementType(type);
             if (element != null)
@@ -174,10 +152,10 @@ namespace UnityEngine
             return type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
         }
 
-        /// <summary>Whether the engine serializes a field of this type: primitives, strings, enums, objects, lists and arrays of them, and [Serializable] classes and structs.</summary>
+        /// <summary>Whether a field of this type is serialized: primitives, strings, enums, lists and arrays of them, and [Serializable] classes and structs.</summary>
         private static bool IsSupported(Type type, int depth)
         {
-            if (type.IsPrimitive || type.IsEnum || type == typeof(string) || typeof(Object).IsAssignableFrom(type))
+            if (type.IsPrimitive || type.IsEnum || type == typeof(string))
             {
                 return true;
             }
