@@ -30,11 +30,6 @@ namespace UnityEngine
             return gameObjectValue.GetComponent<T>();
         }
 
-        public Component GetComponent(System.Type type)
-        {
-            return gameObjectValue.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return gameObjectValue.GetComponents<T>();
@@ -43,11 +38,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObjectValue.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return gameObjectValue.GetComponentsInChildren<T>(includeInactive);
         }
     }
 

@@ -77,24 +77,12 @@ namespace UnityEngine
             EngineLoop.RefreshTree(this);
         }
 
-        /// <summary>Finds an active object in the scene by name, or by a path of names from a root.</summary>
+        /// <summary>Finds an active object in the scene by name.</summary>
         public static GameObject Find(string name)
         {
-            string[] parts = name.Trim('/').Split('/');
-            foreach (GameObject go in EngineLoop.objects.ToArray())
+            foreach (GameObject go in EngineLoop.objects)
             {
-                if (go.destroyed || !go.activeInHierarchy || go.name != parts[parts.Length - 1])
-                {
-                    continue;
-                }
-                Transform t = go.transform;
-                bool match = true;
-                for (int i = parts.Length - 2; i >= 0 && match; i--)
-                {
-                    t = t.parent;
-                    match = t != null && t.name == parts[i];
-                }
-                if (match && (parts.Length == 1 || !name.StartsWith("/") || t.parent == null))
+                if (go.name == name && go.activeInHierarchy)
                 {
                     return go;
                 }
