@@ -1,6 +1,6 @@
 // Stand-in for the vp_Timer plug-in: calls a method after a delay, once or repeatedly. The timers
-// live on a hidden object of the scene whose Update, run by the frame loop, fires those that are
-// due; destroying the scene drops them with it.
+// live on an object that a scene load keeps, whose Update, run by the frame loop, fires those that
+// are due.
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine.Application, the attributes and enums the game names).
-// The folders are settable so that the host points them at real folders; the platform is this
-// machine's.
+// Stand-in for the Unity engine (UnityEngine.Application, and the attributes, enums and serialization
+// callback interface the game names). The folders are settable so that the host points them at real
+// folders; the platform is this machine's.
 using System;
 using System.Globalization;
 using System.IO;

@@ -1,8 +1,9 @@
-// Stand-in for the Unity engine's player loop. The host (the example, or a test) calls RunFrame
-// once a frame, and SendApplicationPause / Quit when the application is paused or closed. A frame
-// sends Start, Update, resumes coroutines, sends LateUpdate, renders the cameras, then carries out
-// the pending Destroy calls and a scene load. Messages are found by reflection, private ones
-// included; an exception in one message is logged and the loop goes on.
+// Stand-in for the Unity engine's player loop, with UnityEngine.Time, whose frame values the loop
+// sets, and UnityEngine.Debug, which writes to standard output. The host (the example, or a test)
+// calls RunFrame once a frame, and SendApplicationPause / Quit when the application is paused or
+// closed. A frame sends Start, Update, resumes coroutines, sends LateUpdate, renders the cameras,
+// then carries out the pending Destroy calls and a scene load. Messages are found by reflection,
+// private ones included; an exception in one message is logged and the loop goes on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
