@@ -84,12 +84,13 @@ namespace UnityEngine
             hasQuit = false;
         }
 
+        /// <summary>The scene's behaviours as a list of their own, so that the messages sent to them may add and destroy objects.</summary>
         private static List<MonoBehaviour> LiveBehaviours()
         {
             List<MonoBehaviour> list = new List<MonoBehaviour>();
-            foreach (GameObject go in objects.ToArray())
+            foreach (GameObject go in objects)
             {
-                foreach (Component component in go.components.ToArray())
+                foreach (Component component in go.components)
                 {
                     if (component is MonoBehaviour behaviour && !behaviour.destroyed)
                     {
