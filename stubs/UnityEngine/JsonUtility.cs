@@ -143,7 +143,8 @@ namespace UnityEngine
             return ReadObject(type, json, depth);
         }
 
-        private static Type ElementType(Type type)
+        /// <summary>The element type of an array or a List, else null.</summary>
+        internal static Type ElementType(Type type)
         {
             if (type.IsArray)
             {
