@@ -9,8 +9,6 @@ namespace UnityEngine
 {
     public class Object
     {
-        private static int _nextId;
-        private readonly int _instanceId = ++_nextId;
         private string _name = string.Empty;
         internal bool destroyed;
 
@@ -18,11 +16,6 @@ namespace UnityEngine
         {
             get { return _name; }
             set { _name = value; }
-        }
-
-        public int GetInstanceID()
-        {
-            return _instanceId;
         }
 
         public override string ToString()
@@ -35,9 +28,10 @@ namespace UnityEngine
             return other is Object obj ? this == obj : other == null && this == null;
         }
 
+        /// <summary>By reference, as equality is.</summary>
         public override int GetHashCode()
         {
-            return _instanceId;
+            return base.GetHashCode();
         }
 
         public static bool operator ==(Object x, Object y)
@@ -107,7 +101,7 @@ namespace UnityEngine
                 copy.name = original.name + "(Clone)";
                 return copy;
             }
-            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceComparer.instance);
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             GameObject cloneObject;
             EngineLoop.building++;
             try
@@ -222,21 +216,6 @@ namespace UnityEngine
                 return copy;
             }
             return value;
-        }
-
-        private class ReferenceComparer : IEqualityComparer<Object>
-        {
-            public static readonly ReferenceComparer instance = new ReferenceComparer();
-
-            public bool Equals(Object x, Object y)
-            {
-                return ReferenceEquals(x, y);
-            }
-
-            public int GetHashCode(Object obj)
-            {
-                return obj.GetInstanceID();
-            }
         }
     }
 }
