@@ -257,5 +257,44 @@ namespace Program.Tests
             Assert.Same(UICamera.hoveredObject, got["s"]);
             Assert.Equal(Vector3.zero, item.transform.localPosition);
         }
+
+        [Fact]
+        public void TheStartScreenWeighsItsStagesFollowsItsEventsAndItsFixButtonMarksARepair()
+        {
+            GameObject win = Object.Instantiate(Resources.Load<GameObject>("UI/GameStart/GameStartContent"));
+            WinsManager.instance.RealyOpenWin(win, "UI/GameStart/GameStartContent.prefab", LayerManager.instance.MENU, null);
+            GameStartProgress screen = win.GetComponent<GameStartProgress>();
+            Frames(1);
+            // Stage 1 is 10 % of the bar and stage 2 40 %: half of stage 1, then all of stage 2 on top of stage 1's whole share.
+            EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS", null, 1, 0.5f, 0.1f, false);
+            Frames(2);
+            Assert.Equal(0.05f, screen.progress.value, 4);
+            EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS", null, 2, 1f, 0.4f, false);
+            Frames(20);
+            Assert.Equal(0.5f, screen.progress.value, 4);
+            Assert.Equal("50%", screen.loaingMoveTip.text);
+            // A pre-ready goal (0.5 + 0.2 * 0.5) is crept towards by 0.0003 a frame.
+            EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS", null, 3, 0.2f, 0.5f, true);
+            Frames(10);
+            Assert.Equal(0.503f, screen.progress.value, 4);
+
+            EventManager.instance.SendEvent("START_GAME_START_PROGRESS_TIPS");
+            Assert.Equal(Text("LoadingTip1"), screen.loaingTip.GetComponent<UILabel>().text);
+            EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS_TIPS", null, "unpacking");
+            Assert.Equal("unpacking", screen.loaingTip.GetComponent<UILabel>().text);
+            EventManager.instance.SendEvent("GAME_START_SET_PROGRESS_SHOW", null, 0);
+            EventManager.instance.SendEvent("GAME_START_SET_TIPS_SHOW", null, 1);
+            Assert.False(screen.progressBar.activeSelf);
+            Assert.True(screen.tipsBar.activeSelf);
+            EventManager.instance.SendEvent("DISABLE_GAME_START_PROGRESS");
+            Assert.False(screen.enabled);
+
+            UICamera.Notify(screen.fixBtn.gameObject, "OnClick", null);
+            GameAlert alert = (GameAlert)WinsManager.instance.GetWin("UI/Alert/GameAlert.prefab");
+            Assert.Equal(XLocalizationManager.instance.GetResourcesLanguage("loading9"), alert.TxtContent.text);
+            Assert.False(PersistentFileUtil.IsExistFile(PathData.URL_FIXGAME_FILE));
+            UICamera.Notify(alert.Btn.gameObject, "OnClick", null);
+            Assert.Equal("fixgame", PersistentFileUtil.ReadFile(PathData.URL_FIXGAME_FILE));
+        }
     }
 }
