@@ -198,8 +198,10 @@ namespace Program.Tests
             Listen("APPLICATION_QUIT");
             try
             {
+                Assert.NotNull(CameraManager.instance.ui_camera);
                 GameManager.instance.QuitGame();
                 Assert.True(EngineLoop.hasQuit);
+                Assert.Null(CameraManager.instance.ui_camera);
                 Assert.Equal(new[] { "APPLICATION_QUIT()" }, _events);
                 Assert.True(ObbHttpManager.instance.exitGame);
             }

@@ -56,18 +56,30 @@ namespace UnityEngine
             SendToActive("OnApplicationPause", false, paused);
         }
 
-        /// <summary>Sends OnApplicationQuit once; Application.Quit comes here too.</summary>
+        /// <summary>Sends OnApplicationQuit once, then destroys every object, as the engine does; Application.Quit comes here too.</summary>
         public static void Quit()
         {
             if (!hasQuit)
             {
                 hasQuit = true;
                 SendToActive("OnApplicationQuit", false);
+                DestroyRoots();
             }
         }
 
         /// <summary>Destroys every object in the scene and forgets the loaded resources, for a fresh start.</summary>
         public static void Reset()
+        {
+            DestroyRoots();
+            objects.Clear();
+            _coroutines.Clear();
+            _pendingDestroy.Clear();
+            SceneManagement.SceneManager.pendingScene = null;
+            Resources.cache.Clear();
+            hasQuit = false;
+        }
+
+        private static void DestroyRoots()
         {
             foreach (GameObject go in objects.ToArray())
             {
@@ -76,12 +88,6 @@ namespace UnityEngine
                     DestroyNow(go);
                 }
             }
-            objects.Clear();
-            _coroutines.Clear();
-            _pendingDestroy.Clear();
-            SceneManagement.SceneManager.pendingScene = null;
-            Resources.cache.Clear();
-            hasQuit = false;
         }
 
         /// <summary>The scene's behaviours as a list of their own, so that the messages sent to them may add and destroy objects.</summary>
