@@ -24,6 +24,7 @@ namespace Program.Tests
         protected EngineState()
         {
             EngineLoop.Reset();
+            LocalData.data.Clear();
             Application.dataPath = Path.Combine(root, "Assets");
             Application.persistentDataPath = Path.Combine(root, "persistent");
             Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources"));

@@ -39,19 +39,25 @@ namespace Program.Tests
             }
         }
 
+        /// <summary>Runs the frames the start screen takes to reach 100%, where it sets LoginData's state; its last stage comes from Lua's Start.</summary>
+        private static void LuaStarted()
+        {
+            Frames(40);
+            Assert.Equal(1.0, GameGlobalData.instance.getLuaData("LoginData.state"));
+        }
+
         [Fact]
         public void ColdStartRunsTheChainToLuaStartAndEachFrameDrivesTheShaderTimeAndLua()
         {
             Boot();
             Frames(1);
-            Assert.Equal(true, LuaManager.mainTable["started"]);
             Assert.Equal(30, Application.targetFrameRate);
             GameStartProgress screen = LayerManager.instance.MENU.GetComponentInChildren<GameStartProgress>();
+            Assert.Equal("Version 2026-12-14 10:00\nGoogleVersion:.", screen.versionTxt.text);
             Assert.Same(screen, WinsManager.instance.GetWin("UI/GameStart/GameStartContent.prefab"));
-            Frames(40);
+            LuaStarted();
             UIProgressBar bar = screen.GetComponentInChildren<UIProgressBar>();
             Assert.Equal(1f, bar.value);
-            Assert.Equal(1.0, GameGlobalData.instance.getLuaData("LoginData.state"));
 
             LuaTable scene = LuaManager.CreatLuaTable();
             double delta = -1;
@@ -97,12 +103,15 @@ namespace Program.Tests
             {
                 WriteResource("Localization/" + language + "/ResourcesLanguage.txt", "chosen=" + language);
             }
+            Frames(1);
+            // Chosen while the game runs, and read by the restart's boot.
             LocalData.data["LocalLanguageKey"] = saved;
             System.Globalization.CultureInfo before = System.Globalization.CultureInfo.CurrentUICulture;
             System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
             try
             {
-                Frames(1);
+                GameManager.instance.RestartGame();
+                Frames(3);
             }
             finally
             {
@@ -168,7 +177,7 @@ namespace Program.Tests
 
             Frames(1);
             Assert.NotSame(oldMain, LuaManager.mainTable);
-            Assert.Equal(true, LuaManager.mainTable["started"]);
+            LuaStarted();
             Assert.False(overlay.activeSelf);
             Listen("APPLICATION_RESTART");
             GameManager.instance.RestartGame();
@@ -191,7 +200,7 @@ namespace Program.Tests
             Assert.False(PersistentFileUtil.IsExistFile(PathData.URL_FIXGAME_FILE));
             Assert.False(PersistentFileUtil.IsExistFile(stale) || File.Exists(copy));
             Assert.True(Directory.Exists(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET)));
-            Assert.Equal(true, LuaManager.mainTable["started"]);
+            LuaStarted();
 
             GameManager.instance.ClearAllCache();
             Assert.False(Directory.Exists(PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET)));

@@ -4,7 +4,8 @@ namespace GameFrameWork
 {
     /// <summary>
     /// The values the game keeps while it runs, by key: RequestErorr's "DownOverTimeCount" and the
-    /// chosen "LocalLanguageKey" that GameStart reads. InitData, at each start, begins with none.
+    /// chosen "LocalLanguageKey" that GameStart reads. InitData, at each start, keeps what was set before it,
+    /// so a restart goes on with the values chosen while the game ran.
     /// </summary>
     public class LocalData
     {
@@ -18,7 +19,7 @@ namespace GameFrameWork
 
         public void InitData()
         {
-            data = new Hashtable();
+            data = data ?? new Hashtable();
         }
     }
 }
