@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using GameFrameWork;
@@ -118,6 +119,7 @@ function Echo.hash(h) h.added = h.n + 1 return h end
 function Echo.call(f, x) return f(x) end
 function Echo.field(o) return o.cmd + o.socketClientVO.duration end
 function Echo.list() return {10, 20, 30, name = 'x'} end
+function Echo.key(h, k) return h[k] end
 Data = {a = {b = {c = 2}}, text = '中文'}
 function main() end");
             GameGlobalData gd = GameGlobalData.instance;
@@ -128,6 +130,8 @@ function main() end");
             Hashtable h = new Hashtable { { "n", 4 } };
             Assert.Same(h, gd.callLuaFun("Echo", "hash", h));
             Assert.Equal(5.0, h["added"]);
+            Assert.Equal("five", gd.callLuaFun("Echo", "key", new Hashtable { { 5, "five" } }, 5));
+            Assert.Null(gd.callLuaFun("Echo", "key", new Dictionary<int, string> { { 5, "five" } }, 6));
             Assert.Equal("got 3", gd.callLuaFun("Echo", "call", (Func<double, string>)(x => "got " + x), 3));
             Assert.Equal(9.0, gd.callLuaFun("Echo", "field", new Instruction(1, 4, null, "1", 0, null, false, 5, "")));
             Assert.Equal(2.0, gd.getLuaData("Data.a.b.c"));
@@ -156,6 +160,10 @@ function main() end");
             Assert.Equal("王", table["name"]);
             Assert.Equal(true, ((LuaTable)((LuaTable)table["list"])[2])["a"]);
             Assert.Null(table["none"]);
+            bytes = Encoding.UTF8.GetBytes("[1,null,3]");
+            LuaTable list = (LuaTable)LuaManager.ByteToCJson(bytes, bytes.Length);
+            Assert.Equal(new object[] { 1.0, null, 3.0 }, new[] { list[1], list[2], list[3] });
+            Assert.Null(LuaManager.ByteToCJson(bytes, 2));
 
             Hashtable data = (Hashtable)LuaManager.GetJsonData("{\"fileInfo\":{\"a\":{\"length\":12}},\"list\":[\"x\"]}");
             Assert.Equal(12.0, ((Hashtable)((Hashtable)data["fileInfo"])["a"])["length"]);

@@ -111,7 +111,7 @@ namespace Program.Tests
             try
             {
                 GameManager.instance.RestartGame();
-                Frames(3);
+                Frames(5);
             }
             finally
             {

@@ -127,6 +127,7 @@ namespace Program.Tests
             ArrayList data = WorldMapData.instance.LoadTileConfigData("ignored", "tileTex.txt");
             Assert.Equal(new byte[] { 3, 1, 4, 1, 5, 9, 2, 6 }, data[0]);
             Assert.Equal(new ArrayList { 1.0, 2.0 }, ((Hashtable)data[1])["grass"]);
+            Assert.Null(WorldMapData.instance.LoadTileConfigData("ignored", "missing.txt")[1]);
         }
 
         [Theory]

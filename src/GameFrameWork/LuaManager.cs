@@ -74,10 +74,11 @@ namespace GameFrameWork
             return table;
         }
 
-        /// <summary>The JSON text in the first length bytes as Lua data: objects and arrays as tables.</summary>
+        /// <summary>The JSON text in the first length bytes as Lua data: objects and arrays as tables; nil for text that is not JSON.</summary>
         public static object ByteToCJson(byte[] bytes, int length)
         {
-            return LuaSamePropertyObjectUtil.CopyObjToLuaTable(GetJsonData(Encoding.UTF8.GetString(bytes, 0, length)));
+            object data = GetJsonData(Encoding.UTF8.GetString(bytes, 0, length));
+            return data == null ? null : LuaSamePropertyObjectUtil.CopyObjToLuaTable(data);
         }
 
         /// <summary>The JSON text as C# data: objects as Hashtable, arrays as ArrayList, numbers as double.</summary>

@@ -81,7 +81,7 @@ namespace GameFrameWork {
                 // Lua sequences start at 1, so element i is stored under key i+1. For example, a
                 // list of 3 items gives keys 1, 2 and 3.
                 Lua.Instance.L.pushObjectOrNil(i+1);
-                Lua.Instance.L.pushObjectOrNil(CopyObjToLuaTable(objList[i]));
+                Lua.Instance.L.pushObjectOrNil(objList[i] == null ? null : CopyObjToLuaTable(objList[i]));
                 Lua.Instance.L.lua_settable(-3);
             }
             luaTab.unref();

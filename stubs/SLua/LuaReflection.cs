@@ -45,6 +45,10 @@ namespace SLua
             object target = targetOf(L, out t);
             object key = LuaState.main.toObject(L, 2);
             IDictionary dict = target as IDictionary;
+            if (dict != null && key is double d && d == (int)d && !dict.Contains(key))
+            {
+                key = (int)d; // Lua's numbers arrive as double; a whole one also finds an int key
+            }
             if (dict != null && key != null && dict.Contains(key))
             {
                 return push(l, false, dict[key]);
@@ -54,6 +58,10 @@ namespace SLua
                 return push(l, false, ((IList)target)[(int)(double)key]);
             }
             string name = key as string;
+            if (name == null)
+            {
+                return push(l, false, null);
+            }
             BindingFlags flags = flagsOf(target);
             FieldInfo f = t.GetField(name, flags);
             if (f != null)

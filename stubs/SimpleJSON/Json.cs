@@ -19,6 +19,10 @@ public class Json
     /// </summary>
     public object decode(string json)
     {
+        if (json == null)
+        {
+            return null;
+        }
         try
         {
             using (JsonDocument doc = JsonDocument.Parse(json))
