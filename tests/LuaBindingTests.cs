@@ -44,12 +44,16 @@ local go = Slua.GetClass('UnityEngine.GameObject')('ping')
 PingManager.instance = go:AddComponent(PingManager)
 PingManager.instance:StartGetIp('127.0.0.1')
 local vo = PingManager.instance:GetPingVO()
-return {ip = vo.ip, ms = vo.ms, valid = vo.isvalide, same = PingManager.instance == go:GetComponent(PingManager)}");
+return {ip = vo.ip, ms = vo.ms, valid = vo.isvalide, same = PingManager.instance == go:GetComponent(PingManager), gone = function() return PingManager.instance == nil end}");
             Assert.Equal("127.0.0.1", r["ip"]);
             Assert.Equal(1.0, r["valid"]);
             Assert.InRange((double)r["ms"], 0, 4000);
             Assert.Equal(true, r["same"]);
             Assert.NotNull(PingManager.instance);
+            Assert.Equal(false, ((LuaFunction)r["gone"]).call());
+            UnityEngine.Object.Destroy(PingManager.instance.gameObject);
+            Frames(1);
+            Assert.Equal(true, ((LuaFunction)r["gone"]).call());
         }
 
         [Fact]

@@ -249,7 +249,7 @@ return {wrap = wrap, R = R, begin = begin, finish = finish, getpath = getpath,
         internal void pushObject(KLua L, object o)
         {
             L.CheckStack(3);
-            if (o == null)
+            if (o == null || (o is UnityEngine.Object u && u == null)) // a destroyed engine object reaches Lua as nil
             {
                 L.PushNil();
             }
