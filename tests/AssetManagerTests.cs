@@ -228,15 +228,20 @@ namespace Program.Tests
             Assert.False(list.IsNoCompressFile("music"));
         }
 
-        [Fact]
-        public void AZippedShippedBundleIsUnpackedBeforeItLoads()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void AZippedShippedBundleIsUnpackedBeforeItLoads(bool sync)
         {
             ShipBundles("Font;Icons;LuaScript");
             Ship("panel.assetbundles", Zip("panel.assetbundles", Zip("Panel.prefab", PANEL_JSON)));
             Ship("atlas.assetbundles", Zip("atlas.assetbundles", Zip("a.txt", "atlas")));
-            object loaded = null;
-            AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded = go, null);
-            RunFrames(4);
+            object loaded = sync ? AssetManager.LoadAssetSync("UI/Panel.prefab") : null;
+            if (!sync)
+            {
+                AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => loaded = go, null);
+                RunFrames(4);
+            }
             Assert.Equal("Panel", Assert.IsType<GameObject>(loaded).name);
             foreach (string guidName in new[] { "panel.assetbundles", "atlas.assetbundles" })
             {

@@ -4,7 +4,8 @@ namespace GameFrameWork
 {
     /// <summary>
     /// Loads an asset from its bundle at once: a bundle the adapter does not hold yet is read from
-    /// its file with its dependencies and registered there, as LoadAsynAB registers them.
+    /// its file with its dependencies and registered there, as LoadAsynAB registers them; a zipped
+    /// shipped bundle is unpacked first, as LoadAsynAB unpacks it.
     /// </summary>
     public class LoadSyncAB
     {
@@ -31,7 +32,7 @@ namespace GameFrameWork
             ABAsset aba = _abAdapter.GetAB(resVO.realPath);
             if (aba == null)
             {
-                aba = LoadAB(resVO.realPath, false);
+                aba = LoadAB(resVO, false);
                 if (aba == null)
                 {
                     return null;
@@ -39,8 +40,9 @@ namespace GameFrameWork
                 string[] dps = AssetManager.GetAllDependencies(resVO.wwwPath);
                 for (int i = 0; i < dps.Length; i++)
                 {
-                    dps[i] = GameVersion.instance.GetGameResVOByGuid(PathData.GetBundleName(dps[i])).realPath;
-                    ABAsset child = _abAdapter.GetAB(dps[i]) ?? LoadAB(dps[i], true);
+                    ResVO dpsResVO = GameVersion.instance.GetGameResVOByGuid(PathData.GetBundleName(dps[i]));
+                    dps[i] = dpsResVO.realPath;
+                    ABAsset child = _abAdapter.GetAB(dps[i]) ?? LoadAB(dpsResVO, true);
                     if (child != null)
                     {
                         child.AddParent(resVO.realPath);
@@ -58,8 +60,13 @@ namespace GameFrameWork
             return aba.GetAssetByName(TypeAB.GetFileABName(pathName));
         }
 
-        private ABAsset LoadAB(string realPath, bool isDependencies)
+        private ABAsset LoadAB(ResVO resVO, bool isDependencies)
         {
+            if (resVO.isZip && !resVO.isPersistentFile && resVO.isStreamingFile)
+            {
+                DecompressionAndWriteFileUtil.instance.AddDecompressFile(resVO, delegate { });
+            }
+            string realPath = resVO.realPath;
             AssetBundle ab = AssetBundle.LoadFromFile(realPath);
             if (ab == null)
             {
