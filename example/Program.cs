@@ -22,7 +22,6 @@ public static class Example
         Application.dataPath = FindAssets();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "Program-example");
         Console.WriteLine("[host] Assets " + Application.dataPath + ", persistent files " + Application.persistentDataPath);
-        ResManager.instance.resIPAddress = "http://127.0.0.1/";
         BigDataManager.instance._url = "http://127.0.0.1/log/";
         SceneManager.sceneLoader = BuildScene;
         Console.CancelKeyPress += (sender, e) =>
