@@ -14,7 +14,7 @@ public class Json
     }
 
     /// <summary>
-    /// Any JSON value, or null when the text does not parse. An object member whose value is null
+    /// Any JSON value, or null when there is no text or it does not parse. An object member whose value is null
     /// is left out, so reading it gives null as it would if it were there.
     /// </summary>
     public object decode(string json)
