@@ -28,7 +28,7 @@ public class KeyboardTest : MonoBehaviour
     public GameObject targetObject;
 
     private bool isNew = false;
-    void onDestroy()
+    void OnDestroy()
     {
         luaF = null;
     }

@@ -22,9 +22,8 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingProfile : LuaO
 	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	static public int constructor(IntPtr l) {
 		try {
-			// A ScriptableObject is built with new rather than ScriptableObject.CreateInstance,
-			// which Unity warns against at run time.
-			var o	= new UnityEngine.WFX_PostProcessing.WFX_PostProcessingProfile();
+			// A ScriptableObject is built with ScriptableObject.CreateInstance, as Unity asks, not with new.
+			var o	= ScriptableObject.CreateInstance<UnityEngine.WFX_PostProcessing.WFX_PostProcessingProfile>();
 
 			pushValue(l,true);
             pushValue(l,o);

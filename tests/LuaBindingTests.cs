@@ -73,11 +73,14 @@ return {
             PingVO vo = new PingVO("1.2.3.4");
             vo.ms = 5;
             LuaTable r = (LuaTable)((LuaFunction)fns["toLua"]).call(
-                new Hashtable { { "a", 1 }, { "b", "x" }, { "n", new Hashtable { { "c", true } } } }, new ArrayList { 1, "y" }, vo);
+                new Hashtable { { "a", 1 }, { "b", "x" }, { "n", new Hashtable { { "c", true } } }, { "none", null }, { "vo", new PingVO(null) } }, new ArrayList { 1, "y" }, vo);
             LuaTable t = (LuaTable)r["t"];
             Assert.Equal(1.0, t["a"]);
             Assert.Equal("x", t["b"]);
             Assert.Equal(true, ((LuaTable)t["n"])["c"]);
+            Assert.Null(t["none"]);
+            Assert.Null(((LuaTable)t["vo"])["ip"]);
+            Assert.Equal(0.0, ((LuaTable)t["vo"])["ms"]);
             Assert.Equal(1.0, ((LuaTable)r["l"])[1]);
             Assert.Equal("y", ((LuaTable)r["l"])[2]);
             Assert.Equal("1.2.3.4", ((LuaTable)r["o"])["ip"]);

@@ -63,7 +63,7 @@ namespace GameFrameWork {
             Lua.Instance.L.newtable(luaTab);
             foreach (DictionaryEntry obj in objTab) {
                 Lua.Instance.L.pushObjectOrNil(obj.Key);
-                Lua.Instance.L.pushObjectOrNil(CopyObjToLuaTable(obj.Value));
+                Lua.Instance.L.pushObjectOrNil(obj.Value == null ? null : CopyObjToLuaTable(obj.Value));
                 Lua.Instance.L.lua_settable(-3);
             }
             //remember to unref the table yourself,even if gc will collect it
@@ -103,14 +103,14 @@ namespace GameFrameWork {
             for (int i = 0; i < len; i++) {
                 PropertyInfo info = infos[i];
                 Lua.Instance.L.pushObjectOrNil(info.Name);
-                Lua.Instance.L.pushObjectOrNil(CopyObjToLuaTable(info.GetValue(obj, null)));
+                Lua.Instance.L.pushObjectOrNil(info.GetValue(obj, null) == null ? null : CopyObjToLuaTable(info.GetValue(obj, null)));
                 Lua.Instance.L.lua_settable(-3);
             }
             FieldInfo[] fieldInfos = t.GetFields();
             for (int i = 0; i < fieldInfos.Length; i++) {
                 FieldInfo fieldInfo = fieldInfos[i];
                 Lua.Instance.L.pushObjectOrNil(fieldInfo.Name);
-                Lua.Instance.L.pushObjectOrNil(CopyObjToLuaTable(fieldInfo.GetValue(obj)));
+                Lua.Instance.L.pushObjectOrNil(fieldInfo.GetValue(obj) == null ? null : CopyObjToLuaTable(fieldInfo.GetValue(obj)));
                 Lua.Instance.L.lua_settable(-3);
             }
             luaTab.unref();
