@@ -82,6 +82,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void APngLoadedAsAnAssetStillLoadsAsItsSprites()
+        {
+            WriteResource("UI/ResBoth.png", string.Empty);
+            object single = null;
+            object sprites = null;
+            AssetManager.LoadAsset("UI/ResBoth.png", (go, parm) => single = go, null);
+            AssetManager.LoadSpritesAsset("UI/ResBoth.png", (go, parm) => sprites = go, null);
+            Assert.Same(single, Assert.Single(Assert.IsType<Object[]>(sprites)));
+        }
+
+        [Fact]
         public void TheManifestComesFromPersistentStorageWhenACopyIsThere()
         {
             ShipBundles();
@@ -121,6 +132,24 @@ namespace Program.Tests
             object again = null;
             AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => again = go, null);
             Assert.Same(loaded, again);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ABundleThatFailsToLoadAnswersNullAndHoldsUpNoOtherLoad(bool isSyncLoadAB)
+        {
+            ShipBundles();
+            AssetManager.isSyncLoadAB = isSyncLoadAB;
+            AssetBundle held = AssetBundle.LoadFromFile(Shipped("panel.assetbundles"));
+            object panel = "none";
+            object icon = null;
+            AssetManager.LoadAsset("UI/Panel.prefab", (go, parm) => panel = go, null);
+            AssetManager.LoadAsset("UI/Icons/A.prefab", (go, parm) => icon = go, null);
+            RunFrames(10);
+            Assert.Null(panel);
+            Assert.Equal("A", Assert.IsType<GameObject>(icon).name);
+            held.Unload(false);
         }
 
         [Fact]
@@ -179,6 +208,40 @@ namespace Program.Tests
             AssetManager.DestroyAsset("UI/Atlas/a.txt");
             Assert.False(AssetManager.HasAB(Shipped("panel.assetbundles")));
             Assert.False(AssetManager.HasAB(Shipped("font.assetbundles")));
+        }
+
+        /// <summary>Runs an asset coroutine to its end.</summary>
+        private static void RunToEnd(System.Collections.IEnumerator routine)
+        {
+            while (routine.MoveNext())
+            {
+            }
+        }
+
+        [Fact]
+        public void AnAsyncRequestForACachedAssetAnswersTheCachedOne()
+        {
+            ShipBundles();
+            object loaded = null;
+            object again = null;
+            AssetManager.LoadAsset("UI/Icons/A.prefab", (go, parm) => loaded = go, null);
+            RunFrames(4);
+            RunToEnd(AssetManager.GetAB(Shipped("icons.assetbundles")).GetAssetByNameAsync("A.prefab", (go, parm) => again = go, null));
+            Assert.Same(Assert.IsType<GameObject>(loaded), again);
+        }
+
+        [Fact]
+        public void AnAsyncRequestOnADiscardedBundleEndsQuietly()
+        {
+            ShipBundles();
+            AssetManager.LoadAsset("UI/Icons/A.prefab", (go, parm) => { }, null);
+            RunFrames(4);
+            ABAsset icons = AssetManager.GetAB(Shipped("icons.assetbundles"));
+            AssetManager.DestroyAsset("UI/Icons/A.prefab");
+            Assert.True(icons.isDiscard);
+            object back = "none";
+            RunToEnd(icons.GetAssetByNameAsync("B.prefab", (go, parm) => back = go, null));
+            Assert.Equal("none", back);
         }
 
         [Fact]
@@ -292,6 +355,14 @@ namespace Program.Tests
             Ship("panel.assetbundles", Zip("Panel.prefab", PANEL_JSON));
             GameVersion.instance.InitCurVersionVO("{\"abList\":[" + Entry("UI/Panel.prefab", "panel").Replace("\"h\"", "\"h2\"") + "]}");
             Assert.False(AssetManager.CheckResExists(GameVersion.instance.GetCurResVO("Assets/ResourcesData/UI/Panel.prefab")));
+        }
+
+        [Fact]
+        public void ADownloadedCustomAssetIsReadWhereItWasWritten()
+        {
+            ShipBundles();
+            PersistentFileUtil.WriteFile("CustomAsset/c.txt", "c");
+            Assert.Equal(PersistentFileUtil.GetPersistentFilePath("CustomAsset/c.txt"), GameVersion.instance.GetCurNotABResVO("CustomAsset/c.txt").realPath);
         }
     }
 }

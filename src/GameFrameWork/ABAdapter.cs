@@ -76,6 +76,8 @@ namespace GameFrameWork
 					ABAsset aba = GetAB(resUrl);
 					// GetAB can return null if the entry was removed after it was queued.
 					aba.InitAssetData(null, ab);
+					// A file that fails to load is done all the same, as a failed async request is.
+					if(ab == null){aba.abState = ABAsset.ABState.LoadOk;}
 				}
 			}
 			else
@@ -653,9 +655,7 @@ namespace GameFrameWork
 			object backAsset = null;
 			if(string.IsNullOrEmpty(name)) { 
 				LogManager.instance.LogWarning("从ABAsset中获取的资源名称为空！");
-				// yield return null does not stop the coroutine; execution carries on after these
-				// warnings.
-				yield return null;
+				yield break;
 			}
 			//如果有获取该资源对象
 			if(_assets.ContainsKey(name))
@@ -665,14 +665,14 @@ namespace GameFrameWork
 			if (isDiscard)
 			{
 				LogManager.instance.LogWarning("请不要重被废弃的ABAsset中获取资源："+name);
-				yield return null;
+				yield break;
 			}
 			//这个是异步加载情况的小更新
 			InitAssetBundle();
 
-			// Scene bundles (".unity") cannot load assets, so for them the callback receives
-			// whatever was cached or null.
-			if(!name.Contains(".unity"))
+			// A cached asset is returned as it is. Scene bundles (".unity") and a bundle that failed
+			// to load cannot load assets, so for them the callback receives whatever was cached or null.
+			if(backAsset == null && _assetbundle != null && !name.Contains(".unity"))
 			{
 				AssetBundleRequest abRequest;
 				if(isABPackage){
@@ -692,7 +692,7 @@ namespace GameFrameWork
 			//这里可能会出现回调小问题
 			if(backAsset!=null){
 				//如果返回null，就不能添加
-				_assets.Add(name,backAsset);
+				_assets[name] = backAsset;
 			}
 			action(backAsset,name);
 		}
@@ -724,7 +724,7 @@ namespace GameFrameWork
 			InitAssetBundle();
 			//尽量保持中为加载
 			//主要处理动态添加脚本的方式
-			if(!name.Contains(".unity"))
+			if(_assetbundle != null && !name.Contains(".unity"))
 			{
 				if(isABPackage){
 					backAsset = _assetbundle.LoadAllAssets();

@@ -19,6 +19,11 @@ namespace GameFrameWork
         private Dictionary<string,object> _loadList = new Dictionary<string,object>();
 
         /// <summary>
+        /// 图集资源加载表: LoadSpriteResource's sprite arrays, apart from LoadResource's single assets
+        /// </summary>
+        private Dictionary<string,object> _loadSpriteList = new Dictionary<string,object>();
+
+        /// <summary>
         /// 文件夹资源加载表
         /// </summary>
         private Dictionary<string, Dictionary<string, Object>> _loadLists = new Dictionary<string, Dictionary<string, Object>>(); 
@@ -116,12 +121,12 @@ namespace GameFrameWork
             {
                 path = path.Replace(suffix, string.Empty);
             }
-            if (!_loadList.ContainsKey(path))
+            if (!_loadSpriteList.ContainsKey(path))
             {
                 object go = Resources.LoadAll(path);
                 if (go != null)
                 {
-                    _loadList.Add(path, go);
+                    _loadSpriteList.Add(path, go);
                     if (action != null)
                     {
                         action(go, parm);
@@ -136,9 +141,9 @@ namespace GameFrameWork
             }
             if (action != null)
             {
-                action(_loadList[path], parm);
+                action(_loadSpriteList[path], parm);
             }
-            return _loadList[path];
+            return _loadSpriteList[path];
         }
     }
 

@@ -83,7 +83,8 @@ namespace GameFrameWork
         /// <summary>
         /// Resolved once and then cached until ClearRealPathCache is called. A persistent copy
         /// wins; a zipped resource always maps to the persistent path, since it only becomes usable
-        /// after extraction there; otherwise the bundled streaming path is used.
+        /// after extraction there; otherwise the bundled streaming path is used. Custom assets sit
+        /// directly under either root, as in isPersistentFile and isStreamingFile.
         /// </summary>
         public string realPath                   //资源真实 Guid路径
             {
@@ -93,7 +94,7 @@ namespace GameFrameWork
                 {
                     return _realPathCache;
                 }
-                string path = PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET) + "/" + guidName;
+                string path = isCustomAsset ? PersistentFileUtil.GetPersistentFilePath(guidName) : PersistentFileUtil.GetPersistentFilePath(PathData.URL_UNCOMPRESS_ASSET) + "/" + guidName;
                 if(File.Exists(path))
                 {
                     _realPathCache = path;
@@ -106,7 +107,7 @@ namespace GameFrameWork
                     }
                     else
                     {
-                        _realPathCache = StreamingFileUtil.GetWWWStreamFilePath(PathData.URL_UNCOMPRESS_ASSET) + "/" + guidName;
+                        _realPathCache = isCustomAsset ? StreamingFileUtil.GetWWWStreamFilePath(guidName) : StreamingFileUtil.GetWWWStreamFilePath(PathData.URL_UNCOMPRESS_ASSET) + "/" + guidName;
                     }
                 }
                 return _realPathCache;
