@@ -178,8 +178,9 @@ public class BirdEffectQuadSprite : WorldMapBaseQuad
 			mf.mesh = mesh;
 		}
 
-	    // The triangles are set before the vertices while every vertex index in triList is still
-	    // below 4.
+	    // The four vertices are set first, so that a fresh or cleared mesh takes the triangles and
+	    // colours that refer to them.
+		mesh.vertices = vList;
 	    mesh.triangles = triList;
 
 		cList[0] = color;
@@ -187,7 +188,6 @@ public class BirdEffectQuadSprite : WorldMapBaseQuad
 		cList[2] = color;
 		cList[3] = color;
 		mesh.colors = cList;
-		mesh.vertices = vList;
 		mesh.uv = uvList;
 		
 		mr = gameObject.GetComponent<MeshRenderer>();

@@ -142,6 +142,8 @@ public class FogGroundMesh : MonoBehaviour
 		}
 		
 		Mesh newmesh = mf.mesh;//oper properties will have chance to produce WARN(Mesh duplicate)
+		// A mesh the filter already holds is emptied, so its triangles cannot refuse a smaller grid.
+		newmesh.Clear();
 		
 		mf.mesh.vertices = vList;
 		mf.mesh.triangles = triList;

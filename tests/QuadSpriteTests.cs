@@ -72,6 +72,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ReInitAfterClearBuildsTheQuadAndItsColoursAgain()
+        {
+            GameObject pack = Pack("birds", Sheet);
+            BirdEffectQuadSprite quad = Quad(pack, "a.png");
+            quad.color = new Color(1f, 0f, 0f);
+            quad.ReInit();
+            quad.Clear();
+            quad.TexturePackPrefab = pack;
+            quad.ReInit();
+
+            Assert.Equal(new[] { 1, 2, 3, 2, 1, 0 }, MeshOf(quad).triangles);
+            Assert.Equal(new[] { quad.color, quad.color, quad.color, quad.color }, MeshOf(quad).colors);
+        }
+
+        [Fact]
         public void ReInitMirrorsAndCentresFrames()
         {
             BirdEffectQuadSprite mirrored = Quad(Pack("birds", Sheet), "a.png");

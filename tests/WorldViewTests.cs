@@ -68,6 +68,23 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheGroundReplacesALargerMeshItsFilterHolds()
+        {
+            GameObject ground = new GameObject("ground");
+            Mesh plane = ground.AddComponent<MeshFilter>().mesh;
+            plane.vertices = new Vector3[9];
+            plane.triangles = new[] { 0, 4, 8 };
+            FogGroundMesh fog = ground.AddComponent<FogGroundMesh>();
+            fog.rowCount = 1;
+            fog.colCount = 2;
+
+            EngineLoop.RunFrame(0.1f);
+            Mesh mesh = ground.GetComponent<MeshFilter>().mesh;
+            Assert.Equal(6, mesh.vertices.Length);
+            Assert.Equal(6, mesh.uv.Length);
+        }
+
+        [Fact]
         public void TheBillboardTurnsToTheMainCameraEveryTwoSeconds()
         {
             GameObject eye = new GameObject("eye");

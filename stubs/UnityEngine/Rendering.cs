@@ -1,7 +1,9 @@
 // Stand-in for the Unity engine's rendering types (Mesh, MeshFilter, MeshRenderer, Material, Shader,
 // Texture, RenderTexture, Sprite, Graphics). Nothing is drawn: meshes, materials and
-// renderers hold their data; a texture holds its pixels, and Graphics.Blit copies them (a material
+// renderers hold their data (a mesh refuses, with an error, arrays that do not fit its vertices, as
+// the engine does); a texture holds its pixels, and Graphics.Blit copies them (a material
 // pass copies them as they are, as no shader runs).
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -15,28 +17,59 @@ namespace UnityEngine
 
         // As in the engine, each array is copied in and out: a change to an array read from the
         // mesh shows only once it is assigned back.
+        // As in the engine, fewer vertices than the triangles use are refused, and a new vertex
+        // count resizes the uv and colours the mesh has.
         public Vector3[] vertices
         {
             get { return (Vector3[])_vertices.Clone(); }
-            set { _vertices = (Vector3[])value.Clone(); }
+            set
+            {
+                if (Array.Exists(_triangles, i => i >= value.Length))
+                {
+                    Debug.LogError("Mesh.vertices is too small. The supplied vertex array has less vertices than are referenced by the triangles array.");
+                    return;
+                }
+                _vertices = (Vector3[])value.Clone();
+                if (_uv.Length != 0) Array.Resize(ref _uv, value.Length);
+                if (_colors.Length != 0) Array.Resize(ref _colors, value.Length);
+            }
         }
 
         public Vector2[] uv
         {
             get { return (Vector2[])_uv.Clone(); }
-            set { _uv = (Vector2[])value.Clone(); }
+            set { if (Fits(value.Length, "uv")) _uv = (Vector2[])value.Clone(); }
         }
 
         public int[] triangles
         {
             get { return (int[])_triangles.Clone(); }
-            set { _triangles = (int[])value.Clone(); }
+            set
+            {
+                if (Array.Exists(value, i => i < 0 || i >= _vertices.Length))
+                {
+                    Debug.LogError("Failed setting triangles. Some indices are referencing out of bounds vertices. IndexCount: " + value.Length + ", VertexCount: " + _vertices.Length);
+                    return;
+                }
+                _triangles = (int[])value.Clone();
+            }
         }
 
         public Color[] colors
         {
             get { return (Color[])_colors.Clone(); }
-            set { _colors = (Color[])value.Clone(); }
+            set { if (Fits(value.Length, "colors")) _colors = (Color[])value.Clone(); }
+        }
+
+        /// <summary>A vertex attribute takes one value a vertex, or none.</summary>
+        private bool Fits(int length, string name)
+        {
+            if (length == 0 || length == _vertices.Length)
+            {
+                return true;
+            }
+            Debug.LogError("Mesh." + name + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+            return false;
         }
 
         public void Clear()
