@@ -97,6 +97,9 @@ namespace Program.Tests
             Near(hud.PosTop(), hud.PosBottom());
             hud.HUD_BOTTOM = hud.HUD_TOP.parent;
             Near(new Vector3(0f, 0f, 1f), hud.PosBottom());
+            // The anchors go with their character: moved by (-2, -1), its top is at the centre.
+            hud.transform.localPosition = new Vector3(-2f, -1f, 0f);
+            Near(new Vector3(0f, 0f, 1f), hud.PosTop());
         }
 
         [Fact]
@@ -228,6 +231,9 @@ namespace Program.Tests
             Assert.Equal(40, rich.GetTextWidth("[FF0000]ab[-]中", 20, null));
             Assert.Equal(30, rich.GetTextWidth("ab", 30, null));
             Assert.Same(LayerManager.instance.LAYER_POOL.transform, rich.labelObj.transform.parent);
+            UIFont font = new GameObject("font").AddComponent<UIFont>();
+            rich.GetTextWidth("ab", 30, font);
+            Assert.Same(font, rich.labelObj.GetComponent<UILabel>().bitmapFont);
 
             rich.ClearAllCache();
             for (int i = 0; i < 250; i++)

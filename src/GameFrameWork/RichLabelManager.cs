@@ -127,7 +127,8 @@ namespace GameFrameWork
             }
             lbl = labelObj.GetComponent<UILabel>();
             lbl.text = value;
-            // Font size is set on every call because the label is shared across callers.
+            // Font and size are set on every call because the label is shared across callers.
+            lbl.bitmapFont = uiFont;
             lbl.fontSize = fontSize;
             int width = lbl.width;
             return width;
