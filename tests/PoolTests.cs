@@ -1,3 +1,4 @@
+using System.Collections;
 using GameFrameWork;
 using Xunit;
 
@@ -56,6 +57,18 @@ namespace Program.Tests
             sn.DisposeSn(42);
             Assert.Equal(42, sn.GetSn());
             Assert.Equal(100, sn.GetSn());
+        }
+
+        [Fact]
+        public void CommomCompareSortsAnArrayListWithEqualInts()
+        {
+            ArrayList list = new ArrayList();
+            for (int i = 0; i < 20; i++)
+            {
+                list.Add(i % 3);
+            }
+            list.Sort(new CommomCompare());
+            Assert.Equal(new object[] { 0, 0, 0, 0, 0, 0, 0, 1, 1, 1, 1, 1, 1, 1, 2, 2, 2, 2, 2, 2 }, list.ToArray());
         }
 
         [Fact]

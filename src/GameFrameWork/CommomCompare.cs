@@ -9,8 +9,7 @@ namespace GameFrameWork
         }
 
         /// <summary>
-        /// Never returns 0, so equal values compare as "less". Sorting an ArrayList of ints with
-        /// this comparer is therefore not stable for equal values.
+        /// Orders ints from small to large; equal values compare as 0.
         /// </summary>
         public int Compare(object x, object y)
         {
@@ -19,6 +18,10 @@ namespace GameFrameWork
             if (_x > _y)
             {
                 return 1;
+            }
+            if (_x == _y)
+            {
+                return 0;
             }
             return -1;
         }
