@@ -333,11 +333,13 @@ public class WinsManager
             LogManager.instance.LogWarning("WinsManager open的回调 加载结果为null 请检查 prefab：" + prefab);
             return;
         }
+        GameObject win = null;
         try
         {
             // Instantiation and setup failures are caught and logged, then the window is closed
-            // immediately so a half-built entry does not stay visible.
-            GameObject win = GameObject.Instantiate((GameObject)obj);
+            // immediately so a half-built entry does not stay visible, and an unregistered copy is
+            // destroyed.
+            win = GameObject.Instantiate((GameObject)obj);
             currWin = win.GetComponent<Windows>();
             currWin.winName = prefab;
             int sn = SnManager.instance.GetSn();
@@ -358,6 +360,7 @@ public class WinsManager
         {
             LogManager.instance.LogWarning("WinsManager.instance:ReadyOpen加载回调出错--prefab:" + prefab + "\n" + e.Message + "," + e.StackTrace);
             WinsManager.instance.RealyCloseWin(prefab, true, null);
+            if (win != null && GetWin(prefab) == null) GameObject.Destroy(win);
             return;
         }
         if (layerType == LayerManager.instance.UI || layerType == LayerManager.instance.TOP_UI)
@@ -793,9 +796,14 @@ public class WinsManager
                 RealyCloseWin(win.winName, true);
             }
         }
-        // Only windows past keepTime or with removeTime 0 are destroyed here, but the depot is
-        // cleared regardless, so any remaining windows stay in the scene untracked.
+        // CheckDispose destroys only windows past keepTime or with removeTime 0, and none while
+        // atlases load, so the windows it leaves are destroyed here too.
         CheckDispose();
+        array = new ArrayList(_winDepot.Values);
+        for (int i = 0; i < array.Count; i++)
+        {
+            KillWin(array[i] as Windows);
+        }
         this._winDepot.Clear();
     }
 

@@ -284,7 +284,7 @@ namespace Program.Tests
             WinsManager.instance.OpenWin("UI/T/A.prefab", ui);
             WinsManager.instance.KillAllWin();
             Frames(3);
-            Assert.True(open == null && kept != null);
+            Assert.True(open == null && kept == null);
             Assert.False(WinsManager.instance.isWindowShowing("UI/T/A.prefab") || WinsManager.instance.HasInstance("UI/T/Kept.prefab"));
         }
 
