@@ -40,6 +40,11 @@ public class GuideMask : MonoBehaviour
     {
     }
 
+    void OnDestroy()
+    {
+        Destroy(mesh);
+    }
+
     public void SetPosAndSize(float x, float y, float w, float h)
     {
         this.transform.localPosition = new Vector3(x, y, 0);

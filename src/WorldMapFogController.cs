@@ -22,6 +22,10 @@ public class WorldMapFogController : MonoBehaviour {
         meshFilter.mesh = screenMesh;
     }
 
+    void OnDestroy () {
+        Destroy(screenMesh);
+    }
+
     private Mesh CreateFullScreenMesh () {
         // The orthographic size is half the height. For example, size 5 at 16:9 gives h=10 and
         // w≈17.78.
