@@ -216,6 +216,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AFailedDownloadOrUnpackingStartsTheNextWaitingOne()
+        {
+            Dictionary<string, ResVO> list = new Dictionary<string, ResVO>();
+            foreach (string name in new[] { "lost", "bad", "kept" })
+            {
+                ResVO resVO = new ResVO();
+                resVO.SetResData(name, name + ".assetbundles", name, false);
+                resVO.abHashStr = "h";
+                resVO.isZip = true;
+                list[name] = resVO;
+            }
+            _server.Put("CompressAsset/bad_h.zip", Encoding.UTF8.GetBytes("bad"));
+            _server.Put("CompressAsset/kept_h.zip", Bundle("Kept"));
+            List<string> errors = new List<string>();
+            List<string> done = new List<string>();
+            new DownQueuest().OnStartDownAssets(_server.url, list, (end, request) => done.Add(request.resVO.name), null, (request, error) => errors.Add(request.resVO.name));
+            RunUntil(() => done.Count == 1);
+            Assert.Equal(new[] { "lost", "bad" }, errors);
+            Assert.True(PersistentFileUtil.IsExistFile(Installed("kept.assetbundles")));
+        }
+
+        [Fact]
         public void ALoadDownloadsTheMissingBundleAndItsDependencyThenAnswers()
         {
             ShipBundles();

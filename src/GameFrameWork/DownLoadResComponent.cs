@@ -477,6 +477,8 @@ namespace GameFrameWork
             {
                 EventManager.instance.SendEvent(_curDownLoadGroup.errorEventName, ResManager.instance, new object[] { _curDownLoadGroup.pathName, eq.resVO, errorVO });
             }
+            // The failed group's files still waiting in the queue are dropped with it.
+            downQueuest.Init();
             // Must be null before StartDownLoadGroup, or that call would treat the failed group as
             // paused and resume it.
             _curDownLoadGroup = null;

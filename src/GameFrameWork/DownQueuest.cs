@@ -83,9 +83,8 @@ namespace GameFrameWork
                         string extension = System.IO.Path.GetExtension(item.guidName);
                         if (!string.IsNullOrEmpty(extension))
                         {
-                            // Replace swaps every occurrence of the extension in wwwPath, not only
-                            // the one at the end; for example, "a.ab/b.ab" becomes "a.zip/b.zip".
-                            curPath = item.wwwPath.Replace(extension, ".zip");
+                            // Only the extension at the end of wwwPath becomes ".zip".
+                            curPath = System.IO.Path.ChangeExtension(item.wwwPath, ".zip");
                         }
                         else
                         {
@@ -220,6 +219,7 @@ namespace GameFrameWork
                 RequestErorr re = new RequestErorr(string.Empty, "解压出现错误");
                 _errorFunc(eq, re);
             }
+            CheckStartDown();
         }
 
         //解压成功文件回调
@@ -259,14 +259,15 @@ namespace GameFrameWork
         //下载错误回调
         void RequestError(DownRequest eq, RequestErorr error)
         {
-            // Download errors do not call CheckStartDown, so the next waiting request is not
-            // started from here.
+            // The next waiting request starts after listeners are told, so one that restarts
+            // the queue from its error callback keeps the slot for its own requests.
             _errorList[eq.requestURL] = eq;
             _downList.Remove(eq.requestURL);
             if (_errorFunc != null)
             {
                 _errorFunc(eq, error);
             }
+            CheckStartDown();
         }
 
         void RequestProgress(DownRequest eq, float processValue, int fileTotalSize = 0)
