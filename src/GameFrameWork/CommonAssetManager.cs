@@ -116,9 +116,8 @@ namespace GameFrameWork
 					string extStr = System.IO.Path.GetExtension(resVO.guidName);
 					if(!string.IsNullOrEmpty(extStr))
 					{
-						// Replaces every occurrence of the extension in wwwPath, not only the one
-						// at the end.
-						guidStr = resVO.wwwPath.Replace(extStr,".zip");
+						// Only the extension at the end of wwwPath becomes ".zip".
+						guidStr = System.IO.Path.ChangeExtension(resVO.wwwPath,".zip");
 					}else{
 						guidStr = resVO.wwwPath+".zip";
 					}
