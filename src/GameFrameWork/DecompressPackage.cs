@@ -771,8 +771,8 @@ namespace GameFrameWork
                     File.Delete(outPath);
                 }
                 SevenZip.Compression.LZMA.Decoder coder = new SevenZip.Compression.LZMA.Decoder();
-                FileStream input = new FileStream(inFile, FileMode.Open, FileAccess.Read);
-                FileStream output = new FileStream(outPath, FileMode.Create);
+                using FileStream input = new FileStream(inFile, FileMode.Open, FileAccess.Read);
+                using FileStream output = new FileStream(outPath, FileMode.Create);
                 // Read the decoder properties
                 byte[] properties = new byte[5];
                 input.Read(properties, 0, 5);
@@ -935,6 +935,8 @@ namespace GameFrameWork
                         i -= 1;
                         continue;
                     }
+                    // Closed when this file's pass ends, also on a break or an error.
+                    using FileStream createdFileStream = newFileStream;
                     int length = (int)fileInfo.length;
                     readByte = 0;
                     int tempLength = length - readByte;

@@ -151,7 +151,7 @@ namespace GameFrameWork {
                     FileStream fos = File.Create(paramFilePath);
                     fos.Dispose();
                 }
-                FileStream t = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
+                using FileStream t = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
                 t.Write(paramBuffer, i1, i2);
                 t.Flush();
                 t.Close();
@@ -190,7 +190,7 @@ namespace GameFrameWork {
                     FileStream fos = File.Create(paramFilePath);
                     fos.Dispose();
                 }
-                FileStream s = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
+                using FileStream s = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
                 while ((readSize = memory.Read(bs, 0, 8 * 1024)) > 0) {
                     s.Write(bs, 0, readSize);
                     s.Flush();
