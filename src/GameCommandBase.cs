@@ -141,8 +141,8 @@ public class GameCommandBase : CommandBase
                     if (((Hashtable)serverData).ContainsKey("result"))
                     {
                         resultStr = ((Hashtable)serverData)["result"] + string.Empty;
-                        // Not guarded: a non-numeric value throws out of this handler.
-                        result = int.Parse(resultStr);
+                        // A non-numeric value leaves it 0, as in the LuaTable branch.
+                        int.TryParse(resultStr, out result);
                     }
                 }
                 else
@@ -152,13 +152,13 @@ public class GameCommandBase : CommandBase
                     System.Reflection.FieldInfo propertyField = dataType.GetField("result");
                     if (propertyInfo != null)
                     {
-                        // A property is preferred over a field; the unboxing cast needs the value
-                        // to be exactly an int.
-                        result = (int)propertyInfo.GetValue(serverData, null);
+                        // A property is preferred over a field; a value that is no int in its text
+                        // form leaves it 0.
+                        int.TryParse(propertyInfo.GetValue(serverData, null) + string.Empty, out result);
                     }
                     else if (propertyField != null)
                     {
-                        result = (int)propertyField.GetValue(serverData);
+                        int.TryParse(propertyField.GetValue(serverData) + string.Empty, out result);
                     }
                 }
 

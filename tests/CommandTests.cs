@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using GameFrameWork;
 using GameFrameWork.MelneVel;
 using Xunit;
@@ -65,6 +66,17 @@ namespace Program.Tests
             NextSocketEvent();
             Assert.Null(Lua("WaitingPanelManager.open.CommandWait_21_3"));
             Assert.Null(Lua("WaitingPanelManager.open.CommandWait_21_4"));
+        }
+
+        [Fact]
+        public void ALoggedReplyWhoseResultIsNoIntStillReachesItsHandler()
+        {
+            LogManager.instance.OpenAllLog = true;
+            int handled = 0;
+            new GameLuaCommand(7).LuaRegisterHandler(2, ins => handled++, null, null);
+            AppFrame.instance.SendSocketInstruction(new Instruction(7, 2, new Hashtable { { "result", "ok" } }, "1", 0, null, false, -1, ""));
+            AppFrame.instance.SendSocketInstruction(new Instruction(7, 2, new { result = -3L }, "1", 0, null, false, -1, ""));
+            Assert.Equal(2, handled);
         }
 
         [Fact]
