@@ -34,6 +34,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AHeaderFilledInAfterTheBodyKeepsTheLength()
+        {
+            SocketByte bytes = new SocketByte(16);
+            bytes.WriteInt(0);
+            bytes.WriteInt(7);
+            bytes.position = 0;
+            bytes.WriteInt(4);
+            Assert.Equal(8, bytes.realLength);
+        }
+
+        [Fact]
         public void CopyInGrowsTheBufferAndKeepsTheDataBefore()
         {
             SocketByte bytes = new SocketByte(4);

@@ -82,8 +82,9 @@ namespace GameFrameWork.MelneVel
 		private void AddRealLength (int length) {
 			// The check runs after the bytes are already stored in _buf. Past _buf's end the array
 			// write itself throws first, so this exception fires only when _maxSize was raised
-			// without growing the real data.
-			length += _realLength;
+			// without growing the real data. The written bytes end at _pos, so a write over data
+			// already counted does not add to it.
+			length = Math.Max(_realLength, _pos);
 			if (length > _maxSize) {
 				throw (new Exception("SetRealLength 设置长度超过最大上限"));
 			}
