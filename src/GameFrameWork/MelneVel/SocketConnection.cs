@@ -66,7 +66,8 @@ namespace GameFrameWork.MelneVel
 
 		public SocketConnection()
 		{
-			_clientDataTable = new Hashtable(); //HashTable 哈希表
+			// Synchronized: SendMsg adds on the main thread while ParseResponse removes on the read thread.
+			_clientDataTable = Hashtable.Synchronized(new Hashtable()); //HashTable 哈希表
 
 			_connected = false;
 
@@ -459,6 +460,10 @@ namespace GameFrameWork.MelneVel
 					instruction.backType = SocketConnection.instance.backType;
 					response.instruction = instruction;
 					break;
+				default:
+					// An error state carries no instruction, but its request's client data is dropped too.
+					_clientDataTable.Remove(sn);
+					break;
 				}
 				// Queued from the receive thread and consumed on the main thread by
 				// DispatchResponse.
@@ -769,8 +774,10 @@ namespace GameFrameWork.MelneVel
 			SocketEvent sk = new SocketEvent("SEND_ERROR");
 			sk.errorCodeId = errorId;
 			// This calls the handler directly, not through the queue, so the caller's thread runs
-			// it. It throws if no handler is set.
-			socketEventHandler(sk);
+			// it, and only when one is set.
+			if(socketEventHandler != null){
+				socketEventHandler(sk);
+			}
 		}
 
 		private void OnSend(IAsyncResult ar)
@@ -834,7 +841,7 @@ namespace GameFrameWork.MelneVel
 			// The sequence restarts from 1 on the next connection, and per-request client data is
 			// discarded.
 			_messageSn = 0;
-			_clientDataTable = new Hashtable();
+			_clientDataTable = Hashtable.Synchronized(new Hashtable());
 			try{
 				if(isDispathEvent){
 					if(socketEventHandler != null){
