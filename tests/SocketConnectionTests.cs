@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -249,6 +250,28 @@ function main() end");
                 Assert.Equal(new object[] { true, 3.5, 42, "abc" }, replies.GetRange(0, 4).ConvertAll(r => r.serverData));
                 Assert.Equal(-3.0, Assert.IsType<LuaTable>(replies[4].serverData)["result"]);
                 Assert.Null(replies[5].serverData);
+            }
+        }
+
+        [Fact]
+        public void ADecimalPayloadKeepsItsValueWhereTheCultureWritesACommaPoint()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (RawServer server = new RawServer())
+                {
+                    Connect(server.port);
+                    List<Instruction> replies = Receive(4, 9);
+                    server.Write(Frame(1, 4, 9, "3.5"));
+                    Pump(() => replies.Count == 1);
+                    Assert.Equal(3.5, replies[0].serverData);
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 

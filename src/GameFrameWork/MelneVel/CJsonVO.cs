@@ -1,5 +1,6 @@
 using System.Text;
 using System;
+using System.Globalization;
 using UnityEngine;
 namespace GameFrameWork.MelneVel
 {
@@ -107,7 +108,8 @@ namespace GameFrameWork.MelneVel
                     if(str.IndexOf(".")>=0)
                     {
                         double doubleValue;
-                        if(double.TryParse(str,out doubleValue))
+                        // The payload's decimal point is a dot whatever the device's culture.
+                        if(double.TryParse(str,NumberStyles.Float | NumberStyles.AllowThousands,CultureInfo.InvariantCulture,out doubleValue))
                         {
                             value = doubleValue;
                         }
