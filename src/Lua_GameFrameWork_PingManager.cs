@@ -173,8 +173,8 @@ public class Lua_GameFrameWork_PingManager : LuaObject {
             PingManager self = (PingManager)checkSelf(l);
             StringBuilder value;
             checkType<StringBuilder>(l, 2, out value);
-            // StartPing appends to this builder and StartGetIp logs its whole contents on each
-            // call, so it keeps growing until it is replaced here.
+            // StartGetIp empties this builder, StartPing appends each result to it and StartGetIp
+            // logs it, so it holds the last round's results.
             self.allPing = value;
             pushValue(l, true);
             return 1;
@@ -195,6 +195,20 @@ public class Lua_GameFrameWork_PingManager : LuaObject {
         }
     }
 
+    [MonoPInvokeCallback(typeof(LuaCSFunction))]
+    public static int set_ipAllString(IntPtr l) {
+        try {
+            PingManager self = (PingManager)checkSelf(l);
+            string value;
+            checkType(l, 2, out value);
+            self.ipAllString = value;
+            pushValue(l, true);
+            return 1;
+        } catch (Exception e) {
+            return error(l, e);
+        }
+    }
+
     public static void reg(IntPtr l) {
         getTypeTable(l, "PingManager");
         addMember(l, GetPingVO);
@@ -205,8 +219,7 @@ public class Lua_GameFrameWork_PingManager : LuaObject {
         addMember(l, "updateTime", get_updateTime, set_updateTime, true);
         addMember(l, "TIMEOUT", get_TIMEOUT, set_TIMEOUT, false);
         addMember(l, "allPing", get_allPing, set_allPing, true);
-        // No setter is registered, because the field is readonly.
-        addMember(l, "ipAllString", get_ipAllString, null, true);
+        addMember(l, "ipAllString", get_ipAllString, set_ipAllString, true);
         // No constructor is registered, since a MonoBehaviour is added to a GameObject rather than
         // built with new. MonoBehaviour is passed as the parent type for inherited members.
         createTypeMetatable(l, null, typeof(PingManager), typeof(UnityEngine.MonoBehaviour));

@@ -57,6 +57,18 @@ return {ip = vo.ip, ms = vo.ms, valid = vo.isvalide, same = PingManager.instance
         }
 
         [Fact]
+        public void ARefreshPingsEveryAddressTheScriptSets()
+        {
+            LuaTable r = RunTable(@"
+local manager = Slua.GetClass('UnityEngine.GameObject')('ping'):AddComponent(PingManager)
+manager.ipAllString = '127.0.0.1,127.0.0.2'
+manager.updateTime = -1000
+return {manager = manager, ip = manager:GetPingVO().ip}");
+            Assert.Equal("127.0.0.1", r["ip"]);
+            Assert.Equal(new[] { "127.0.0.1", "127.0.0.2" }, ((PingManager)r["manager"]).cacheList.ConvertAll(vo => vo.ip));
+        }
+
+        [Fact]
         public void ScriptsCopyCSharpDataIntoTablesAndTablesIntoNewTables()
         {
             LuaTable fns = RunTable(@"

@@ -22,7 +22,10 @@ namespace GameFrameWork {
         /// </summary>
         public static double TIMEOUT = 4000;
         public StringBuilder allPing = new StringBuilder();
-        public readonly string ipAllString = "";
+        /// <summary>
+        /// The comma-separated addresses each refresh pings; a script sets them.
+        /// </summary>
+        public string ipAllString = "";
 
         /// <summary>
         /// 对外提供 ping 服务器，先取缓存，同时发送一个去请求ping新值，没有缓存时，直接返回null
@@ -34,9 +37,9 @@ namespace GameFrameWork {
             double time = Time.time;
             //5分钟更新一次缓存
             if (time - updateTime > 300) {
-                // While StartGetIp runs the cache is empty, so the first result is added directly
-                // and later ones replace matching entries. The old entries, marked -1, are then
-                // appended behind the fresh ones.
+                // While StartGetIp runs the cache starts empty, so each result is added directly.
+                // The old entries, marked -1, are then appended behind the fresh ones for the
+                // addresses this round did not ping.
                 var tempList = new List<PingVO>();
                 foreach (var item in cacheList) {
                     item.isvalide = -1;
@@ -47,7 +50,9 @@ namespace GameFrameWork {
                 StartGetIp(ipAllString);
                 updateTime = time;
                 foreach (var item in tempList) {
-                    cacheList.Add(item);
+                    if (!cacheList.Exists(c => c.ip == item.ip && c.port == item.port)) {
+                        cacheList.Add(item);
+                    }
                 }
             }
             //返回缓存中的第一项
@@ -64,8 +69,9 @@ namespace GameFrameWork {
 
         //防止状态改变运行期间对ping检查，检查前复制缓存，完成后用完成的项替换完成的项
         public void DestroyPingList(List<PingVO> list) {
-            if (cacheList.Count <= 0) {
-                foreach (var item in list) {
+            // An address the cache does not hold yet is added as it is.
+            foreach (var item in list) {
+                if (item != null && !cacheList.Exists(c => c.ip == item.ip && c.port == item.port)) {
                     cacheList.Add(item);
                 }
             }
@@ -89,6 +95,7 @@ namespace GameFrameWork {
             // Addresses are comma-separated; empty pieces, such as from ",," or a trailing comma,
             // are skipped.
             string[] temp = allIp.Split(',');
+            allPing.Clear();
             for (int i = 0; i < temp.Length; i++) {
                 if (temp[i].Length == 0) {
                     continue;

@@ -93,7 +93,8 @@ namespace SLua
             BindingFlags flags = flagsOf(target);
             FieldInfo f = t.GetField(name, flags);
             PropertyInfo p = property(t, name, flags);
-            if (f != null)
+            // A readonly field is not set: C# code cannot assign one after construction either.
+            if (f != null && !f.IsInitOnly)
             {
                 f.SetValue(target, s.toType(L, 3, f.FieldType));
             }
