@@ -16,9 +16,8 @@ namespace UnityEngine
         private Color[] _colors = new Color[0];
 
         // As in the engine, each array is copied in and out: a change to an array read from the
-        // mesh shows only once it is assigned back.
-        // As in the engine, fewer vertices than the triangles use are refused, and a new vertex
-        // count resizes the uv and colours the mesh has.
+        // mesh shows only once it is assigned back; fewer vertices than the triangles use are
+        // refused, and a new vertex count resizes the uv and colours the mesh has.
         public Vector3[] vertices
         {
             get { return (Vector3[])_vertices.Clone(); }
