@@ -103,14 +103,16 @@ namespace GameFrameWork {
             for (int i = 0; i < len; i++) {
                 PropertyInfo info = infos[i];
                 Lua.Instance.L.pushObjectOrNil(info.Name);
-                Lua.Instance.L.pushObjectOrNil(info.GetValue(obj, null) == null ? null : CopyObjToLuaTable(info.GetValue(obj, null)));
+                object value = info.GetValue(obj, null);
+                Lua.Instance.L.pushObjectOrNil(value == null ? null : CopyObjToLuaTable(value));
                 Lua.Instance.L.lua_settable(-3);
             }
             FieldInfo[] fieldInfos = t.GetFields();
             for (int i = 0; i < fieldInfos.Length; i++) {
                 FieldInfo fieldInfo = fieldInfos[i];
                 Lua.Instance.L.pushObjectOrNil(fieldInfo.Name);
-                Lua.Instance.L.pushObjectOrNil(fieldInfo.GetValue(obj) == null ? null : CopyObjToLuaTable(fieldInfo.GetValue(obj)));
+                object fieldValue = fieldInfo.GetValue(obj);
+                Lua.Instance.L.pushObjectOrNil(fieldValue == null ? null : CopyObjToLuaTable(fieldValue));
                 Lua.Instance.L.lua_settable(-3);
             }
             luaTab.unref();
