@@ -152,7 +152,7 @@ public class GameStart : MonoBehaviour
         }
 
         GameObject gameStart1 = Resources.Load<GameObject>("UI/GameStart/GameStartContent");
-        GameObject gameStartWindows = GameObject.Instantiate(gameStart1) as GameObject;
+        GameObject gameStartWindows = GameObject.Instantiate(gameStart1);
 
         WinsManager.instance.RealyOpenWin(gameStartWindows, "UI/GameStart/GameStartContent.prefab", LayerManager.instance.MENU, null);
 
