@@ -151,8 +151,8 @@ public class GameStart : MonoBehaviour
             return;
         }
 
-        GameObject gameStart1 = Resources.Load<GameObject>("UI/GameStart/GameStartContent");
-        GameObject gameStartWindows = GameObject.Instantiate(gameStart1);
+        GameObject gameStartPrefab = Resources.Load<GameObject>("UI/GameStart/GameStartContent");
+        GameObject gameStartWindows = GameObject.Instantiate(gameStartPrefab);
 
         WinsManager.instance.RealyOpenWin(gameStartWindows, "UI/GameStart/GameStartContent.prefab", LayerManager.instance.MENU, null);
 
