@@ -268,8 +268,7 @@ public class GameStart : MonoBehaviour
         LuaManager.addLuaFixedUpdate = (LuaFunction)LuaManager.mainTable["AddFixedUpdateFun"];
         LuaManager.removeLuaFixedUpdate = (LuaFunction)LuaManager.mainTable["RemoveFixedUpdateFun"];
         CommandRegister.Register();
-        LuaFunction tempLuaFun = (LuaFunction)LuaManager.mainTable["FormulaByString"];
-        FormulaRule.instance.init(tempLuaFun);
+        FormulaRule.instance.init((LuaFunction)LuaManager.mainTable["FormulaByString"]);
         EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS", null, 1, 1.0f, 0.1f, false);
         EventManager.instance.SendEvent("UPDATE_GAME_START_PROGRESS", null, 2, 1.0f, 0.4f, false);
         BigDataManager.instance.SendSetupRegisterData(3, "执行Lua业务流程");
