@@ -58,7 +58,7 @@ public class GameManager
 	}
 
 	private void ReadyRestartGame(bool b){
-		if ((bool)_restartCamera) {
+		if (_restartCamera) {
 			_restartCamera.SetActive (b);
 		}
 	}
