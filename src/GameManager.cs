@@ -57,9 +57,9 @@ public class GameManager
 		}
 	}
 
-	private void ReadyRestartGame(bool b){
+	private void ReadyRestartGame(bool isShow){
 		if (_restartCamera) {
-			_restartCamera.SetActive (b);
+			_restartCamera.SetActive (isShow);
 		}
 	}
 
