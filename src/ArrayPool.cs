@@ -45,9 +45,8 @@ public class ArrayPool<T>
         if (slot >= 0 && slot < MAX_COUNT)
         {
             Queue<T[]> queue = pool[slot];
-            int queueCount = queue.Count;
 
-            if (queueCount > 0)
+            if (queue.Count > 0)
             {
                 return queue.Dequeue();
             }
@@ -69,8 +68,7 @@ public class ArrayPool<T>
 
         if (slot >= 0 && slot < MAX_COUNT)
         {
-            Queue<T[]> queue = pool[slot];
-            queue.Enqueue(buffer);
+            pool[slot].Enqueue(buffer);
         }
     }
 
