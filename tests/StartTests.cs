@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Reflection;
 using GameFrameWork;
 using SLua;
 using UnityEngine;
@@ -106,8 +108,8 @@ namespace Program.Tests
             Frames(1);
             // Chosen while the game runs, and read by the restart's boot.
             LocalData.data["LocalLanguageKey"] = saved;
-            System.Globalization.CultureInfo before = System.Globalization.CultureInfo.CurrentUICulture;
-            System.Globalization.CultureInfo.CurrentUICulture = new System.Globalization.CultureInfo(culture);
+            CultureInfo before = CultureInfo.CurrentUICulture;
+            CultureInfo.CurrentUICulture = new CultureInfo(culture);
             try
             {
                 GameManager.instance.RestartGame();
@@ -115,7 +117,7 @@ namespace Program.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentUICulture = before;
+                CultureInfo.CurrentUICulture = before;
             }
             Assert.Equal(chosen, XLocalizationManager.instance.GetResourcesLanguage("chosen"));
         }
@@ -217,7 +219,7 @@ namespace Program.Tests
             finally
             {
                 ObbHttpManager.instance.exitGame = false;
-                typeof(BigDataManager).GetField("_isEnd", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(BigDataManager.instance, false);
+                typeof(BigDataManager).GetField("_isEnd", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(BigDataManager.instance, false);
             }
         }
 
