@@ -8,12 +8,12 @@ using System;
 /// </summary>
 public class KeyboardTest : MonoBehaviour
 {
-    UIInput[] list;
+    UIInput[] inputs;
     public UIAnchor anchor;
     public UIAnchor inputAnchor;
 
     private float height;
-    private float num;
+    private float frameCount;
 
     SLua.LuaFunction luaF;
 
@@ -40,12 +40,12 @@ public class KeyboardTest : MonoBehaviour
 
     void Start()
     {
-        GameObject tmpObject = this.gameObject;
+        GameObject inputRoot = this.gameObject;
         if (targetObject != null) {
-            tmpObject = targetObject;
+            inputRoot = targetObject;
         }
         // The inputs are collected once here, so inputs added later never count as focused.
-        list = tmpObject.GetComponentsInChildren<UIInput>();
+        inputs = inputRoot.GetComponentsInChildren<UIInput>();
         anchor = this.gameObject.GetComponent<UIAnchor>();
         if (anchor == null) {
             anchor = this.gameObject.AddComponent<UIAnchor>();
@@ -60,9 +60,9 @@ public class KeyboardTest : MonoBehaviour
     {
         if (UIInput.selection != null)
         {
-            for (int i = 0; i < list.Length; i++)
+            for (int i = 0; i < inputs.Length; i++)
             {
-                if (list[i] == UIInput.selection)
+                if (inputs[i] == UIInput.selection)
                 {
                     return true;
                 }
@@ -75,9 +75,9 @@ public class KeyboardTest : MonoBehaviour
 	/**计算方案，控制frametime 10次执行一次计算*/
 	void Update ()
 	{
-		num++;
+		frameCount++;
 		// Only every tenth frame does any work.
-		if (num % 10 != 0)
+		if (frameCount % 10 != 0)
 		{
 			return;
 		}
