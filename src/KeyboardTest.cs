@@ -97,16 +97,14 @@ public class KeyboardTest : MonoBehaviour
             }
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				float h = AndroidGetKeyboardHeight();
-				height = h;
+				height = AndroidGetKeyboardHeight();
 				// Converts device pixels to Unity pixels. For example, an 800 keyboard with a 2400
 				// device height and a 1200 Screen.height gives 400.
 				height = height * ((float)Screen.height / (float)PlatformManager.instance.screenHeight);
 			}
 			else if (Application.platform == RuntimePlatform.IPhonePlayer)
 			{
-				float h = IOSGetKeyboardHeight();
-				height = h;
+				height = IOSGetKeyboardHeight();
 			}
 			else
 			{
@@ -125,8 +123,7 @@ public class KeyboardTest : MonoBehaviour
             // A drop of 50 or less keeps the previous height.
             if (lastH > height)
             {
-                float tmp = lastH - height;
-                if (tmp <= 50)
+                if (lastH - height <= 50)
                 {
                     height = lastH; 
                 }
