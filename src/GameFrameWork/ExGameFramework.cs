@@ -560,11 +560,11 @@ namespace GameFrameWork
 
         public UIAtlasLoadVO() { }
 
-        public void init(string pathS, Action<object, object> call, UIAtlas gObj, object param = null)
+        public void init(string path, Action<object, object> callBack, UIAtlas targetObject, object param = null)
         {
-            this.path = pathS;
-            this.callBack = call;
-            this.targetObject = gObj;
+            this.path = path;
+            this.callBack = callBack;
+            this.targetObject = targetObject;
             this.param = param;
         }
 
@@ -579,7 +579,7 @@ namespace GameFrameWork
 
         static private List<UIAtlasLoadVO> _cache = new List<UIAtlasLoadVO>();
 
-        static public UIAtlasLoadVO CreateVO(string pathS, Action<object, object> call, UIAtlas gObj, object param = null)
+        static public UIAtlasLoadVO CreateVO(string path, Action<object, object> callBack, UIAtlas targetObject, object param = null)
         {
             UIAtlasLoadVO ret = null;
             if (_cache.Count > 0)
@@ -591,7 +591,7 @@ namespace GameFrameWork
             {
                 ret = new UIAtlasLoadVO();
             }
-            ret.init(pathS, call, gObj, param);
+            ret.init(path, callBack, targetObject, param);
             return ret;
         }
         static public void RecoverVO(UIAtlasLoadVO vo)
