@@ -127,8 +127,7 @@ namespace GameFrameWork
             DG.Tweening.PathMode pathMode = DG.Tweening.PathMode.Full3D, 
             int resolution = 10) 
         {
-            DG.Tweening.Core.TweenerCore<Vector3, DG.Tweening.Plugins.Core.PathCore.Path, DG.Tweening.Plugins.Options.PathOptions> pathTween= ShortcutExtensions.DOLocalPath(target,path,duration,pathType,pathMode,resolution);
-            return pathTween.id;
+            return ShortcutExtensions.DOLocalPath(target,path,duration,pathType,pathMode,resolution).id;
         }
     }
 
