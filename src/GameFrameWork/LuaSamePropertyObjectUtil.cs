@@ -21,8 +21,7 @@ namespace GameFrameWork {
         public static object CopyJsonToLuaTable(JSONNode objJs) {
             string jsonStr = objJs.ToJSON().ToString();
             Hashtable objHas = Json.Instance.jsonDecode(jsonStr);
-            object luaTab = CopyObjToLuaTable(objHas);
-            return luaTab;
+            return CopyObjToLuaTable(objHas);
         }
         
         /// <summary>
@@ -49,8 +48,7 @@ namespace GameFrameWork {
                 return obj;
             }
             // Every type not named above is copied member by member as a plain object.
-            LuaTable luaTab = CopyClassToLuaTable(obj);
-            return luaTab;
+            return CopyClassToLuaTable(obj);
         }
 
         /// <summary>
