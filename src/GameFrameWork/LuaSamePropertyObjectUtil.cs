@@ -59,9 +59,9 @@ namespace GameFrameWork {
         public static LuaTable CopyHashtableToLuaTable(Hashtable objTab) {
             LuaTable luaTab = new LuaTable();
             Lua.Instance.L.newtable(luaTab);
-            foreach (DictionaryEntry obj in objTab) {
-                Lua.Instance.L.pushObjectOrNil(obj.Key);
-                Lua.Instance.L.pushObjectOrNil(obj.Value == null ? null : CopyObjToLuaTable(obj.Value));
+            foreach (DictionaryEntry entry in objTab) {
+                Lua.Instance.L.pushObjectOrNil(entry.Key);
+                Lua.Instance.L.pushObjectOrNil(entry.Value == null ? null : CopyObjToLuaTable(entry.Value));
                 Lua.Instance.L.lua_settable(-3);
             }
             //remember to unref the table yourself,even if gc will collect it
