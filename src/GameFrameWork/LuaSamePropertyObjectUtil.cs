@@ -95,7 +95,7 @@ namespace GameFrameWork {
         public static LuaTable CopyClassToLuaTable(object obj) {
             LuaTable luaTab = new LuaTable();
             Lua.Instance.L.newtable(luaTab);
-            System.Type t = obj.GetType();
+            Type t = obj.GetType();
             PropertyInfo[] infos = t.GetProperties();
             var len = infos.Length;
             for (int i = 0; i < len; i++) {
