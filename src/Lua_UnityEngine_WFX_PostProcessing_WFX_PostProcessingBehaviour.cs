@@ -394,28 +394,28 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingBehaviour : Lu
 		{
 			WFX_PostProcessingBehaviour wFX_PostProcessingBehaviour = (WFX_PostProcessingBehaviour)LuaObject.checkSelf(l);
 			Action action;
-			int num = LuaDelegation.checkDelegate(l, 2, out action);
-			if (num == 0)
+			int op = LuaDelegation.checkDelegate(l, 2, out action);
+			if (op == 0)
 			{
 				// Plain assignment drops every handler attached before, including ones added from
 				// C#.
 				wFX_PostProcessingBehaviour.OnRenderTextureChange = action;
 			}
-			else if (num == 1)
+			else if (op == 1)
 			{
-				Action action2 = wFX_PostProcessingBehaviour.OnRenderTextureChange;
+				Action handlers = wFX_PostProcessingBehaviour.OnRenderTextureChange;
 				// Delegate.Combine accepts a null current value, so appending works on an empty
 				// event.
-				action2 = (Action)Delegate.Combine(action2, action);
-				wFX_PostProcessingBehaviour.OnRenderTextureChange = action2;
+				handlers = (Action)Delegate.Combine(handlers, action);
+				wFX_PostProcessingBehaviour.OnRenderTextureChange = handlers;
 			}
-			else if (num == 2)
+			else if (op == 2)
 			{
-				Action action3 = wFX_PostProcessingBehaviour.OnRenderTextureChange;
+				Action handlers = wFX_PostProcessingBehaviour.OnRenderTextureChange;
 				// Delegate.Remove leaves the list unchanged if the handler is not present, and
 				// yields null once the last one is removed.
-				action3 = (Action)Delegate.Remove(action3, action);
-				wFX_PostProcessingBehaviour.OnRenderTextureChange = action3;
+				handlers = (Action)Delegate.Remove(handlers, action);
+				wFX_PostProcessingBehaviour.OnRenderTextureChange = handlers;
 			}
 			LuaObject.pushValue(l, true);
 			result = 1;
