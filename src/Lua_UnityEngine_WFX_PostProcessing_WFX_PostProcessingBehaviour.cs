@@ -87,13 +87,13 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingBehaviour : Lu
 		int result;
 		try
 		{
-			bool flag;
+			bool value;
 			// For setters the value sits at stack index 2, because index 1 holds the object or
 			// type table the property was accessed on.
-			LuaObject.checkType(l, 2, out flag);
+			LuaObject.checkType(l, 2, out value);
 			// Writes the static field, so the switch is shared by all behaviours, not just the one
 			// the script touched.
-			WFX_PostProcessingBehaviour.isOpenProcess = flag;
+			WFX_PostProcessingBehaviour.isOpenProcess = value;
 			LuaObject.pushValue(l, true);
 			result = 1;
 		}
@@ -213,9 +213,9 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingBehaviour : Lu
 		try
 		{
 			WFX_PostProcessingBehaviour wFX_PostProcessingBehaviour = (WFX_PostProcessingBehaviour)LuaObject.checkSelf(l);
-			bool flag;
-			LuaObject.checkType(l, 2, out flag);
-			wFX_PostProcessingBehaviour.isBoomEnable = flag;
+			bool value;
+			LuaObject.checkType(l, 2, out value);
+			wFX_PostProcessingBehaviour.isBoomEnable = value;
 			LuaObject.pushValue(l, true);
 			result = 1;
 		}
@@ -251,9 +251,9 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingBehaviour : Lu
 		try
 		{
 			WFX_PostProcessingBehaviour wFX_PostProcessingBehaviour = (WFX_PostProcessingBehaviour)LuaObject.checkSelf(l);
-			bool flag;
-			LuaObject.checkType(l, 2, out flag);
-			wFX_PostProcessingBehaviour.isColorGradingEndable = flag;
+			bool value;
+			LuaObject.checkType(l, 2, out value);
+			wFX_PostProcessingBehaviour.isColorGradingEndable = value;
 			LuaObject.pushValue(l, true);
 			result = 1;
 		}
@@ -289,9 +289,9 @@ public class Lua_UnityEngine_WFX_PostProcessing_WFX_PostProcessingBehaviour : Lu
 		try
 		{
 			WFX_PostProcessingBehaviour wFX_PostProcessingBehaviour = (WFX_PostProcessingBehaviour)LuaObject.checkSelf(l);
-			bool flag;
-			LuaObject.checkType(l, 2, out flag);
-			wFX_PostProcessingBehaviour.isVignetteEndable = flag;
+			bool value;
+			LuaObject.checkType(l, 2, out value);
+			wFX_PostProcessingBehaviour.isVignetteEndable = value;
 			LuaObject.pushValue(l, true);
 			result = 1;
 		}
