@@ -21,8 +21,7 @@ namespace GameFrameWork {
         public static object CopyJsonToLuaTable(JSONNode objJs) {
             string jsonStr = objJs.ToJSON().ToString();
             Hashtable objHas = Json.Instance.jsonDecode(jsonStr);
-            object luaTab = CopyObjToLuaTable(objHas);
-            return luaTab;
+            return CopyObjToLuaTable(objHas);
         }
         
         /// <summary>
@@ -49,8 +48,7 @@ namespace GameFrameWork {
                 return obj;
             }
             // Every type not named above is copied member by member as a plain object.
-            LuaTable luaTab = CopyClassToLuaTable(obj);
-            return luaTab;
+            return CopyClassToLuaTable(obj);
         }
 
         /// <summary>
@@ -61,9 +59,9 @@ namespace GameFrameWork {
         public static LuaTable CopyHashtableToLuaTable(Hashtable objTab) {
             LuaTable luaTab = new LuaTable();
             Lua.Instance.L.newtable(luaTab);
-            foreach (DictionaryEntry obj in objTab) {
-                Lua.Instance.L.pushObjectOrNil(obj.Key);
-                Lua.Instance.L.pushObjectOrNil(obj.Value == null ? null : CopyObjToLuaTable(obj.Value));
+            foreach (DictionaryEntry entry in objTab) {
+                Lua.Instance.L.pushObjectOrNil(entry.Key);
+                Lua.Instance.L.pushObjectOrNil(entry.Value == null ? null : CopyObjToLuaTable(entry.Value));
                 Lua.Instance.L.lua_settable(-3);
             }
             //remember to unref the table yourself,even if gc will collect it
@@ -97,7 +95,7 @@ namespace GameFrameWork {
         public static LuaTable CopyClassToLuaTable(object obj) {
             LuaTable luaTab = new LuaTable();
             Lua.Instance.L.newtable(luaTab);
-            System.Type t = obj.GetType();
+            Type t = obj.GetType();
             PropertyInfo[] infos = t.GetProperties();
             var len = infos.Length;
             for (int i = 0; i < len; i++) {
