@@ -43,9 +43,9 @@ public class WorldMapData {
     /// </summary>
     private static Stream deCompressStream (Stream sourceStream) {
         MemoryStream tmp = new MemoryStream();
-        ZOutputStream asd = new ZOutputStream(tmp);
-        CopyStream(sourceStream, asd);
-        asd.finish();
+        ZOutputStream inflater = new ZOutputStream(tmp);
+        CopyStream(sourceStream, inflater);
+        inflater.finish();
         return tmp;
     }
 
