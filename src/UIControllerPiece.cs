@@ -33,7 +33,7 @@ public struct UIControllerPiece
             if (_selectedIndex == value)
                 return;
 
-            int value2 = _selectedIndex ;
+            int last = _selectedIndex ;
             // The new value is stored even when negative, but items are told only about
             // non-negative indexes.
             _selectedIndex = value;
@@ -45,7 +45,7 @@ public struct UIControllerPiece
                 foreach (UIControllerItem con in itemList)
                 {
                     if(con != null)
-                        con.OnSelectedChanged(value2, value);
+                        con.OnSelectedChanged(last, value);
                 }
                     
             }
