@@ -255,15 +255,15 @@ namespace GameFrameWork
                 //处理颜色结束
                 str = str.Replace(end_match.Value, ("[-]"));
             }
-            for (Match match3 = brReg.Match(str); match3.Success; match3 = match3.NextMatch())
+            for (Match brMatch = brReg.Match(str); brMatch.Success; brMatch = brMatch.NextMatch())
             {
                 //处理换行
-                str = str.Replace(match3.Value, "\n");
+                str = str.Replace(brMatch.Value, "\n");
             }
 
             //default color
-            var colorStr2 = intance.ColorToColorString(defaultColor);
-            str = "[" + colorStr2 + "]" + str + "[-]";
+            var defaultColorStr = intance.ColorToColorString(defaultColor);
+            str = "[" + defaultColorStr + "]" + str + "[-]";
 
 
 
@@ -295,24 +295,24 @@ namespace GameFrameWork
         public string ColorToColorString(Color defaultColor)
         {
             string colorStr = string.Empty;
-            string v1 = Mathf.RoundToInt((defaultColor.r * 255f)).ToString("X");
-            string v2 = Mathf.RoundToInt((defaultColor.g * 255f)).ToString("X");
-            string v3 = Mathf.RoundToInt((defaultColor.b * 255f)).ToString("X");
+            string red = Mathf.RoundToInt((defaultColor.r * 255f)).ToString("X");
+            string green = Mathf.RoundToInt((defaultColor.g * 255f)).ToString("X");
+            string blue = Mathf.RoundToInt((defaultColor.b * 255f)).ToString("X");
             // Pads single hex digits so every channel has two characters.
-            if (v1.Length == 1)
+            if (red.Length == 1)
             {
-                v1 = "0" + v1;
+                red = "0" + red;
             }
-            if (v2.Length == 1)
+            if (green.Length == 1)
             {
-                v2 = "0" + v2;
+                green = "0" + green;
             }
-            if (v3.Length == 1)
+            if (blue.Length == 1)
             {
-                v3 = "0" + v3;
+                blue = "0" + blue;
             }
 
-            colorStr = v1 + v2 + v3;
+            colorStr = red + green + blue;
             return colorStr;
         }
 
@@ -377,16 +377,16 @@ namespace GameFrameWork
                 n++;
             }
             n = 0;
-            Match match2 = colorEndReg.Match(str);
-            while (match2.Success)
+            Match endMatch = colorEndReg.Match(str);
+            while (endMatch.Success)
             {
                 if (n > 20)
                 {
                     break;
                 }
-                string tmpStr = match2.Value;
+                string tmpStr = endMatch.Value;
                 str = str.Replace(tmpStr, string.Empty);
-                match2 = match2.NextMatch();
+                endMatch = endMatch.NextMatch();
                 n++;
             }
 
