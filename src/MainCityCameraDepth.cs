@@ -9,10 +9,10 @@ public class MainCityCameraDepth : MonoBehaviour
         // must be a Lua number, which is a double.
         bool isOpenGpuSkin = (bool)GameGlobalData.instance.getLuaData("UserDeviceInfo.isGpuSkin");
         double memoryLevel = (double)GameGlobalData.instance.getLuaData("UserDeviceInfo.memoryLevel");
-        int logType = PlatformManager.instance.loginType;
+        int loginType = PlatformManager.instance.loginType;
         // Depth is turned on only with GPU skinning, and not for the memory-level 2-or-lower,
         // login-type 0 case.
-        bool passLogin = memoryLevel <= 2 && logType == 0;
+        bool passLogin = memoryLevel <= 2 && loginType == 0;
         if (isOpenGpuSkin && passLogin == false)
         {
             var camera = GetComponent<Camera>();
