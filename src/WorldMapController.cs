@@ -121,18 +121,18 @@ public class WorldMapController : MonoBehaviour {
     }
 
     public GameObject[] CreateBackQuad (string terrianImgName, GameObject prefab, int pixelPreMeter) {
-        int strLen = 0;
+        int poolSize = 0;
         // IndexOf > 0 only matches when "1-1" is not at the very start of the name; a name
         // starting with "1-1" takes the normal pool size.
         if (terrianImgName.IndexOf("1-1") > 0)
         {
-            strLen = PoolSpecialAddStep;
+            poolSize = PoolSpecialAddStep;
         } else
         {
-            strLen = PoolAddStep;
+            poolSize = PoolAddStep;
         }
-        GameObject[] quads = new GameObject[strLen];
-        for (int i = 0; i < strLen; i++) {
+        GameObject[] quads = new GameObject[poolSize];
+        for (int i = 0; i < poolSize; i++) {
             GameObject obj = Instantiate(TileQuad) as GameObject;
             QuadTile temQuad = obj.GetComponent<QuadTile>();
             temQuad.PixelsPreUnit = pixelPreMeter;
