@@ -24,7 +24,7 @@ public class GameAlert : Windows
 		if(_alertWindows == null)
 		{
 			GameObject tempAlert = Resources.Load<GameObject> ("UI/Alert/GameAlert");
-			_alertWindows = GameObject.Instantiate (tempAlert)as GameObject;
+			_alertWindows = GameObject.Instantiate (tempAlert);
 		}
 		Action<System.Object> action = clickAlertBtn;
 		System.Collections.Hashtable hash = new System.Collections.Hashtable ();
@@ -44,7 +44,7 @@ public class GameAlert : Windows
         if (_alertWindows == null)
         {
             GameObject tempAlert = Resources.Load<GameObject>("UI/Alert/GameAlert");
-            _alertWindows = GameObject.Instantiate(tempAlert) as GameObject;
+            _alertWindows = GameObject.Instantiate(tempAlert);
         }
         Action<System.Object> action = clickAlertBtn;
         System.Collections.Hashtable hash = new System.Collections.Hashtable();

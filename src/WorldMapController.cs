@@ -133,7 +133,7 @@ public class WorldMapController : MonoBehaviour {
         }
         GameObject[] quads = new GameObject[poolSize];
         for (int i = 0; i < poolSize; i++) {
-            GameObject obj = Instantiate(TileQuad) as GameObject;
+            GameObject obj = Instantiate(TileQuad);
             QuadTile temQuad = obj.GetComponent<QuadTile>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -148,7 +148,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateDecQuad (string[] decImgName, GameObject prefab, bool isSoil, int vx, int vy, int pixelPreMeter) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileQuadDec) as GameObject;
+            GameObject obj = Instantiate(TileQuadDec);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -164,7 +164,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateBuildingQuad (string[] imgName, GameObject prefab, int pixelPreMeter) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -178,7 +178,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateMonsterQuad (string[] imgName, int pixelPreMeter, int vx, int vy, GameObject prefab) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -199,7 +199,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateWonderQuad (string[] imgName, int vx, int vy, GameObject prefab, int pixelPreMeter, int num) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < num; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
