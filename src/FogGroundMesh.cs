@@ -12,7 +12,7 @@ public class FogGroundMesh : MonoBehaviour
 	private Vector2 currPt = new Vector2(0,0);//circleCenter 
 	private int apDir = 1; //1 | -1
 	
-	float kk; //use as interval of sin
+	float wavePhase; //use as interval of sin
 	bool meshInitialized;
 
 	//* Difine the ground seems like water surface
@@ -57,14 +57,14 @@ public class FogGroundMesh : MonoBehaviour
 			float distanceToCurrPt = Mathf.Sqrt((x-currPt.x)*(x-currPt.x) + (y-currPt.y)*(y-currPt.y));
 			
 			//use sin to caculate wave
-			float yy = (Mathf.Sin(distanceToCurrPt*waveMulti -kk)+1)/2 * waveHeight;
+			float height = (Mathf.Sin(distanceToCurrPt*waveMulti -wavePhase)+1)/2 * waveHeight;
 			
-			vList[i].Set(x, yy, y);
+			vList[i].Set(x, height, y);
 		}
 		
 		mf.mesh.vertices = vList;
 		
-		kk+=waveStep;
+		wavePhase+=waveStep;
 		
 		// The centre bounces between 0 and the grid width, cellSize*colCount; with the defaults
 		// that is 0 to 5.
