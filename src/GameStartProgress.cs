@@ -110,18 +110,12 @@ public class GameStartProgress : Windows {
 
         _loaingTipTxt = loaingTip.GetComponent<UILabel>();
 
-        EventManager.EventHandler updateDataHandler = OnUpdateTips;
-        _dataHandler = EventManager.instance.AddHandler("UPDATE_GAME_START_PROGRESS_TIPS", updateDataHandler);
-        EventManager.EventHandler updateProgress = OnUpdateProgress;
-        _progressHandler = EventManager.instance.AddHandler("UPDATE_GAME_START_PROGRESS", updateProgress);
-        EventManager.EventHandler disableProgress = OnDiableProgress;
-        _disableHandler = EventManager.instance.AddHandler("DISABLE_GAME_START_PROGRESS", disableProgress);
-        EventManager.EventHandler stShowTips = OnStartShowTips;
-        _showTipsHandler = EventManager.instance.AddHandler("START_GAME_START_PROGRESS_TIPS", stShowTips);
-        EventManager.EventHandler setProShow = SetProgressBarShow;
-        _setProgressBarHandler = EventManager.instance.AddHandler("GAME_START_SET_PROGRESS_SHOW", setProShow);
-        EventManager.EventHandler setTipsBarShow = SetTipsBarShow;
-        _setTipsBarHandler = EventManager.instance.AddHandler("GAME_START_SET_TIPS_SHOW", setTipsBarShow);
+        _dataHandler = EventManager.instance.AddHandler("UPDATE_GAME_START_PROGRESS_TIPS", OnUpdateTips);
+        _progressHandler = EventManager.instance.AddHandler("UPDATE_GAME_START_PROGRESS", OnUpdateProgress);
+        _disableHandler = EventManager.instance.AddHandler("DISABLE_GAME_START_PROGRESS", OnDiableProgress);
+        _showTipsHandler = EventManager.instance.AddHandler("START_GAME_START_PROGRESS_TIPS", OnStartShowTips);
+        _setProgressBarHandler = EventManager.instance.AddHandler("GAME_START_SET_PROGRESS_SHOW", SetProgressBarShow);
+        _setTipsBarHandler = EventManager.instance.AddHandler("GAME_START_SET_TIPS_SHOW", SetTipsBarShow);
 
         UIEventListener.Get(fixBtn.gameObject).onClick = FixGameClick;
 
