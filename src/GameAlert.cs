@@ -12,7 +12,7 @@ public class GameAlert : Windows
     public UIGrid Grid;
 	public UILabel ButtonLabel;
     public UILabel ButtonLabel1;
-    private System.Collections.Hashtable _data;
+    private Hashtable _data;
     private System.Object _clickParam;
 
     /// <summary>
@@ -27,7 +27,7 @@ public class GameAlert : Windows
 			_alertWindows = GameObject.Instantiate (tempAlert);
 		}
 		Action<System.Object> action = clickAlertBtn;
-		System.Collections.Hashtable hash = new System.Collections.Hashtable ();
+		Hashtable hash = new Hashtable ();
 		hash.Add ("content", content);
 		hash.Add ("btnContent", btnContent);
 		hash.Add ("action", action);
@@ -47,7 +47,7 @@ public class GameAlert : Windows
             _alertWindows = GameObject.Instantiate(tempAlert);
         }
         Action<System.Object> action = clickAlertBtn;
-        System.Collections.Hashtable hash = new System.Collections.Hashtable();
+        Hashtable hash = new Hashtable();
         hash.Add("content", content);
         hash.Add("btnContent", btnContent);
         hash.Add("action", action);
@@ -73,7 +73,7 @@ public class GameAlert : Windows
 	public override void OpenWins (System.Object obj = null, System.Object openParam = null)
 	{
 		base.OpenWins (obj,openParam);
-        _data = obj as System.Collections.Hashtable;
+        _data = obj as Hashtable;
         // Handlers are rebound on every open so that each click uses the current _data.
         UIEventListener.Get(Btn.gameObject).onClick = ClickHandler;
         InitData();

@@ -196,7 +196,7 @@ public class GameStartProgress : Windows {
 
     void SetProgressBarShow(object pSelf, string type, params object[] parms)
     {
-        int showOrHide = System.Convert.ToInt32(parms [0]);
+        int showOrHide = Convert.ToInt32(parms [0]);
         if (showOrHide == 1) {
             progressBar.SetActive (true);
         } else {
@@ -206,7 +206,7 @@ public class GameStartProgress : Windows {
 
     void SetTipsBarShow(object pSelf, string type, params object[] parms)
     {
-        int showOrHide = System.Convert.ToInt32(parms [0]);
+        int showOrHide = Convert.ToInt32(parms [0]);
         if (showOrHide == 1) {
             tipsBar.SetActive (true);
             if (_vpTimeHandler != null) {
@@ -245,9 +245,9 @@ public class GameStartProgress : Windows {
 
     void OnUpdateProgress(object pSelf, string type, params object[] parms)
     {
-        int progressType = System.Convert.ToInt32(parms[0]);
-        float progressNum = System.Convert.ToSingle(parms[1]);
-        float maxProgressPercent = System.Convert.ToSingle(parms[2]);
+        int progressType = Convert.ToInt32(parms[0]);
+        float progressNum = Convert.ToSingle(parms[1]);
+        float maxProgressPercent = Convert.ToSingle(parms[2]);
         bool isPreReady = (bool)parms[3];
         SetProgress(progressType, progressNum, maxProgressPercent, isPreReady);
     }

@@ -470,7 +470,7 @@ public class WinsManager
         if (currWin == null)
         {
             AssetManager.StopLoadAsset(prefab);
-            GameFrameWork.EventManager.instance.SendEvent("WINDOW_LOAD_STOP", null, prefab);
+            EventManager.instance.SendEvent("WINDOW_LOAD_STOP", null, prefab);
             if (_loadingSn.ContainsKey(prefab))
             {
                 _loadingSn.Remove(prefab);
@@ -777,7 +777,7 @@ public class WinsManager
         SnManager.instance.DisposeSn(sn);
         baseWin.Dispose();
         GameObject.Destroy(baseWin.gameObject);
-        GameFrameWork.AssetManager.DestroyAsset(baseWin.winName);
+        AssetManager.DestroyAsset(baseWin.winName);
     }
 
     /// <summary>

@@ -27,11 +27,11 @@ public class WorldMapData {
 
         // The config path is fixed and tileFileUrl is not read; the file is decompressed to raw
         // bytes.
-        byte[] bytes = GameFrameWork.AssetManager.LoadTextFileByteSync("Scenes/WorldMap/config/client_slg1.txt");
-        byte[] decompressBytes = GameFrameWork.LZCompresser.DecompressForByte(bytes);
+        byte[] bytes = AssetManager.LoadTextFileByteSync("Scenes/WorldMap/config/client_slg1.txt");
+        byte[] decompressBytes = LZCompresser.DecompressForByte(bytes);
         returnData.Add(decompressBytes);
-        string tileConfig =  GameFrameWork.AssetManager.LoadTextFileStringSync(tileTexFileUrl);
-        object tileTexConfig = GameFrameWork.LuaManager.GetJsonData(tileConfig);
+        string tileConfig =  AssetManager.LoadTextFileStringSync(tileTexFileUrl);
+        object tileTexConfig = LuaManager.GetJsonData(tileConfig);
         returnData.Add(tileTexConfig);
         return returnData;
     }

@@ -48,7 +48,7 @@ namespace GameFrameWork
 
         private Dictionary<string, Func<string, object, string>> _valuesMap = new Dictionary<string, Func<string, object, string>>();
 
-        private Dictionary<string, LuaFunction> _linkMap = new Dictionary<string, SLua.LuaFunction>();
+        private Dictionary<string, LuaFunction> _linkMap = new Dictionary<string, LuaFunction>();
 
         public RichLabelManager()
         {
@@ -139,7 +139,7 @@ namespace GameFrameWork
         #region 关键字替换相关
 
         // 注册关键字替换函数
-        public void RegisterLinkKeyHandler(string key, SLua.LuaFunction luaFun)
+        public void RegisterLinkKeyHandler(string key, LuaFunction luaFun)
         {
             if (_linkMap.ContainsKey(key))
             {
@@ -157,7 +157,7 @@ namespace GameFrameWork
                 return;
             }
 
-            SLua.LuaFunction luaFun = _linkMap[key];
+            LuaFunction luaFun = _linkMap[key];
             luaFun.call(key, dataObj, labelObj, addInfo);
            
 
