@@ -121,19 +121,19 @@ public class WorldMapController : MonoBehaviour {
     }
 
     public GameObject[] CreateBackQuad (string terrianImgName, GameObject prefab, int pixelPreMeter) {
-        int strLen = 0;
+        int poolSize = 0;
         // IndexOf > 0 only matches when "1-1" is not at the very start of the name; a name
         // starting with "1-1" takes the normal pool size.
         if (terrianImgName.IndexOf("1-1") > 0)
         {
-            strLen = PoolSpecialAddStep;
+            poolSize = PoolSpecialAddStep;
         } else
         {
-            strLen = PoolAddStep;
+            poolSize = PoolAddStep;
         }
-        GameObject[] quads = new GameObject[strLen];
-        for (int i = 0; i < strLen; i++) {
-            GameObject obj = Instantiate(TileQuad) as GameObject;
+        GameObject[] quads = new GameObject[poolSize];
+        for (int i = 0; i < poolSize; i++) {
+            GameObject obj = Instantiate(TileQuad);
             QuadTile temQuad = obj.GetComponent<QuadTile>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -148,7 +148,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateDecQuad (string[] decImgName, GameObject prefab, bool isSoil, int vx, int vy, int pixelPreMeter) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileQuadDec) as GameObject;
+            GameObject obj = Instantiate(TileQuadDec);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -164,7 +164,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateBuildingQuad (string[] imgName, GameObject prefab, int pixelPreMeter) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -178,7 +178,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateMonsterQuad (string[] imgName, int pixelPreMeter, int vx, int vy, GameObject prefab) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < PoolAddStep; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
@@ -199,7 +199,7 @@ public class WorldMapController : MonoBehaviour {
     public GameObject[] CreateWonderQuad (string[] imgName, int vx, int vy, GameObject prefab, int pixelPreMeter, int num) {
         GameObject[] quads = new GameObject[PoolAddStep];
         for (int i = 0; i < num; i++) {
-            GameObject obj = Instantiate(TileBuilding) as GameObject;
+            GameObject obj = Instantiate(TileBuilding);
             QuadSprite temQuad = obj.GetComponent<QuadSprite>();
             temQuad.PixelsPreUnit = pixelPreMeter;
             temQuad.TexturePackPrefab = prefab;
