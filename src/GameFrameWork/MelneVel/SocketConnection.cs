@@ -60,7 +60,7 @@ namespace GameFrameWork.MelneVel
 		private int _currentConnectedTime; //当前连接次数
 
 		private SocketThread _socketThread;	//Socket线程
-		private int mainThread;
+		private int mainThreadId;
 
 		private volatile bool _backType;
 
@@ -81,7 +81,7 @@ namespace GameFrameWork.MelneVel
 			_responses = Queue.Synchronized(new Queue());
 			// isMainThread compares against this id, so the class must first be touched on the
 			// main thread.
-			mainThread = Thread.CurrentThread.ManagedThreadId;
+			mainThreadId = Thread.CurrentThread.ManagedThreadId;
 		}
 
 		public SocketEventHandler socketEventHandler
@@ -132,7 +132,7 @@ namespace GameFrameWork.MelneVel
 		}
 
 		public bool isMainThread(){
-			if(Thread.CurrentThread.ManagedThreadId == mainThread){
+			if(Thread.CurrentThread.ManagedThreadId == mainThreadId){
 				return true;
 			}else{
 				return false;
@@ -730,29 +730,29 @@ namespace GameFrameWork.MelneVel
 						len += STRING_SIZE;
 					}
 
-					SocketStream stream_1 = new SocketStream(); 
-					stream_1.InitStream(len);
-					stream_1.WriteInt(request.sn);
-					stream_1.WriteInt(request.dest);
-					stream_1.WriteInt(request.cmd);
-					stream_1.WriteByte(0);
-					stream_1.WriteInt(STRING_SIZE);
+					SocketStream bodyStream = new SocketStream(); 
+					bodyStream.InitStream(len);
+					bodyStream.WriteInt(request.sn);
+					bodyStream.WriteInt(request.dest);
+					bodyStream.WriteInt(request.cmd);
+					bodyStream.WriteByte(0);
+					bodyStream.WriteInt(STRING_SIZE);
 					if(stringBytes != null){
-						stream_1.CopyIn(stringBytes, stream_1.position, 0);
+						bodyStream.CopyIn(stringBytes, bodyStream.position, 0);
 					}
 					//加入校验码
-					int checkCode = HashAlgorithms.fnvHash(stream_1.srcBuf);
+					int checkCode = HashAlgorithms.fnvHash(bodyStream.srcBuf);
 					//建立流对象
 					int sendLen = 12 + len;
-					SocketStream stream_2 = new SocketStream();
-					stream_2.InitStream(sendLen);
-					stream_2.WriteInt(PACKAGE_HEAD);
-					stream_2.WriteInt(sendLen - 8);
-					stream_2.WriteInt(checkCode);
-					stream_2.CopyIn(stream_1.srcBuf, stream_2.position, 0);
+					SocketStream packageStream = new SocketStream();
+					packageStream.InitStream(sendLen);
+					packageStream.WriteInt(PACKAGE_HEAD);
+					packageStream.WriteInt(sendLen - 8);
+					packageStream.WriteInt(checkCode);
+					packageStream.CopyIn(bodyStream.srcBuf, packageStream.position, 0);
 
 					SocketSendState state = new SocketSendState(request, GetSocketSendSN());
-					state.bytes = stream_2;
+					state.bytes = packageStream;
 					try{ 
 						_socketThread.SendToSocketByMainThread(state);
 					}catch(Exception e ){
@@ -771,12 +771,12 @@ namespace GameFrameWork.MelneVel
 		/// </summary>
 		/// <param name="errorId">Error identifier.</param>
 		public void SocketSendError(int errorId){
-			SocketEvent sk = new SocketEvent("SEND_ERROR");
-			sk.errorCodeId = errorId;
+			SocketEvent evt = new SocketEvent("SEND_ERROR");
+			evt.errorCodeId = errorId;
 			// This calls the handler directly, not through the queue, so the caller's thread runs
 			// it, and only when one is set.
 			if(socketEventHandler != null){
-				socketEventHandler(sk);
+				socketEventHandler(evt);
 			}
 		}
 
