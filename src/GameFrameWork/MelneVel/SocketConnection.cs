@@ -498,9 +498,7 @@ namespace GameFrameWork.MelneVel
 			stream.InitStream(returnBytes.Length);
 			stream.CopyIn(returnBytes, 0, 0);
 			stream.position = 0;
-			string str = stream.ReadString(stream.Length); 
-
-			return str;
+			return stream.ReadString(stream.Length);
 		}
 
 		/// <summary>
@@ -564,14 +562,12 @@ namespace GameFrameWork.MelneVel
 						// the handler runs.
 						GameCommandBase.ClearWait();
 						if(socketEventHandler != null){
-							SocketEvent e = evt as SocketEvent;
-							socketEventHandler(e); 
+							socketEventHandler(evt as SocketEvent);
 						}
 					}else if(evt is ProtocolEvent){ //派发 派发命令解析error消息
 						GameCommandBase.ClearWait();
 						if(protocolEventHandler != null){
-							ProtocolEvent e = evt as ProtocolEvent;
-							protocolEventHandler(e);
+							protocolEventHandler(evt as ProtocolEvent);
 						}
 					} 
 				} 
@@ -603,8 +599,7 @@ namespace GameFrameWork.MelneVel
 					// back to its pool. Only its value stays on the instruction.
 					if (serverData is CJsonVO) {
 						(serverData as CJsonVO).DoHandler(); 
-						object obj = (serverData as CJsonVO).value;
-						response.instruction.serverData = obj;
+						response.instruction.serverData = (serverData as CJsonVO).value;
 						response.instruction.byteLength = (serverData as CJsonVO).GetByteLength();
 						CJsonPool.instance.AddVO(serverData as CJsonVO);
 					}
