@@ -62,17 +62,13 @@ namespace GameFrameWork.MelneVel
 		public void ArrayReverse (byte[] bytes) {
 			int length = bytes.Length;
 			byte tempByte;
-			byte giveByte;
-			byte temp2Byte;
 			for (int i = 0; i < length; ++i) {
 				if (i >= length - i - 1) {
 					break;
 				}
 				tempByte = bytes[i];
-				giveByte = bytes[length - i - 1];
-				temp2Byte = tempByte;
-				bytes[i] = giveByte;
-				bytes[length - i - 1] = temp2Byte;
+				bytes[i] = bytes[length - i - 1];
+				bytes[length - i - 1] = tempByte;
 			}
 		}
 
@@ -187,8 +183,7 @@ namespace GameFrameWork.MelneVel
 			
 			if (BitConverter.IsLittleEndian) {
 				ArrayReverse(temp_byte);
-				int intVal= BitConverter.ToInt32(temp_byte, temp_byte.Length - len);
-				return intVal;
+				return BitConverter.ToInt32(temp_byte, temp_byte.Length - len);
 			}
 			return BitConverter.ToInt32(temp_byte, 0);
 		}
@@ -264,9 +259,7 @@ namespace GameFrameWork.MelneVel
 
 			_pos += len;
 
-			string value = System.Text.Encoding.UTF8.GetString(temp_byte);
-			
-			return value;
+			return System.Text.Encoding.UTF8.GetString(temp_byte);
 		}
 
 		public void WriteShort (short shortValue) {
