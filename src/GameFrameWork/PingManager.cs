@@ -94,13 +94,13 @@ namespace GameFrameWork {
         public void StartGetIp(string allIp) {
             // Addresses are comma-separated; empty pieces, such as from ",," or a trailing comma,
             // are skipped.
-            string[] temp = allIp.Split(',');
+            string[] ips = allIp.Split(',');
             allPing.Clear();
-            for (int i = 0; i < temp.Length; i++) {
-                if (temp[i].Length == 0) {
+            for (int i = 0; i < ips.Length; i++) {
+                if (ips[i].Length == 0) {
                     continue;
                 }
-                StartPing(temp[i]);
+                StartPing(ips[i]);
             }
             Debug.Log("checkip" + allPing.ToString());
         }
@@ -109,18 +109,18 @@ namespace GameFrameWork {
         private void StartPing(string ip) {
             // Polls on the calling thread until the ping finishes or TIMEOUT passes, so each
             // address can hold the caller for about 4 seconds.
-            Ping p = new Ping(ip);
+            Ping ping = new Ping(ip);
             double time = Time.realtimeSinceStartup * 1000;
             PingVO pinghelp = new PingVO(ip);
             try {
                 while (true) {
-                    if (p.isDone) {
+                    if (ping.isDone) {
                         // Unity reports -1 for no reply; it is stored as -2, the same as a
                         // timeout.
-                        if (p.time == -1) {
+                        if (ping.time == -1) {
                             pinghelp.ms = -2;
                         } else {
-                            pinghelp.ms = (int)p.time;
+                            pinghelp.ms = ping.time;
                         }
                         break;
                     } else {
