@@ -134,52 +134,52 @@ namespace GameFrameWork.MelneVel
             }
         }
         
-        private static byte[] signByte;
-        private static byte[] signByte1;
+        private static byte[] objectSign;
+        private static byte[] arraySign;
         /// <summary>
         /// A payload counts as JSON only if its first byte is '{' or '['; leading whitespace makes
         /// it plain text.
         /// </summary>
         static bool CheckIsJson(byte[] bytes,int byteLength)
         {
-            if(signByte == null)
+            if(objectSign == null)
             {
                 char[] signArray = new char[]{'{'};
-                signByte = Encoding.UTF8.GetBytes(signArray);
+                objectSign = Encoding.UTF8.GetBytes(signArray);
             }
-            if (signByte1 == null)
+            if (arraySign == null)
             {
                 char[] signArray = new char[] { '[' };
-                signByte1 = Encoding.UTF8.GetBytes(signArray);
+                arraySign = Encoding.UTF8.GetBytes(signArray);
             }
-            int length = signByte.Length;
-            int length2 = signByte1.Length;
+            int objectSignLength = objectSign.Length;
+            int arraySignLength = arraySign.Length;
             // Both marks are one byte, so only an empty payload returns false here.
-            if(byteLength<length && byteLength <length2)
+            if(byteLength<objectSignLength && byteLength <arraySignLength)
             {
                 return false;
             }
-            bool canP = true;
-            for(int i=0;i<length;i++)
+            bool isObject = true;
+            for(int i=0;i<objectSignLength;i++)
             {
-                if(signByte[i] !=bytes[i])
+                if(objectSign[i] !=bytes[i])
                 {
-                    canP = false;
+                    isObject = false;
                     break;
                 }
             }
-            if (canP)
-                return canP;
-            bool canP2 = true;
-            for (int i=0;i<length2;i++)
+            if (isObject)
+                return isObject;
+            bool isArray = true;
+            for (int i=0;i<arraySignLength;i++)
             {
-                if(signByte1[i]!=bytes[i])
+                if(arraySign[i]!=bytes[i])
                 {
-                    canP2 = false;
+                    isArray = false;
                     break;
                 }
             }
-            return canP2;
+            return isArray;
         }
     }
 }
