@@ -149,16 +149,16 @@ public class GameCommandBase : CommandBase
                 {
                     Type dataType = serverData.GetType();
                     System.Reflection.PropertyInfo propertyInfo = dataType.GetProperty("result");
-                    System.Reflection.FieldInfo propertyField = dataType.GetField("result");
+                    System.Reflection.FieldInfo fieldInfo = dataType.GetField("result");
                     if (propertyInfo != null)
                     {
                         // A property is preferred over a field; a value that is no int in its text
                         // form leaves it 0.
                         int.TryParse(propertyInfo.GetValue(serverData, null) + string.Empty, out result);
                     }
-                    else if (propertyField != null)
+                    else if (fieldInfo != null)
                     {
-                        int.TryParse(propertyField.GetValue(serverData) + string.Empty, out result);
+                        int.TryParse(fieldInfo.GetValue(serverData) + string.Empty, out result);
                     }
                 }
 
