@@ -263,33 +263,33 @@ public class BigDataManager
 
     private ThreadState CheckThreadState(Thread thread)
     {
-        ThreadState temp = new ThreadState();
+        ThreadState state = new ThreadState();
 
         if ((thread.ThreadState & ThreadState.Aborted) == ThreadState.Aborted)
         {
-            temp = ThreadState.Aborted;
+            state = ThreadState.Aborted;
         }
         else if ((thread.ThreadState & ThreadState.AbortRequested) == ThreadState.AbortRequested)
         {
-            temp = ThreadState.AbortRequested;
+            state = ThreadState.AbortRequested;
         }
         else if ((thread.ThreadState & ThreadState.Stopped) == ThreadState.Stopped)
         {
-            temp = ThreadState.Stopped;
+            state = ThreadState.Stopped;
         }
         else if ((thread.ThreadState & ThreadState.StopRequested) == ThreadState.StopRequested)
         {
-            temp = ThreadState.StopRequested;
+            state = ThreadState.StopRequested;
         }
         else if ((thread.ThreadState & ThreadState.Suspended) == ThreadState.Suspended)
         {
-            temp = ThreadState.Suspended;
+            state = ThreadState.Suspended;
         }
         else if ((thread.ThreadState & ThreadState.SuspendRequested) == ThreadState.SuspendRequested)
         {
-            temp = ThreadState.SuspendRequested;
+            state = ThreadState.SuspendRequested;
         }
-        return temp;
+        return state;
     }
 }
 
