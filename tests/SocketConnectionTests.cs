@@ -199,7 +199,7 @@ function main() end");
                 for (int sn = 1; sn <= 2; sn++)
                 {
                     stream.ReadExactly(head);
-                    Assert.Equal(unchecked((int)0x91201314), ReadInt(head, 0));
+                    Assert.Equal(EchoServer.PACKAGE_HEAD, ReadInt(head, 0));
                     byte[] body = new byte[ReadInt(head, 4)];
                     stream.ReadExactly(body);
                     Assert.Equal(HashAlgorithms.fnvHash(body[4..]), ReadInt(body, 0));
