@@ -32,13 +32,13 @@ namespace GameFrameWork
     /// </summary>
     public class SortFileStartIndex : IComparer<DecompressPackageFileInfo>
     {
-        public int Compare(DecompressPackageFileInfo a1, DecompressPackageFileInfo a2)
+        public int Compare(DecompressPackageFileInfo x, DecompressPackageFileInfo y)
         {
-            if(a1.startIndex > a2.startIndex)
+            if(x.startIndex > y.startIndex)
             {
                 return 1;
             }
-            else if(a1.startIndex == a2.startIndex)
+            else if(x.startIndex == y.startIndex)
             {
                 return 0;
             }
