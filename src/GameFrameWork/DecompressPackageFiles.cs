@@ -213,8 +213,7 @@ public class DecompressPackageFileManager
             }
             if(list.Count >= 2)
             {
-                IComparer<DecompressPackageFileInfo> theComparer = new SortFileStartIndex();
-                list.Sort(theComparer);
+                list.Sort(new SortFileStartIndex());
             }
             return list;
         }
