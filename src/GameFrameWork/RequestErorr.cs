@@ -9,14 +9,14 @@ namespace GameFrameWork
         public string wwwError = string.Empty;
         public string otherErorr = string.Empty;
 
-        public RequestErorr(string wE, string oE)
+        public RequestErorr(string wwwError, string otherError)
         {
-            if (wE == null)
+            if (wwwError == null)
             {
-                wE = "ErrorNull";
+                wwwError = "ErrorNull";
             }
-            this.wwwError = wE;
-            this.otherErorr = oE;
+            this.wwwError = wwwError;
+            this.otherErorr = otherError;
         }
 
         public string error
