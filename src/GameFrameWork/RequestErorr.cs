@@ -37,29 +37,29 @@ namespace GameFrameWork
         /// </summary>
         public int SetOverTimeCount()
         {
-            int c = 0;
+            int count = 0;
             try
             {
-                object objC = LocalData.data["DownOverTimeCount"];
-                if (objC == null)
+                object stored = LocalData.data["DownOverTimeCount"];
+                if (stored == null)
                 {
                     LocalData.data["DownOverTimeCount"] = 0;
-                    c = 0;
+                    count = 0;
                 }
                 else
                 {
                     // This unboxing cast throws if the stored value is not a boxed int, for
                     // example a number loaded back as long; the catch then returns 0.
-                    c = (int)objC;
-                    c++;
-                    LocalData.data["DownOverTimeCount"] = c;
+                    count = (int)stored;
+                    count++;
+                    LocalData.data["DownOverTimeCount"] = count;
                 }
             }
             catch (Exception e)
             {
                 UnityEngine.Debug.Log(e.Message + "," + e.StackTrace);
             }
-            return c;
+            return count;
         }
 
 
