@@ -175,13 +175,13 @@ namespace GameFrameWork
                 }
                 return;
             }
-            DownRequest req1 = new DownRequest();
-            req1.requestURL = url;
-            req1.resVO = resVO;
-            req1.completeFunction = RequestComplete;
-            req1.errorFunction = RequestError;
-            req1.processFunction = RequestProgress;
-            _waitList.Add(url, req1);
+            DownRequest waitReq = new DownRequest();
+            waitReq.requestURL = url;
+            waitReq.resVO = resVO;
+            waitReq.completeFunction = RequestComplete;
+            waitReq.errorFunction = RequestError;
+            waitReq.processFunction = RequestProgress;
+            _waitList.Add(url, waitReq);
         }
 
         //进行下载队列检测(等待的文件队列)
