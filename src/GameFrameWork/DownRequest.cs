@@ -104,9 +104,9 @@ namespace GameFrameWork
                     {
                         if(errorFunction != null)
                         {
-                            RequestErorr req = new RequestErorr(string.Empty, "下载超时");
-                            req.isOverTime = true;
-                            errorFunction(this, req);
+                            RequestErorr error = new RequestErorr(string.Empty, "下载超时");
+                            error.isOverTime = true;
+                            errorFunction(this, error);
                         }
                     }
                     
@@ -168,12 +168,12 @@ namespace GameFrameWork
             }
             else
             {
-                RequestErorr req = new RequestErorr(wwwObject.error, string.Empty);
+                RequestErorr error = new RequestErorr(wwwObject.error, string.Empty);
                 wwwObject.Dispose();
                 wwwObject = null;
                 if (errorFunction != null)
                 {
-                    errorFunction(this, req);
+                    errorFunction(this, error);
                 }
             }
         }
