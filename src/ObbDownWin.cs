@@ -64,18 +64,18 @@ public class ObbDownWin : MonoBehaviour {
 					// Only Hours, Minutes and Seconds are shown, each two digits, and whole days
 					// are dropped.
 					System.TimeSpan nspan = new System.TimeSpan(0, 0, lastD);
-					string HintDay = "00";
 					string HintHour = "00";
 					string HintMinute = "00";
+					string HintSecond = "00";
 					if (nspan.Hours > 0)
 					{
 						if (nspan.Hours > 0 && nspan.Hours < 10)
 						{
-							HintDay = "0" + nspan.Hours;
+							HintHour = "0" + nspan.Hours;
 						}
 						else
 						{
-							HintDay = nspan.Hours + string.Empty;
+							HintHour = nspan.Hours + string.Empty;
 						}
 					}
 					
@@ -83,11 +83,11 @@ public class ObbDownWin : MonoBehaviour {
 					{
 						if (nspan.Minutes > 0 && nspan.Minutes < 10)
 						{
-							HintHour = "0" + nspan.Minutes;
+							HintMinute = "0" + nspan.Minutes;
 						}
 						else
 						{
-							HintHour = nspan.Minutes + string.Empty;
+							HintMinute = nspan.Minutes + string.Empty;
 						}
 					}
 					
@@ -95,14 +95,14 @@ public class ObbDownWin : MonoBehaviour {
 					{
 						if (nspan.Seconds > 0 && nspan.Seconds < 10)
 						{
-							HintMinute = "0" + nspan.Seconds;
+							HintSecond = "0" + nspan.Seconds;
 						}
 						else
 						{
-							HintMinute = nspan.Seconds + string.Empty;
+							HintSecond = nspan.Seconds + string.Empty;
 						}
 					}
-					string SurplusTime = "Time remaining: " + HintDay + ":" + HintHour + ":" + HintMinute;
+					string SurplusTime = "Time remaining: " + HintHour + ":" + HintMinute + ":" + HintSecond;
 					SizeStr = SizeStr + "     (" + SurplusTime + ")";
 				}
 			}
