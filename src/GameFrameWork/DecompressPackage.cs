@@ -635,11 +635,11 @@ namespace GameFrameWork
                     DecompressPackageBigInfo info = value["info"] as DecompressPackageBigInfo;
                     if (state >= 0)
                     {
-                        List<ResVO> _resVOList = value["resVOList"] as List<ResVO>;
-                        int len = _resVOList.Count;
+                        List<ResVO> resVOList = value["resVOList"] as List<ResVO>;
+                        int len = resVOList.Count;
                         for (int i = 0; i < len; i++)
                         {
-                            AddResVO(_resVOList[i]);
+                            AddResVO(resVOList[i]);
                         }
                         LogManager.instance.LogNormal("lzma解压成功：" + info.fileName);
                     }
@@ -880,7 +880,7 @@ namespace GameFrameWork
             string outNewFilePath = data["outNewFilePath"] as string;
             DecompressPackageBigInfo info = data["data"] as DecompressPackageBigInfo;
             DecompressPackageBigInfo packageInfo = data["packageInfo"] as DecompressPackageBigInfo;
-            Dictionary<string, ResVO> _dic = (obj as Hashtable)["dic"] as Dictionary<string, ResVO>;
+            Dictionary<string, ResVO> versionDic = (obj as Hashtable)["dic"] as Dictionary<string, ResVO>;
             int bufferSize = 1048576;
             byte[] buffer = new byte[bufferSize];
             int progressCount = 0;
@@ -888,7 +888,7 @@ namespace GameFrameWork
             int len = fileInfos.Count;
             FileStream oldFileStream = new FileStream(outPath, FileMode.Open);
             int readByte = 0;
-            List<ResVO> _resVOList = new List<ResVO>();
+            List<ResVO> resVOList = new List<ResVO>();
             lzmaProgress.state = 1;
             // In the split phase, progress counts files written out of the file count, not bytes.
             lzmaProgress.totalInSzie = len;
@@ -911,7 +911,7 @@ namespace GameFrameWork
                     DecompressPackageFileInfo fileInfo = fileInfos[i];
                     // A file name missing from the version table throws and is handled by the
                     // outer catch like any other error.
-                    ResVO resVO = _dic[fileInfo.fileName];
+                    ResVO resVO = versionDic[fileInfo.fileName];
                     string newFileName = outNewFilePath + "/" + resVO.guidName;
                     if (File.Exists(newFileName))
                     {
@@ -979,7 +979,7 @@ namespace GameFrameWork
                         tempState = STATE_DECOMPRESS_ERROR;
                         break;
                     }
-                    _resVOList.Add(resVO);
+                    resVOList.Add(resVO);
                 }
                 catch (System.Exception ex)
                 {
@@ -1004,7 +1004,7 @@ namespace GameFrameWork
                 }
                 Hashtable resultMap = new Hashtable();
                 resultMap.Add("info", info);
-                resultMap.Add("resVOList", _resVOList);
+                resultMap.Add("resVOList", resVOList);
                 resultMap.Add("state", 0);
                 _lzmaQueue.Enqueue(resultMap);
             }
@@ -1149,15 +1149,15 @@ namespace GameFrameWork
             _packageDict.Clear();
             if (vo != null)
             {
-                List<GameVersionABVO> _data = vo.data;
-                if (_data == null || _data.Count <= 0)
+                List<GameVersionABVO> data = vo.data;
+                if (data == null || data.Count <= 0)
                 {
                     return;
                 }
-                int len = _data.Count;
+                int len = data.Count;
                 for (int i = 0; i < len; i++)
                 {
-                    GameVersionABVO item = _data[i];
+                    GameVersionABVO item = data[i];
 
                     if (item != null)
                     {
