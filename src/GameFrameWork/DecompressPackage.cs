@@ -880,7 +880,7 @@ namespace GameFrameWork
             string outNewFilePath = data["outNewFilePath"] as string;
             DecompressPackageBigInfo info = data["data"] as DecompressPackageBigInfo;
             DecompressPackageBigInfo packageInfo = data["packageInfo"] as DecompressPackageBigInfo;
-            Dictionary<string, ResVO> versionDic = (obj as Hashtable)["dic"] as Dictionary<string, ResVO>;
+            Dictionary<string, ResVO> versionDic = data["dic"] as Dictionary<string, ResVO>;
             int bufferSize = 1048576;
             byte[] buffer = new byte[bufferSize];
             int progressCount = 0;
