@@ -123,7 +123,7 @@ namespace GameFrameWork
         void Awake()
         {
             instance = this;
-            _lzmaQueue = System.Collections.Queue.Synchronized(new System.Collections.Queue());
+            _lzmaQueue = Queue.Synchronized(new Queue());
             _state = STATE_NONE;
         }
 
@@ -744,7 +744,7 @@ namespace GameFrameWork
                 _lzmaProgressList.Add(progress);
             }
             Debug.Log("开始解压文件：" + inFile);
-            System.Threading.ThreadPool.QueueUserWorkItem(DecompressLZMAFile, value);
+            ThreadPool.QueueUserWorkItem(DecompressLZMAFile, value);
         }
 
         /// <summary>
@@ -795,7 +795,7 @@ namespace GameFrameWork
                 output.Close();
                 input.Close();
             }
-            catch (System.Exception error)
+            catch (Exception error)
             {
                 if (error.Message.IndexOf("Disk full") >= 0 || error.StackTrace.IndexOf("Disk full") >= 0)
                 {
@@ -834,7 +834,7 @@ namespace GameFrameWork
                     //重新开始lzma
                     tryCount++;
                     data["tryCount"] = tryCount;
-                    System.Threading.Thread.Sleep(200);
+                    Thread.Sleep(200);
                     DecompressLZMAFile(data);
                 }
                 else
@@ -922,14 +922,14 @@ namespace GameFrameWork
                     {
                         newFileStream = new FileStream(newFileName, FileMode.Create, FileAccess.Write);
                     }
-                    catch (System.Exception createError)
+                    catch (Exception createError)
                     {
                         if (createError.Message.IndexOf("Disk full") >= 0 || createError.StackTrace.IndexOf("Disk full") >= 0)
                         {
                             _diskFull = true;
                         }
                         createErrorStack = createErrorStack + ("DecompressOneFile: 创建" + createError.Message + "," + createError.StackTrace + "    ---end");
-                        System.Threading.Thread.Sleep(200);
+                        Thread.Sleep(200);
                         createTryCount += 1;
                         // Retries the same file after a failed create, limited by createTryCount.
                         i -= 1;
@@ -981,7 +981,7 @@ namespace GameFrameWork
                     }
                     resVOList.Add(resVO);
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     if (ex.Message.IndexOf("Disk full") >= 0 || ex.StackTrace.IndexOf("Disk full") >= 0)
                     {
