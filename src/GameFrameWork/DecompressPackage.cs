@@ -469,8 +469,7 @@ namespace GameFrameWork
         {
             if (_errorQueue.Count > 0)
             {
-                int len = _errorQueue.Count;
-                int count = len;
+                int count = _errorQueue.Count;
                 // Sends at most 10 queued error messages per frame, joined into one upload, so a
                 // burst of worker errors is spread over several frames.
                 if (count > 10)
