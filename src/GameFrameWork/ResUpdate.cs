@@ -20,7 +20,7 @@ namespace GameFrameWork
 		private string _serverVersionTimeUrl;
 		private Action<string>  _completeServerVersion;
 		private string _serverVersionPath;
-		private Action<System.Collections.Generic.Dictionary<string,ResVO>> _serverVersionPathBack;
+		private Action<Dictionary<string,ResVO>> _serverVersionPathBack;
 		public ResUpdate(){
 		}
 		/// <summary>
@@ -180,7 +180,7 @@ namespace GameFrameWork
 		/// 服务端资源地址
 		/// </summary>
 		/// <param name="serverVersionPath">Server version path.</param>
-		public void GetServerVersion(string serverVersionPath,Action<System.Collections.Generic.Dictionary<string,ResVO>> serverVersionPathBack){
+		public void GetServerVersion(string serverVersionPath,Action<Dictionary<string,ResVO>> serverVersionPathBack){
 			_serverVersionPath = serverVersionPath;
 			_serverVersionPathBack = serverVersionPathBack;
 			// This tests _serverVersionTimeUrl, not serverVersionPath, so GetServerVersionTime
