@@ -149,7 +149,6 @@ namespace GameFrameWork
 			// A reply with no error but zero bytes is treated as a failure, not as an empty
 			// version.
 			if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0){
-				byte[] bytes = www.bytes;
 				string content = System.Text.Encoding.UTF8.GetString(www.bytes);
 				www.Dispose();
 				www = null;
