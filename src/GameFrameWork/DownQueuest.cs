@@ -80,11 +80,11 @@ namespace GameFrameWork
                     }
                     else if (item.isZip)
                     {
-                        string extension = System.IO.Path.GetExtension(item.guidName);
+                        string extension = Path.GetExtension(item.guidName);
                         if (!string.IsNullOrEmpty(extension))
                         {
                             // Only the extension at the end of wwwPath becomes ".zip".
-                            curPath = System.IO.Path.ChangeExtension(item.wwwPath, ".zip");
+                            curPath = Path.ChangeExtension(item.wwwPath, ".zip");
                         }
                         else
                         {
