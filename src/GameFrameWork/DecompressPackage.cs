@@ -123,7 +123,7 @@ namespace GameFrameWork
         void Awake()
         {
             instance = this;
-            _lzmaQueue = System.Collections.Queue.Synchronized(new System.Collections.Queue());
+            _lzmaQueue = Queue.Synchronized(new Queue());
             _state = STATE_NONE;
         }
 
@@ -469,8 +469,7 @@ namespace GameFrameWork
         {
             if (_errorQueue.Count > 0)
             {
-                int len = _errorQueue.Count;
-                int count = len;
+                int count = _errorQueue.Count;
                 // Sends at most 10 queued error messages per frame, joined into one upload, so a
                 // burst of worker errors is spread over several frames.
                 if (count > 10)
@@ -635,11 +634,11 @@ namespace GameFrameWork
                     DecompressPackageBigInfo info = value["info"] as DecompressPackageBigInfo;
                     if (state >= 0)
                     {
-                        List<ResVO> _resVOList = value["resVOList"] as List<ResVO>;
-                        int len = _resVOList.Count;
+                        List<ResVO> resVOList = value["resVOList"] as List<ResVO>;
+                        int len = resVOList.Count;
                         for (int i = 0; i < len; i++)
                         {
-                            AddResVO(_resVOList[i]);
+                            AddResVO(resVOList[i]);
                         }
                         LogManager.instance.LogNormal("lzma解压成功：" + info.fileName);
                     }
@@ -744,7 +743,7 @@ namespace GameFrameWork
                 _lzmaProgressList.Add(progress);
             }
             Debug.Log("开始解压文件：" + inFile);
-            System.Threading.ThreadPool.QueueUserWorkItem(DecompressLZMAFile, value);
+            ThreadPool.QueueUserWorkItem(DecompressLZMAFile, value);
         }
 
         /// <summary>
@@ -795,7 +794,7 @@ namespace GameFrameWork
                 output.Close();
                 input.Close();
             }
-            catch (System.Exception error)
+            catch (Exception error)
             {
                 if (error.Message.IndexOf("Disk full") >= 0 || error.StackTrace.IndexOf("Disk full") >= 0)
                 {
@@ -834,7 +833,7 @@ namespace GameFrameWork
                     //重新开始lzma
                     tryCount++;
                     data["tryCount"] = tryCount;
-                    System.Threading.Thread.Sleep(200);
+                    Thread.Sleep(200);
                     DecompressLZMAFile(data);
                 }
                 else
@@ -880,7 +879,7 @@ namespace GameFrameWork
             string outNewFilePath = data["outNewFilePath"] as string;
             DecompressPackageBigInfo info = data["data"] as DecompressPackageBigInfo;
             DecompressPackageBigInfo packageInfo = data["packageInfo"] as DecompressPackageBigInfo;
-            Dictionary<string, ResVO> _dic = (obj as Hashtable)["dic"] as Dictionary<string, ResVO>;
+            Dictionary<string, ResVO> versionDic = data["dic"] as Dictionary<string, ResVO>;
             int bufferSize = 1048576;
             byte[] buffer = new byte[bufferSize];
             int progressCount = 0;
@@ -888,7 +887,7 @@ namespace GameFrameWork
             int len = fileInfos.Count;
             FileStream oldFileStream = new FileStream(outPath, FileMode.Open);
             int readByte = 0;
-            List<ResVO> _resVOList = new List<ResVO>();
+            List<ResVO> resVOList = new List<ResVO>();
             lzmaProgress.state = 1;
             // In the split phase, progress counts files written out of the file count, not bytes.
             lzmaProgress.totalInSzie = len;
@@ -911,7 +910,7 @@ namespace GameFrameWork
                     DecompressPackageFileInfo fileInfo = fileInfos[i];
                     // A file name missing from the version table throws and is handled by the
                     // outer catch like any other error.
-                    ResVO resVO = _dic[fileInfo.fileName];
+                    ResVO resVO = versionDic[fileInfo.fileName];
                     string newFileName = outNewFilePath + "/" + resVO.guidName;
                     if (File.Exists(newFileName))
                     {
@@ -922,14 +921,14 @@ namespace GameFrameWork
                     {
                         newFileStream = new FileStream(newFileName, FileMode.Create, FileAccess.Write);
                     }
-                    catch (System.Exception createError)
+                    catch (Exception createError)
                     {
                         if (createError.Message.IndexOf("Disk full") >= 0 || createError.StackTrace.IndexOf("Disk full") >= 0)
                         {
                             _diskFull = true;
                         }
                         createErrorStack = createErrorStack + ("DecompressOneFile: 创建" + createError.Message + "," + createError.StackTrace + "    ---end");
-                        System.Threading.Thread.Sleep(200);
+                        Thread.Sleep(200);
                         createTryCount += 1;
                         // Retries the same file after a failed create, limited by createTryCount.
                         i -= 1;
@@ -979,9 +978,9 @@ namespace GameFrameWork
                         tempState = STATE_DECOMPRESS_ERROR;
                         break;
                     }
-                    _resVOList.Add(resVO);
+                    resVOList.Add(resVO);
                 }
-                catch (System.Exception ex)
+                catch (Exception ex)
                 {
                     if (ex.Message.IndexOf("Disk full") >= 0 || ex.StackTrace.IndexOf("Disk full") >= 0)
                     {
@@ -1004,7 +1003,7 @@ namespace GameFrameWork
                 }
                 Hashtable resultMap = new Hashtable();
                 resultMap.Add("info", info);
-                resultMap.Add("resVOList", _resVOList);
+                resultMap.Add("resVOList", resVOList);
                 resultMap.Add("state", 0);
                 _lzmaQueue.Enqueue(resultMap);
             }
@@ -1149,15 +1148,15 @@ namespace GameFrameWork
             _packageDict.Clear();
             if (vo != null)
             {
-                List<GameVersionABVO> _data = vo.data;
-                if (_data == null || _data.Count <= 0)
+                List<GameVersionABVO> data = vo.data;
+                if (data == null || data.Count <= 0)
                 {
                     return;
                 }
-                int len = _data.Count;
+                int len = data.Count;
                 for (int i = 0; i < len; i++)
                 {
-                    GameVersionABVO item = _data[i];
+                    GameVersionABVO item = data[i];
 
                     if (item != null)
                     {

@@ -20,7 +20,7 @@ namespace GameFrameWork
 		private string _serverVersionTimeUrl;
 		private Action<string>  _completeServerVersion;
 		private string _serverVersionPath;
-		private Action<System.Collections.Generic.Dictionary<string,ResVO>> _serverVersionPathBack;
+		private Action<Dictionary<string,ResVO>> _serverVersionPathBack;
 		public ResUpdate(){
 		}
 		/// <summary>
@@ -149,7 +149,6 @@ namespace GameFrameWork
 			// A reply with no error but zero bytes is treated as a failure, not as an empty
 			// version.
 			if (string.IsNullOrEmpty(www.error) && www.bytes.Length > 0){
-				byte[] bytes = www.bytes;
 				string content = System.Text.Encoding.UTF8.GetString(www.bytes);
 				www.Dispose();
 				www = null;
@@ -180,7 +179,7 @@ namespace GameFrameWork
 		/// 服务端资源地址
 		/// </summary>
 		/// <param name="serverVersionPath">Server version path.</param>
-		public void GetServerVersion(string serverVersionPath,Action<System.Collections.Generic.Dictionary<string,ResVO>> serverVersionPathBack){
+		public void GetServerVersion(string serverVersionPath,Action<Dictionary<string,ResVO>> serverVersionPathBack){
 			_serverVersionPath = serverVersionPath;
 			_serverVersionPathBack = serverVersionPathBack;
 			// This tests _serverVersionTimeUrl, not serverVersionPath, so GetServerVersionTime
