@@ -138,10 +138,10 @@ namespace GameFrameWork {
         }
 
         /// <summary>
-        /// i1 is the offset and i2 the byte count within paramBuffer. FileMode.Create truncates the
+        /// offset and count pick the slice of paramBuffer written. FileMode.Create truncates the
         /// file, so only that slice remains. Errors are logged, not thrown.
         /// </summary>
-        public static void WriteFileStream(string paramFilePath, byte[] paramBuffer, int i1, int i2) {
+        public static void WriteFileStream(string paramFilePath, byte[] paramBuffer, int offset, int count) {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return;
             }
@@ -152,7 +152,7 @@ namespace GameFrameWork {
                     fos.Dispose();
                 }
                 using FileStream t = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
-                t.Write(paramBuffer, i1, i2);
+                t.Write(paramBuffer, offset, count);
                 t.Flush();
                 t.Close();
                 t.Dispose();
