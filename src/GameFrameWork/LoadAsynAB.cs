@@ -75,7 +75,7 @@ namespace GameFrameWork
             }
             pathName = pathName.Replace("\\","/");
             bool isOne = TypeAB.isOneFile(pathName);
-            string soneName = TypeAB.GetFileABName(pathName);
+            string assetName = TypeAB.GetFileABName(pathName);
             string path = pathName;
             // A multi-file resource is looked up by the path of the bundle that holds it.
             if (isOne == false)
@@ -123,15 +123,15 @@ namespace GameFrameWork
                 // branch and queue their callbacks.
                 if (resVO.isPersistentFile || resVO.isZip == false)
                 {
-                    AddABAsset(loadUrl, path, soneName, list, action, parm, isABPackage);
+                    AddABAsset(loadUrl, path, assetName, list, action, parm, isABPackage);
                 }
                 else if (!_compressvoList.ContainsKey(guidName))
                 {
                     ABAsset asset = new ABAsset(loadUrl);
                     asset.isABPackage = isABPackage;
                     _abAdapter.AddAB(loadUrl, asset);
-                    CompressVO obj = new CompressVO(loadUrl,soneName, list, action, parm);
-                    _compressvoList.Add(guidName, obj);
+                    CompressVO compressVO = new CompressVO(loadUrl,assetName, list, action, parm);
+                    _compressvoList.Add(guidName, compressVO);
                     LoadCompress(guidName);
                 }
                 else
@@ -157,7 +157,7 @@ namespace GameFrameWork
                         if (!string.IsNullOrEmpty(guidName) && _compressvoList.ContainsKey(guidName))
                         {
                             CompressVO compressVO = _compressvoList[guidName];
-                            compressVO.AddAction(soneName, action, parm);
+                            compressVO.AddAction(assetName, action, parm);
                         }
                         else
                         {
@@ -167,11 +167,11 @@ namespace GameFrameWork
                     // A bundle that is still loading needs its request queued again so the new
                     // asset request is served.
                     case ABAsset.ABState.Loading:
-                        file.GetAssetByName(soneName, action, parm);
+                        file.GetAssetByName(assetName, action, parm);
                         _abAdapter.AddLoadAsset(loadUrl);
                         break;
                     case ABAsset.ABState.LoadOk:
-                        file.GetAssetByName(soneName, action, parm);
+                        file.GetAssetByName(assetName, action, parm);
                         break;
                 }
             }
