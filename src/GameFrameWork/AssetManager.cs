@@ -149,10 +149,7 @@ namespace GameFrameWork
         /// </summary>
         public static bool CheckPathNeedDown(string path, out float progress, out int totalSize)
         {
-            bool res = true;
-            res = _loadAsynAB.CheckResInDown(path, out progress, out totalSize);
-
-            return res;
+            return _loadAsynAB.CheckResInDown(path, out progress, out totalSize);
         }
 
         /// <summary>
@@ -396,8 +393,7 @@ namespace GameFrameWork
                 path = path.Replace("\\", "/");
                 if (null != _mainAllfest)
                 {
-                    System.Object loadObj = _loadSyncAB.JLoadSyncFromFile(path, false);
-                    return loadObj;
+                    return _loadSyncAB.JLoadSyncFromFile(path, false);
                 }
                 else
                 {
@@ -703,8 +699,7 @@ namespace GameFrameWork
                 return null;
             }
             string assetName = TypeAB.GetFileABName(pathName);
-            object assets = aBAsset.GetAssetByName(assetName);
-            return assets;
+            return aBAsset.GetAssetByName(assetName);
         }
 
         /// <summary>
