@@ -49,9 +49,7 @@ public class EditorLoadResources
         // callback.
         if (!_loadList.ContainsKey(path))
         {
-            object go;
-            go = null;
-            return go;
+            return null;
         }
         if (action != null)
         {
@@ -82,9 +80,7 @@ public class EditorLoadResources
         // On a miss the callback is not called.
         if (!_loadList.ContainsKey(path))
         {
-            object go = null;
-
-            return go;
+            return null;
         }
         if (action != null)
         {
