@@ -97,7 +97,7 @@ namespace GameFrameWork
 			if (_backListAsset.Count > 0){
 				// Only the head of the return queue is served each frame, so a bundle that is
 				// still loading holds up every entry behind it.
-				string assetPath = _backListAsset[0].ToString();//第0位返回信息
+				string assetPath = _backListAsset[0];//第0位返回信息
 				if(!_abAssets.ContainsKey(assetPath))
 				{
 					_backListAsset.RemoveAt(0);
@@ -332,7 +332,7 @@ namespace GameFrameWork
 		//请求加载
 		private AssetBundleCreateRequest _abRequest;
 		//状态
-		internal ABAsset.ABState abState;
+		internal ABState abState;
 		//依赖资源
 		private string[] _childList;
 		//资源列表
@@ -651,7 +651,7 @@ namespace GameFrameWork
 		/// </summary>
 		/// <returns>The asset by name.</returns>
 		/// <param name="name">Name.</param>
-		internal System.Collections.IEnumerator GetAssetByNameAsync(string name,Action<object,object> action,object parm){
+		internal IEnumerator GetAssetByNameAsync(string name,Action<object,object> action,object parm){
 			object backAsset = null;
 			if(string.IsNullOrEmpty(name)) { 
 				LogManager.instance.LogWarning("从ABAsset中获取的资源名称为空！");
