@@ -170,7 +170,7 @@ namespace GameFrameWork {
             }
             // Encoding comes after encryption, so the file holds the UTF-8 bytes of the encrypted
             // string.
-            var bits = System.Text.Encoding.UTF8.GetBytes(paramContent);
+            var bits = Encoding.UTF8.GetBytes(paramContent);
             WriteFile(paramFilePath, bits);
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace GameFrameWork {
             // as 7. Null input, or input shorter than 3 bytes, is returned as is.
             if (buffer != null && buffer.Length >= 3 && buffer[0] == 0xEF && buffer[1] == 0xBB && buffer[2] == 0xBF) {
                 byte[] remainingBytes = new byte[buffer.Length - 3];
-                System.Array.Copy(buffer, 3, remainingBytes, 0, remainingBytes.Length);
+                Array.Copy(buffer, 3, remainingBytes, 0, remainingBytes.Length);
                 return remainingBytes;
             }
             return buffer;
@@ -240,7 +240,7 @@ namespace GameFrameWork {
                 if (file != null) {
                     file.Close();
                 }
-                Debug.LogError("GetFileMD5 error " + e.Message.ToString());
+                Debug.LogError("GetFileMD5 error " + e.Message);
                 return null;
             }
         }
