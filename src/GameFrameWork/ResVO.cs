@@ -151,7 +151,7 @@ namespace GameFrameWork
                 // occurrence of the extension text, not only the final one.
                 if (isZip)
                 {
-                    string extension = System.IO.Path.GetExtension(guidName);
+                    string extension = Path.GetExtension(guidName);
                     if (string.IsNullOrEmpty(extension))
                     {
                         return PathData.URL_COMPRESS_ASSET + "/" + guidName + ".zip";
