@@ -138,10 +138,10 @@ namespace GameFrameWork {
         }
 
         /// <summary>
-        /// i1 is the offset and i2 the byte count within paramBuffer. FileMode.Create truncates the
+        /// offset and count pick the slice of paramBuffer written. FileMode.Create truncates the
         /// file, so only that slice remains. Errors are logged, not thrown.
         /// </summary>
-        public static void WriteFileStream(string paramFilePath, byte[] paramBuffer, int i1, int i2) {
+        public static void WriteFileStream(string paramFilePath, byte[] paramBuffer, int offset, int count) {
             if (string.IsNullOrEmpty(paramFilePath)) {
                 return;
             }
@@ -152,7 +152,7 @@ namespace GameFrameWork {
                     fos.Dispose();
                 }
                 using FileStream t = new FileStream(paramFilePath, FileMode.Create, FileAccess.Write);
-                t.Write(paramBuffer, i1, i2);
+                t.Write(paramBuffer, offset, count);
                 t.Flush();
                 t.Close();
                 t.Dispose();
@@ -170,7 +170,7 @@ namespace GameFrameWork {
             }
             // Encoding comes after encryption, so the file holds the UTF-8 bytes of the encrypted
             // string.
-            var bits = System.Text.Encoding.UTF8.GetBytes(paramContent);
+            var bits = Encoding.UTF8.GetBytes(paramContent);
             WriteFile(paramFilePath, bits);
         }
         /// <summary>
@@ -209,7 +209,7 @@ namespace GameFrameWork {
             // as 7. Null input, or input shorter than 3 bytes, is returned as is.
             if (buffer != null && buffer.Length >= 3 && buffer[0] == 0xEF && buffer[1] == 0xBB && buffer[2] == 0xBF) {
                 byte[] remainingBytes = new byte[buffer.Length - 3];
-                System.Array.Copy(buffer, 3, remainingBytes, 0, remainingBytes.Length);
+                Array.Copy(buffer, 3, remainingBytes, 0, remainingBytes.Length);
                 return remainingBytes;
             }
             return buffer;
@@ -240,7 +240,7 @@ namespace GameFrameWork {
                 if (file != null) {
                     file.Close();
                 }
-                Debug.LogError("GetFileMD5 error " + e.Message.ToString());
+                Debug.LogError("GetFileMD5 error " + e.Message);
                 return null;
             }
         }
